@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CreepTypeSelection : MonoBehaviour
+{
+    public Creep.CreepType m_CreepType;
+}

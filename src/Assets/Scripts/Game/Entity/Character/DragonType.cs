@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DragonType : MonoBehaviour
+{
+    public Tower.TowerType m_DragonType;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CreditsMenu : AceMenu
+{
+    private void Start()
+    {
+    }
+}

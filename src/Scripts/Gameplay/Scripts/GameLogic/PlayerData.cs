@@ -1,0 +1,14 @@
+public class PlayerData 
+{
+	private uint[] m_AbilityLevels = new uint[6];
+
+	public void UpgradeAbility (Ability.AbilityType type, uint numUpgrades)
+	{
+		m_AbilityLevels[(int) type] += numUpgrades;
+	}
+
+	public uint GetAbilityLevel (Ability.AbilityType type)
+	{
+		return m_AbilityLevels[(int)type];
+	}
+}
