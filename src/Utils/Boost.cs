@@ -10,5 +10,6 @@ public class Boost : MonoBehaviour
         Lives,
         StartingGold,
         CrystalDoubler,
+        StartGame,
     }
 }

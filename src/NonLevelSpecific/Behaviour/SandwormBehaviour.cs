@@ -47,7 +47,7 @@ public class SandwormBehaviour : MonoBehaviour
     public void OnPopUp()
     {
         // Don't pop up if the creep is dying. causes model to promptly stay above ground.
-        if (m_Creep.CurrentBehaviorState.GetStateName() == GameUnit.BehaviourState.Dying)
+        if (m_Creep.CurrentBehaviorState.GetStateName() == GameUnitBehaviorState.BehaviourStates.Dying)
         {
             return;
         }

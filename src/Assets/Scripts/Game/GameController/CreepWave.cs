@@ -201,6 +201,9 @@ public class CreepWave : AceEntityWave
             if (m_fCreepSpawnTimer >= m_fTimeBetweenCreepsInSecs)
             {
                 m_fCreepSpawnTimer = 0;
+                SpawnCreep(CreepType, CreepModifiers);
+                m_NumCreepsCreated++;
+                if (AllCreepsSpawned()) SetStatus(EntityWaveStatus.Finished);
             }
         }
     }

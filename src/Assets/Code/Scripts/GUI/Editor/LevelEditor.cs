@@ -484,28 +484,28 @@ public class LevelEditor : MonoBehaviour
 				switch( dir )
 				{				
 				case AceGrid.GridNeighbor.Above:
-					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.BottomLeft | (int)GridObject.TransitionMask.BottomCenter | (int)GridObject.TransitionMask.BottomRight );//bl,bc,br
+					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.Bottom_Left | (int)GridObject.TransitionMask.Bottom_Center | (int)GridObject.TransitionMask.Bottom_Right );//bl,bc,br
 					break;
 				case AceGrid.GridNeighbor.Below:
-					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.TopLeft | (int)GridObject.TransitionMask.TopCenter | (int)GridObject.TransitionMask.TopRight );//tl,tc,tr
+					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.Top_Left | (int)GridObject.TransitionMask.Top_Center | (int)GridObject.TransitionMask.Top_Right );//tl,tc,tr
 					break;
 				case AceGrid.GridNeighbor.Left:
-					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.TopRight | (int)GridObject.TransitionMask.CenterRight | (int)GridObject.TransitionMask.BottomRight );//tr,cr,br
+					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.Top_Right | (int)GridObject.TransitionMask.Middle_Right | (int)GridObject.TransitionMask.Bottom_Right );//tr,cr,br
 					break;
 				case AceGrid.GridNeighbor.Right:
-					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.TopLeft | (int)GridObject.TransitionMask.CenterLeft | (int)GridObject.TransitionMask.BottomLeft );//tl,cl,bl
+					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.Top_Left | (int)GridObject.TransitionMask.Middle_Left | (int)GridObject.TransitionMask.Bottom_Left );//tl,cl,bl
 					break;
 				case AceGrid.GridNeighbor.Left_Above:
-					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.BottomRight );//br
+					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.Bottom_Right );//br
 					break;
 				case AceGrid.GridNeighbor.Left_Below:
-					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.TopRight );//tr
+					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.Top_Right );//tr
 					break;
 				case AceGrid.GridNeighbor.Right_Above:
-					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.BottomLeft );//bl
+					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.Bottom_Left );//bl
 					break;
 				case AceGrid.GridNeighbor.Right_Below:
-					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.TopLeft );//tl
+					Utils.TurnFlagOn( ref mask, (int)GridObject.TransitionMask.Top_Left );//tl
 					break;
 				}
 			}

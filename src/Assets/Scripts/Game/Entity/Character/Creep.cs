@@ -343,7 +343,7 @@ public class Creep : GameUnit
                     m_ShieldBlock.Block();
                 }
 
-                if (hit.m_HitSource == HitData.HitSourceType.Tower)
+                if (hit.m_HitSource == HitData.HitSource.Projectile)
                 {
                     PlaySound(UnitSounds.Block_SFX);
                 }

@@ -51,7 +51,7 @@ public class IcePrison : AbilityBehaviour
         GameObject iceCube = (GameObject)Instantiate(m_IceCube, cubPos, creep.Transform.rotation);
         iceCube.transform.localScale = creep.transform.localScale;
         // Keep the thing around for a while
-        Destroy(iceCube, ability.InitialBlastHitData.m_StatusModifiers[0].m_fDuration - 0.3f);
+        Destroy(iceCube, ((StatusModifier.StatusModifierData)ability.InitialBlastHitData.m_StatusModifiers[0]).m_fDuration - 0.3f);
 
         // Destroy this behaviour's object
         Destroy(this.gameObject);

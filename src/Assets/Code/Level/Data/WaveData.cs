@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// One wave of a level, as the level settings menu edits it: the creeps in spawn order (each with its
+/// type, health and speed modifiers, spawn delay and spawn portal id), the delay before the wave starts
+/// and the story texts shown during it.
+/// </summary>
+[Serializable]
+public class WaveData
+{
+    public List<CreepData> m_CreepData = new List<CreepData>();
+    public float m_InitialWaveDelay;
+    public List<StoryData> m_Stories = new List<StoryData>();
+
+    public WaveData(){}
+
+    public int GetNumCreeps(int spawnPortalId)
+    {
+        int num = 0;
+        for (int i = 0; i < m_CreepData.Count; ++i)
+        {
+            if (m_CreepData[i].m_SpawnPortalId == spawnPortalId)
+            {
+                num++;
+            }
+        }
+        return num;
+    }
+
+    public StoryData GetStory(StoryData.ShowTime showTime)
+    {
+        return m_Stories.Find(delegate(StoryData story) { return story.m_ShowTime == showTime; });
+    }
+}

@@ -1,0 +1,66 @@
+// Stand-in for MiniJSON (namespace ANMiniJSON): Deserialize reads JSON text, through System.Text.Json, into
+// Dictionary<string, object>, List<object>, string, long (or double), bool and null; text that is not
+// JSON gives null.
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace ANMiniJSON
+{
+    public static class Json
+    {
+        public static object Deserialize(string json)
+        {
+            if (json == null)
+            {
+                return null;
+            }
+            try
+            {
+                using (JsonDocument doc = JsonDocument.Parse(json))
+                {
+                    return ToObject(doc.RootElement);
+                }
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
+        }
+
+        static object ToObject(JsonElement element)
+        {
+            switch (element.ValueKind)
+            {
+            case JsonValueKind.Object:
+                Dictionary<string, object> dict = new Dictionary<string, object>();
+                foreach (JsonProperty property in element.EnumerateObject())
+                {
+                    dict[property.Name] = ToObject(property.Value);
+                }
+                return dict;
+            case JsonValueKind.Array:
+                List<object> list = new List<object>();
+                foreach (JsonElement item in element.EnumerateArray())
+                {
+                    list.Add(ToObject(item));
+                }
+                return list;
+            case JsonValueKind.String:
+                return element.GetString();
+            case JsonValueKind.Number:
+                long whole;
+                if (element.TryGetInt64(out whole))
+                {
+                    return whole;
+                }
+                return element.GetDouble();
+            case JsonValueKind.True:
+                return true;
+            case JsonValueKind.False:
+                return false;
+            default:
+                return null;
+            }
+        }
+    }
+}

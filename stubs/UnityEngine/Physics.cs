@@ -1,0 +1,223 @@
+// Stand-in for the Unity engine's physics (UnityEngine): Physics.Raycast against the enabled box and
+// sphere colliders of active objects, OnTriggerStay for overlapping trigger colliders,
+// Collider/BoxCollider/SphereCollider, Rigidbody (keeps velocity, AddForce changes it) and LayerMask.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        int m_Mask;
+
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+
+        // Unity's built-in layers, then the project's own layers (the names the code uses) from 8 on.
+        static readonly string[] s_LayerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "GUI", "GUI3D", "Terrain", "Creep", "Tower" };
+
+        /// <summary>The layer number of the name (-1 when there is no such layer).</summary>
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            return Array.IndexOf(s_LayerNames, layerName);
+        }
+
+        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+
+        public static implicit operator LayerMask(int intVal)
+        {
+            LayerMask m;
+            m.m_Mask = intVal;
+            return m;
+        }
+    }
+
+    public class Collider : Component
+    {
+        internal bool m_Enabled = true;
+        public bool isTrigger;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set { m_Enabled = value; }
+        }
+
+        /// <summary>The world-space box around the collider.</summary>
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+        /// <summary>Distance along the ray (direction normalized) to the surface, or -1 when missed.</summary>
+        internal virtual float Intersect(Ray ray, out Vector3 normal)
+        {
+            normal = Vector3.zero;
+            return -1.0f;
+        }
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+        {
+            hitInfo = new RaycastHit();
+            Vector3 normal;
+            float d = Intersect(ray, out normal);
+            if (d < 0.0f || d > distance) return false;
+            hitInfo.m_Collider = this;
+            hitInfo.distance = d;
+            hitInfo.point = ray.GetPoint(d);
+            hitInfo.normal = normal;
+            return true;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center = Vector3.zero;
+        public Vector3 size = Vector3.one;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Transform t = transform;
+                Vector3 e = size * 0.5f;
+                Bounds b = new Bounds(t.TransformPoint(center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                {
+                    Vector3 corner = center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z);
+                    b.Encapsulate(t.TransformPoint(corner));
+                }
+                return b;
+            }
+        }
+
+        internal override float Intersect(Ray ray, out Vector3 normal)
+        {
+            normal = Vector3.zero;
+            Transform t = transform;
+            // the ray in the box's own space (scale included), where the box is axis aligned
+            Vector3 o = t.InverseTransformPoint(ray.origin) - center;
+            Vector3 d = t.InverseTransformPoint(ray.origin + ray.direction) - t.InverseTransformPoint(ray.origin);
+            Vector3 e = size * 0.5f;
+            float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
+            int axisHit = -1;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Math.Abs(d[axis]) < 1e-12f)
+                {
+                    if (o[axis] < -e[axis] || o[axis] > e[axis]) return -1.0f;
+                    continue;
+                }
+                float t1 = (-e[axis] - o[axis]) / d[axis];
+                float t2 = (e[axis] - o[axis]) / d[axis];
+                if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
+                if (t1 > tMin) { tMin = t1; axisHit = axis; }
+                if (t2 < tMax) tMax = t2;
+                if (tMin > tMax) return -1.0f;
+            }
+            if (tMin < 0.0f || axisHit < 0) return -1.0f; // starts inside or behind
+            Vector3 local = Vector3.zero;
+            local[axisHit] = d[axisHit] > 0.0f ? -1.0f : 1.0f;
+            normal = t.TransformDirection(local).normalized;
+            return tMin;
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center = Vector3.zero;
+        public float radius = 0.5f;
+
+        float WorldRadius()
+        {
+            Vector3 s = transform.lossyScale;
+            return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+        }
+
+        public override Bounds bounds
+        {
+            get { float r = WorldRadius(); return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2.0f); }
+        }
+
+        internal override float Intersect(Ray ray, out Vector3 normal)
+        {
+            normal = Vector3.zero;
+            Vector3 c = transform.TransformPoint(center);
+            float r = WorldRadius();
+            Vector3 oc = ray.origin - c;
+            float b = Vector3.Dot(oc, ray.direction);
+            float cc = oc.sqrMagnitude - r * r;
+            if (cc < 0.0f) return -1.0f; // starts inside
+            float disc = b * b - cc;
+            if (disc < 0.0f) return -1.0f;
+            float dist = -b - (float)Math.Sqrt(disc);
+            if (dist < 0.0f) return -1.0f;
+            normal = (ray.GetPoint(dist) - c).normalized;
+            return dist;
+        }
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity;
+        public float mass = 1.0f;
+        public bool isKinematic;
+
+        /// <summary>Changes the velocity as the force acting over this frame would (no simulation runs).</summary>
+        public void AddForce(Vector3 force)
+        {
+            if (!isKinematic) velocity += force * (Time.deltaTime / mass);
+        }
+    }
+
+    public static class Physics
+    {
+        /// <summary>Every hit of the ray within the distance on the layers of the mask, nearest first.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.m_Enabled || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
+                RaycastHit hit;
+                if (c.Raycast(ray, out hit, distance)) hits.Add(hit);
+            }
+            hits.Sort(delegate (RaycastHit a, RaycastHit b) { return a.distance.CompareTo(b.distance); });
+            return hits.ToArray();
+        }
+
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+        {
+            RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
+            hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
+            return hits.Length > 0;
+        }
+
+        public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
+
+        /// <summary>Each fixed step: OnTriggerStay(other) to both objects of every pair of overlapping colliders
+        /// (bounds) of which one is a trigger and one has a Rigidbody, as Unity requires.</summary>
+        internal static void SendTriggerStays()
+        {
+            List<Collider> triggers = new List<Collider>();
+            List<Collider> all = new List<Collider>();
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.m_Enabled) continue;
+                all.Add(c);
+                if (c.isTrigger) triggers.Add(c);
+            }
+            foreach (Collider t in triggers)
+            {
+                foreach (Collider o in all)
+                {
+                    if (o == t || o.gameObject == t.gameObject || (o.isTrigger && all.IndexOf(o) < all.IndexOf(t))) continue;
+                    if (t.GetComponent<Rigidbody>() == null && o.GetComponent<Rigidbody>() == null) continue;
+                    if (!t.m_Enabled || !o.m_Enabled || t.m_Destroyed || o.m_Destroyed || !t.bounds.Intersects(o.bounds)) continue;
+                    t.gameObject.SendMessage("OnTriggerStay", o, SendMessageOptions.DontRequireReceiver);
+                    if (!o.m_Destroyed && !t.m_Destroyed) o.gameObject.SendMessage("OnTriggerStay", t, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
+    }
+}
