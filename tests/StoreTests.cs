@@ -22,6 +22,7 @@ public class StoreTests
             YesNoMenu menu = s_PopUp.AddComponent<YesNoMenu>();
             menu.m_MainPanel = new GameObject("Panel").AddComponent<UIPanel>();
             s_PopUpText = new GameObject("Text").AddComponent<AceMenuItemText>();
+            s_PopUpText.m_Label = s_PopUpText.gameObject.AddComponent<UILabel>();
             menu.m_TextItems = new AceMenuItemText[] { s_PopUpText };
             menu.m_Buttons = new MenuItemButton[] { Button("Yes"), Button("No"), Button("Ok") };
 

@@ -21,7 +21,7 @@ public class AttackBehaviour_SpriteProjectile : AttackBehaviour
 
         SetupHitSprites(attacker);
 
-        SpriteProjectile p = AceLevelController.EntityFactory.CreateSpriteProjectile(attacker.GetProjectileSpawnPosition(), attacker.transform.rotation, attacker.gameObject, target, attacker.GetHitData(GameUnit.AttackTypes.Ranged), projectileID, hitData);
+        SpriteProjectile p = AceLevelController.EntityFactory.CreateSpriteProjectile(attacker.GetProjectileSpawnPosition(), attacker.transform.rotation, attacker.gameObject, target, attacker.GetHitData(GameUnit.AttackTypes.Ranged), projectileID, null);
         p.SetCollisionCallBack(tower.m_HitTargetCallBack);
     }
 }

@@ -795,7 +795,7 @@ public abstract class GameUnit : GameEntity
         return bResult;
     }
 
-    public bool InAttackRange(Vector3 targetPos, bool bUseHeight)
+    public bool InAttackRange(Vector3 targetPos, bool bUseHeight = false)
     {
         Vector3 targetVector =  targetPos - transform.position;
         if (!bUseHeight)

@@ -76,7 +76,7 @@ public class OptionsMenu : AceMenu
 	
 	public override void Hide ()
 	{
-		m_PauseMenu.Show();
+		if (!m_InMainMenu) m_PauseMenu.Show();
 		base.Hide ();
 	}
 }

@@ -16,15 +16,6 @@ public class AceMenu : MonoBehaviour
 
     public GameObject           m_World;
 
-    public AceMenu()
-    {
-    }
-
-    public bool IsShowing
-    {
-        get { return gameObject.activeSelf; }
-    }
-
     protected virtual void Awake()
     {
     }
@@ -64,7 +55,7 @@ public class AceMenu : MonoBehaviour
     /// </summary>
     public virtual void CloseMenu()
     {
-        Hide();
+        Hide(true);
     }
 
     /// <summary>

@@ -9,16 +9,6 @@ public class AceMenuItemManager
     private List<AceMenu>       m_Menus = new List<AceMenu>();
     private List<AceMenuItem>   m_Items = new List<AceMenuItem>();
 
-    public List<AceMenu> Menus
-    {
-        get { return m_Menus; }
-    }
-
-    public List<AceMenuItem> Items
-    {
-        get { return m_Items; }
-    }
-
     public void AddMenu(AceMenu menu, bool show)
     {
         if (!m_Menus.Contains(menu))

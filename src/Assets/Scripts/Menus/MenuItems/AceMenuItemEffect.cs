@@ -16,11 +16,6 @@ public abstract class AceMenuItemEffect
 	private bool				m_bStarted = false;
 	private OnEffectFinished	m_OnFinished;
 	
-	public AceMenuItemSprite Item
-	{
-		get { return m_Item; }
-	}
-	
 	public AceMenuItemEffect(AceMenuItemSprite item, float duration, OnEffectFinished onFinished)
 	{
 		m_Item = item;

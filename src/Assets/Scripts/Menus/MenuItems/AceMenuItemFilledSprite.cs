@@ -30,11 +30,6 @@ public class AceMenuItemFilledSprite : AceMenuItem
 		get { return m_fFillAmount; }
 	}
 	
-	public bool IsFilling
-	{
-		get { return m_bFilling; }
-	}
-	
 	public override void Awake()
 	{
 		if (m_FilledSprite != null)

@@ -5,11 +5,6 @@ using UnityEngine;
 /// </summary>
 public class AceMenuItemSlicedSprite : AceMenuItemSprite
 {
-	public UISlicedSprite SlicedSprite
-	{
-		get { return m_Sprite as UISlicedSprite; }
-	}
-	
 	public override void Awake()
 	{
 		if (m_Sprite == null)

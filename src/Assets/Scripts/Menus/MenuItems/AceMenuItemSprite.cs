@@ -105,11 +105,6 @@ public class AceMenuItemSprite : AceMenuItem
 		return false;
 	}
 	
-	public void RemoveEffect(AceMenuItemEffect effect)
-	{
-		m_Effects.Remove(effect);
-	}
-	
 	public void RemoveAllEffects()
 	{
 		m_Effects.Clear();

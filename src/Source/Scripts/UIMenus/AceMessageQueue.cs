@@ -1,0 +1,139 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Messages shown one after another on the text items of a GameObject (the in-game announcement), each
+/// for a number of seconds (game time). ActivateText shows a text at once on one of the text items,
+/// in a colour, for its own time.
+/// </summary>
+public class AceMessageQueue
+{
+    private float               m_DisplayLength;
+    private AceMenuItemText[]   m_TextItems;
+    private Queue<string>       m_Messages = new Queue<string>();
+    private int                 m_nShowId = 0;       // a new id ends the showing under way
+    private bool                m_bShowing = false;
+    private float               m_fShowEndTime = 0.0f;   // when the text on show is due to go
+
+    public AceMessageQueue(float displayLength, GameObject textObject)
+    {
+        m_DisplayLength = displayLength;
+        m_TextItems = textObject.GetComponentsInChildren<AceMenuItemText>();
+
+        if (m_TextItems.Length == 0)
+        {
+            Debug.LogError("AceMessageQueue: " + textObject.name + " has no AceMenuItemText");
+        }
+    }
+
+    /// <summary>
+    /// Queues the message; clearQueue drops the waiting messages and the one on show first.
+    /// </summary>
+    public void AddMessage(string text, bool clearQueue)
+    {
+        if (clearQueue)
+        {
+            m_Messages.Clear();
+            m_nShowId++;
+            m_bShowing = false;
+            SetText(0, string.Empty, Color.white);
+        }
+
+        if (!string.IsNullOrEmpty(text))
+        {
+            m_Messages.Enqueue(text);
+        }
+
+        // switching the text off stops its coroutine: a show that is overdue has stopped
+        if (m_bShowing && Time.time > m_fShowEndTime)
+        {
+            m_nShowId++;
+            m_bShowing = false;
+        }
+
+        if (!m_bShowing && m_Messages.Count > 0)
+        {
+            m_bShowing = true;
+            StartShowing(ShowMessages(m_nShowId));
+        }
+    }
+
+    /// <summary>
+    /// Shows the text on the text item of that index for the seconds given, in place of any message.
+    /// </summary>
+    public void ActivateText(int index, string text, Color color, float duration)
+    {
+        if (index < 0 || index >= m_TextItems.Length)
+        {
+            Debug.LogError("AceMessageQueue: no text item " + index);
+            return;
+        }
+
+        m_nShowId++;
+        m_bShowing = true;
+        m_fShowEndTime = Time.time + duration;
+        SetText(index, text, color);
+        StartShowing(ClearAfter(index, duration, m_nShowId));
+    }
+
+    private IEnumerator ShowMessages(int showId)
+    {
+        while (m_Messages.Count > 0 && showId == m_nShowId)
+        {
+            SetText(0, m_Messages.Dequeue(), Color.white);
+            m_fShowEndTime = Time.time + m_DisplayLength;
+
+            yield return new WaitForSeconds(m_DisplayLength);
+        }
+
+        if (showId == m_nShowId)
+        {
+            SetText(0, string.Empty, Color.white);
+            m_bShowing = false;
+        }
+    }
+
+    private IEnumerator ClearAfter(int index, float duration, int showId)
+    {
+        yield return new WaitForSeconds(duration);
+
+        if (showId == m_nShowId)
+        {
+            SetText(index, string.Empty, Color.white);
+            m_bShowing = false;
+
+            // the messages that came meanwhile
+            if (m_Messages.Count > 0)
+            {
+                m_bShowing = true;
+                StartShowing(ShowMessages(m_nShowId));
+            }
+        }
+    }
+
+    private void SetText(int index, string text, Color color)
+    {
+        if (index < m_TextItems.Length)
+        {
+            m_TextItems[index].Text = text;
+            m_TextItems[index].SpriteText.color = color;
+        }
+    }
+
+    /// <summary>
+    /// The queue isn't a script: its timing runs as a coroutine of its first text item.
+    /// </summary>
+    private void StartShowing(IEnumerator routine)
+    {
+        if (m_TextItems.Length > 0 && m_TextItems[0].gameObject.activeInHierarchy)
+        {
+            m_TextItems[0].StartCoroutine(routine);
+        }
+        else
+        {
+            // can't time it now; the waiting messages show with the next one added
+            m_bShowing = false;
+        }
+    }
+}
