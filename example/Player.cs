@@ -1,0 +1,187 @@
+// The host's part (stands in for the Unity player): loads scenes, steps frames at 30 per second and
+// carries out the player's actions, one a line:
+//   press <object> [message [argument]]   send a message to an active object (default OnClick), as NGUI does
+//   tap <x> <z>                           tap the ground or grid at that world point (through Camera.main)
+//   key <KeyCode>                         press and release a key
+//   type <object> <text>                  type into the input box under that object
+//   wait <seconds>                        let that many seconds of frames pass
+//   look                                  print the visible menus with their labels, and the level's values
+//   quit
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public class Player
+{
+    public const float FrameTime = 1f / 30f;
+
+    string m_NextScene;
+
+    public string Scene { get; private set; }
+
+    public Player()
+    {
+        Host.LoadLevelRequested += delegate(string name) { m_NextScene = name; };
+    }
+
+    /// <summary>Unloads the current scene and builds the named one, then lets its first frames run.</summary>
+    public void Load(string sceneName)
+    {
+        Host.UnloadScene();
+        Host.Step(0f);
+        Scene = sceneName;
+        switch (sceneName)
+        {
+            case "MainMenu": MainMenuScene.Build(); break;
+            case "Main": MainScene.Build(); break;
+            case "LevelEditor": LevelEditorScene.Build(); break;
+            default: throw new ArgumentException("No scene named " + sceneName);
+        }
+        Host.LevelLoaded(sceneName, (int)Enum.Parse(typeof(Utils.LevelNames), sceneName));
+        Step(2);
+    }
+
+    /// <summary>Runs frames; a scene that Application.LoadLevel asked for is loaded between frames.</summary>
+    public void Step(int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Host.Step(FrameTime);
+            if (m_NextScene != null)
+            {
+                string next = m_NextScene;
+                m_NextScene = null;
+                Load(next);
+            }
+        }
+    }
+
+    public void Wait(float seconds)
+    {
+        Step(Mathf.Max(1, Mathf.CeilToInt(seconds / FrameTime)));
+    }
+
+    public void Run(TextReader input, TextWriter output)
+    {
+        string line;
+        while ((line = input.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            if (line == "quit") break;
+            try
+            {
+                Do(line, output);
+            }
+            catch (Exception e)
+            {
+                output.WriteLine("error: " + e.Message);
+            }
+        }
+    }
+
+    public void Do(string line, TextWriter output)
+    {
+        string[] words = line.Split(new char[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
+        switch (words[0])
+        {
+            case "press":
+                Press(words[1], words.Length > 2 ? words[2] : "OnClick", words.Length > 3 ? words[3] : null);
+                break;
+            case "tap":
+                Tap(new Vector3(float.Parse(words[1]), 0f, float.Parse(words[2])));
+                break;
+            case "key":
+                KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
+                Host.SetKey(key, true);
+                Step(1);
+                Host.SetKey(key, false);
+                Step(1);
+                break;
+            case "type":
+                Type(words[1], line.Substring(line.IndexOf(words[1]) + words[1].Length).Trim());
+                break;
+            case "wait":
+                Wait(float.Parse(words[1]));
+                break;
+            case "look":
+                output.Write(Look());
+                break;
+            default:
+                throw new ArgumentException("unknown action " + words[0]);
+        }
+    }
+
+    /// <summary>Finds an active object by name or path (Menu/Button).</summary>
+    public static GameObject Find(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go == null) throw new ArgumentException("no active object " + name);
+        return go;
+    }
+
+    public void Press(string objectName, string message, string argument)
+    {
+        GameObject go = Find(objectName);
+        if (argument == null) go.SendMessage(message);
+        else go.SendMessage(message, argument);
+        Step(1);
+    }
+
+    /// <summary>A tap on the ground: the finger goes down over the point for a frame and comes up.</summary>
+    public void Tap(Vector3 worldPoint)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(worldPoint);
+        Host.SetMousePosition(new Vector3(screen.x, screen.y, 0f));
+        Step(1);
+        Host.SetMouseButton(0, true);
+        Step(1);
+        Host.SetMouseButton(0, false);
+        Step(1);
+    }
+
+    public void Type(string objectName, string text)
+    {
+        UIInput input = Find(objectName).GetComponentInChildren<UIInput>();
+        if (input == null || !input.enabled) throw new ArgumentException("no input box in " + objectName);
+        input.text = text;
+        Step(1);
+    }
+
+    /// <summary>The visible menus with their buttons and labels, and in a level its values.</summary>
+    public string Look()
+    {
+        StringBuilder text = new StringBuilder();
+        foreach (AceMenu menu in GameObject.FindObjectsOfType<AceMenu>())
+        {
+            if (!menu.gameObject.activeInHierarchy) continue;
+            text.Append("[" + menu.name + "]");
+            foreach (MenuItemButton button in menu.GetComponentsInChildren<MenuItemButton>())
+            {
+                text.Append(" <" + button.name + (button.m_Button != null && !button.m_Button.isEnabled ? " off" : "") + ">");
+            }
+            foreach (ToggleButton toggle in menu.GetComponentsInChildren<ToggleButton>())
+            {
+                text.Append(" <" + toggle.name + (toggle.IsChecked ? " on" : " off") + ">");
+            }
+            foreach (UILabel label in menu.GetComponentsInChildren<UILabel>())
+            {
+                if (!string.IsNullOrEmpty(label.text)) text.Append(" \"" + label.text + "\"");
+            }
+            text.AppendLine();
+        }
+        AceLevelController level = GameObject.FindObjectOfType<AceLevelController>();
+        if (level != null)
+        {
+            FieldInfo wave = typeof(AceLevelController).GetField("m_nActiveWaveID", BindingFlags.NonPublic | BindingFlags.Instance);
+            text.AppendLine(string.Format("magic {0} crystals {1} lives {2} score {3} wave {4}/{5} state {6}",
+                level.Currency, level.Food, level.Lives, level.Score, (int)wave.GetValue(level) + 1,
+                level.m_WaveManager.NumWaves, level.LevelState == null ? "-" : level.LevelState.GetType().Name));
+        }
+        return text.ToString();
+    }
+}
