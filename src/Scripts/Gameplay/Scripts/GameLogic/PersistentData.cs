@@ -12,12 +12,11 @@ public class PersistentData
 	private const string SaveFileName = "SavedGameData.dat";
 	private const string CommunityLevelIdSeparator = "_";
 
-	// what a new player has: the store's free dragons, abilities and slots, and the first world's theme
+	// what a new player has: the store's free dragons, abilities and slots (themes are sold for real money)
 	private static readonly Tower.TowerType[] DefaultDragons = { Tower.TowerType.Fire, Tower.TowerType.Ice };
 	private static readonly Ability.AbilityType[] DefaultAbilities = { Ability.AbilityType.Path_Blocker, Ability.AbilityType.Caltrops };
 	private static readonly EpicDragonsStoreProductStock.Slots[] DefaultSlots = { EpicDragonsStoreProductStock.Slots.DragonSlot0,
 		EpicDragonsStoreProductStock.Slots.DragonSlot1, EpicDragonsStoreProductStock.Slots.DragonSlot2, EpicDragonsStoreProductStock.Slots.AbilitySlot0 };
-	private const EpicDragonsStoreProductStock.Themes DefaultTheme = EpicDragonsStoreProductStock.Themes.highlands;
 
 	private static PersistentData m_Instance = null;
 
@@ -474,7 +473,6 @@ public class PersistentData
 		{
 			UnlockSlot(DefaultSlots[i]);
 		}
-		UnlockTheme(DefaultTheme);
 	}
 	#endregion
 }
