@@ -2,6 +2,8 @@
 // carries out the player's actions, one a line:
 //   press <object> [message [argument]]   send a message to an active object (default OnClick), as NGUI does
 //   tap <x> <z>                           tap the ground or grid at that world point (through Camera.main)
+//   touch <x> <z>                         the same with a finger: a touch, and the mouse button it stands for
+//   drag <item> <area>                    drag an item (NGUI's OnPress/OnDrag) onto an area and let it go there
 //   key <KeyCode>                         press and release a key
 //   type <object> <text>                  type into the input box under that object
 //   wait <seconds>                        let that many seconds of frames pass
@@ -59,9 +61,16 @@ public class Player
         }
     }
 
+    /// <summary>Lets the seconds of frames pass; while a request to the server is on its way they pass in
+    /// real time, as in the player, so that its answer can come.</summary>
     public void Wait(float seconds)
     {
-        Step(Mathf.Max(1, Mathf.CeilToInt(seconds / FrameTime)));
+        int frames = Mathf.Max(1, Mathf.CeilToInt(seconds / FrameTime));
+        for (int i = 0; i < frames; i++)
+        {
+            if (Host.RequestsInFlight) System.Threading.Thread.Sleep((int)(FrameTime * 1000f));
+            Step(1);
+        }
     }
 
     public void Run(TextReader input, TextWriter output)
@@ -95,6 +104,12 @@ public class Player
             case "tap":
                 Tap(new Vector3(float.Parse(words[1]), 0f, float.Parse(words[2])));
                 break;
+            case "touch":
+                FingerTap(new Vector3(float.Parse(words[1]), 0f, float.Parse(words[2])));
+                break;
+            case "drag":
+                Drag(words[1], words[2]);
+                break;
             case "key":
                 KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
                 Host.SetKey(key, true);
@@ -127,8 +142,23 @@ public class Player
     public void Press(string objectName, string message, string argument)
     {
         GameObject go = Find(objectName);
+        // a click only reaches an enabled collider (a locked or switched off button)
+        if (go.collider != null && !go.collider.enabled) throw new ArgumentException(objectName + " is disabled");
         if (argument == null) go.SendMessage(message);
         else go.SendMessage(message, argument);
+        Step(1);
+    }
+
+    /// <summary>Drags an item as NGUI does: pressed, moved over the area (in its parent's plane) and released.</summary>
+    public void Drag(string itemName, string areaName)
+    {
+        GameObject item = Find(itemName);
+        GameObject area = Find(areaName);
+        if (item.collider != null && !item.collider.enabled) throw new ArgumentException(itemName + " is disabled");
+        Vector3 delta = area.transform.position - item.transform.position;
+        item.SendMessage("OnPress", true);
+        item.SendMessage("OnDrag", new Vector2(delta.x, delta.y));
+        item.SendMessage("OnPress", false);
         Step(1);
     }
 
@@ -142,6 +172,26 @@ public class Player
         Step(1);
         Host.SetMouseButton(0, false);
         Step(1);
+    }
+
+    /// <summary>A finger's tap on the ground: as on a device, the touch (began, then ended) comes with the
+    /// mouse button that it stands for.</summary>
+    public void FingerTap(Vector3 worldPoint)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(worldPoint);
+        Touch touch = new Touch();
+        touch.position = new Vector2(screen.x, screen.y);
+        Host.SetMousePosition(new Vector3(screen.x, screen.y, 0f));
+        Step(1);
+        touch.phase = TouchPhase.Began;
+        Host.SetTouches(touch);
+        Host.SetMouseButton(0, true);
+        Step(1);
+        touch.phase = TouchPhase.Ended;
+        Host.SetTouches(touch);
+        Host.SetMouseButton(0, false);
+        Step(1);
+        Host.SetTouches();
     }
 
     public void Type(string objectName, string text)

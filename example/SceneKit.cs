@@ -78,7 +78,9 @@ public static class SceneKit
         foreach (object value in Enum.GetValues(names))
         {
             string itemName = value.ToString();
-            if (itemName.StartsWith("NUM_") || itemName.StartsWith("Num")) continue;
+            // a count (NUM_X, or NumX as the last name) is no item; Num_Created is
+            bool last = itemName == Enum.GetNames(names)[Enum.GetNames(names).Length - 1];
+            if (itemName.StartsWith("NUM_") || (itemName.StartsWith("Num") && last)) continue;
             int index = Convert.ToInt32(value);
             while (items.Count <= index) items.Add(null);
             items[index] = Add<T>(Obj(itemName, parent.transform));

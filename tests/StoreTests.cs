@@ -1,42 +1,19 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
+// The store as the main menu scene holds it: its shopper, the yes/no pop-up it confirms with and the
+// crystal menu.
 public class StoreTests
 {
-    private static EpicDragonsStoreShopper s_Shopper;
-    private static GameObject s_PopUp;
-    private static AceMenuItemText s_PopUpText;
-
-    // A shopper as the scenes hold it, with the yes/no pop-up it asks for confirmation with.
     private static EpicDragonsStoreShopper Shopper()
     {
-        if (s_Shopper == null)
-        {
-            string dataDir = Path.Combine(Path.GetTempPath(), "epic-dragons-store-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dataDir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-
-            s_PopUp = new GameObject("YesNoMenu");
-            YesNoMenu menu = s_PopUp.AddComponent<YesNoMenu>();
-            menu.m_MainPanel = new GameObject("Panel").AddComponent<UIPanel>();
-            s_PopUpText = new GameObject("Text").AddComponent<AceMenuItemText>();
-            s_PopUpText.m_Label = s_PopUpText.gameObject.AddComponent<UILabel>();
-            menu.m_TextItems = new AceMenuItemText[] { s_PopUpText };
-            menu.m_Buttons = new MenuItemButton[] { Button("Yes"), Button("No"), Button("Ok") };
-
-            s_Shopper = new GameObject("Shopper").AddComponent<EpicDragonsStoreShopper>();
-            s_Shopper.Start();
-        }
-        return s_Shopper;
+        return UnityEngine.Object.FindObjectOfType<EpicDragonsStoreShopper>();
     }
 
-    private static MenuItemButton Button(string name)
+    private static string PopUpText()
     {
-        MenuItemButton button = new GameObject(name).AddComponent<MenuItemButton>();
-        button.m_Label = button.gameObject.AddComponent<UILabel>();
-        return button;
+        return UnityEngine.Object.FindObjectOfType<YesNoMenu>().m_TextItems[0].Text;
     }
 
     private static void SetCrystals(int amount)
@@ -47,48 +24,59 @@ public class StoreTests
     }
 
     [Fact]
-    public void CrystalPurchaseUnlocksAndWithdraws()
+    public void CrystalPurchaseUnlocksWithdrawsAndIsKeptAcrossRuns()
     {
-        EpicDragonsStoreShopper shopper = Shopper();
-        PersistentData data = PersistentData.Get();
+        Player player = TestGame.Start("MainMenu");
         SetCrystals(10500);
-        Assert.False(data.IsDragonUnlocked(Tower.TowerType.Sniper));
+        Assert.False(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Sniper));
 
         AceStoreProduct bought = null;
-        shopper.PurchaseDragon(Tower.TowerType.Sniper, delegate(AceStoreProduct product) { bought = product; });
-        s_PopUp.SendMessage("OnYesPressed");
+        Shopper().PurchaseDragon(Tower.TowerType.Sniper, delegate(AceStoreProduct product) { bought = product; });
+        Assert.Equal("Unlock Sniper Dragon for 10000 crystals?", PopUpText());
+        player.Do("press YesNoMenu/MainPanel/Yes", Console.Out);
 
-        Assert.True(data.IsDragonUnlocked(Tower.TowerType.Sniper));
-        Assert.Equal(500UL, data.NumCrystals);
+        Assert.True(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Sniper));
+        Assert.Equal(500UL, PersistentData.Get().NumCrystals);
         Assert.Equal("Sniper_dragon", bought.SKU);
+        Assert.Equal("Congratulations! You unlocked Sniper Dragon.", PopUpText());
+
+        MainMenuTests.Restart();
+        Assert.True(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Sniper));
+        Assert.Equal(500UL, PersistentData.Get().NumCrystals);
     }
 
     [Fact]
-    public void TooFewCrystalsGivesNotEnoughMoney()
+    public void TooFewCrystalsLeadToTheCrystalMenu()
     {
-        EpicDragonsStoreShopper shopper = Shopper();
-        PersistentData data = PersistentData.Get();
+        Player player = TestGame.Start("MainMenu");
         SetCrystals(7999);
 
         AceStoreProduct bought = null;
-        shopper.PurchaseDragon(Tower.TowerType.Cannon, delegate(AceStoreProduct product) { bought = product; });
-        s_PopUp.SendMessage("OnYesPressed");
+        Shopper().PurchaseDragon(Tower.TowerType.Cannon, delegate(AceStoreProduct product) { bought = product; });
+        player.Do("press YesNoMenu OnYesPressed", Console.Out);
 
-        Assert.Equal(AceTranslator.Translate("Error_NoEnoughCrystals"), s_PopUpText.Text);
-        Assert.False(data.IsDragonUnlocked(Tower.TowerType.Cannon));
-        Assert.Equal(7999UL, data.NumCrystals);
+        Assert.Equal(AceTranslator.Translate("Error_NoEnoughCrystals"), PopUpText());
+        Assert.False(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Cannon));
+        Assert.Equal(7999UL, PersistentData.Get().NumCrystals);
         Assert.Null(bought);
+
+        player.Do("press YesNoMenu/MainPanel/Yes", Console.Out);
+        Assert.NotNull(GameObject.Find("CrystalMenu/Anchor"));
+        Assert.Equal("7999", GameObject.Find("CrystalMenu/Anchor/TotalCrystals").GetComponent<AceMenuItemText>().Text);
     }
 
     [Fact]
     public void RealMoneyPackThroughBillingGivesNothing()
     {
-        EpicDragonsStoreShopper shopper = Shopper();
+        Player player = TestGame.Start("MainMenu");
         SetCrystals(100);
+        player.Do("press MainMenu/Crystals", Console.Out);
+        Assert.Contains("\"100\" \"2000\" \"$0.99\"", player.Look());
 
-        shopper.PurchaseCrystals(EpicDragonsStoreProductStock.CrystalPack1);
+        player.Do("press CrystalMenu/Anchor/Buy1", Console.Out);
 
+        Assert.Null(GameObject.Find("CrystalMenu/Anchor"));
         Assert.Equal(100UL, PersistentData.Get().NumCrystals);
-        Assert.False(shopper.IsProductPurchased(EpicDragonsStoreProductStock.CrystalPack1));
+        Assert.False(Shopper().IsProductPurchased(EpicDragonsStoreProductStock.CrystalPack1));
     }
 }

@@ -10,6 +10,9 @@ namespace UnityEngine
     {
         static Dictionary<string, Object> s_Resources = new Dictionary<string, Object>();
 
+        /// <summary>Whether WWW requests are on their way (they take real time, which frames stepped by a host don't).</summary>
+        public static bool RequestsInFlight { get { return WWW.AnyInFlight; } }
+
         /// <summary>Raised with the scene's name when the code calls Application.LoadLevel (at the end of
         /// the frame). The handler unloads the scene and builds the next one.</summary>
         public static event Action<string> LoadLevelRequested;

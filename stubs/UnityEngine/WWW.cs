@@ -14,6 +14,10 @@ namespace UnityEngine
     public class WWW
     {
         static HttpClient s_Client = new HttpClient();
+        static int s_InFlight;
+
+        /// <summary>Requests sent and not yet answered (the host paces its frames to real time while there are any).</summary>
+        internal static bool AnyInFlight { get { return System.Threading.Volatile.Read(ref s_InFlight) > 0; } }
 
         volatile bool m_Done;
         byte[] m_Bytes = new byte[0];
@@ -52,6 +56,7 @@ namespace UnityEngine
 
         void Send(HttpRequestMessage request)
         {
+            System.Threading.Interlocked.Increment(ref s_InFlight);
             Task.Run(delegate ()
             {
                 try
@@ -68,6 +73,7 @@ namespace UnityEngine
                     m_Error = inner.Message;
                 }
                 m_Done = true;
+                System.Threading.Interlocked.Decrement(ref s_InFlight);
             });
         }
 

@@ -361,6 +361,8 @@ public class AceLevelController : MonoBehaviour
         if(AceSound.IsVolumeOff(false) == false)
             audio.Play();
         m_WeatherController.StartWeather(LoadedLevelData.LevelSettings.TextureSetName);
+        Currency = LoadedLevelData.LevelSettings.StartingGold;
+        Lives = GameDefines.NumStartingLives;
         m_WaveManager.Init(LoadedLevelData.LevelSettings.WaveSettings, m_Grid.GetWayPoints(), PathManager);
 
         //Support for Testing

@@ -82,9 +82,9 @@ public class DebugMenu : AceMenu
 
         DebugToggle toggle = go.GetComponent<DebugToggle>();
         toggle.m_Toggle.Text = name;
-        toggle.m_Toggle.IsChecked = isChecked;
         toggle.m_FlagType = flag;
         toggle.m_Val = val;
+        toggle.m_Toggle.IsChecked = isChecked;
         
         m_Grid.repositionNow = true;
         m_Grid.Reposition();

@@ -19,7 +19,7 @@ public class AceMessageQueue
     public AceMessageQueue(float displayLength, GameObject textObject)
     {
         m_DisplayLength = displayLength;
-        m_TextItems = textObject.GetComponentsInChildren<AceMenuItemText>();
+        m_TextItems = textObject.GetComponentsInChildren<AceMenuItemText>(true);
 
         if (m_TextItems.Length == 0)
         {

@@ -15,6 +15,7 @@ public class MainMenuController : AceMenuController
 	protected override void Start ()
 	{
 		base.Start();
+		AceSound.InitVolumes();
 		
 		if (m_MainMenu != null)
 		{
