@@ -3,10 +3,9 @@
 // (LevelConstructionData), its menus (editor, level settings, save/load, grid object options, advanced
 // options, yes/no, input boxes, variable modifier), uploader, rules, Level_IO, the grid over its terrain,
 // the 3d and GUI cameras, the entity factory's creep types, store and play service. Art is blank.
-// The catalogue is the one prefab of the game: the Main scene loads levels with it too (FillConstructionData).
+// The catalogue (FillConstructionData) is shared with the Main scene, which loads the levels with it.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static class LevelEditorScene
@@ -18,8 +17,8 @@ public static class LevelEditorScene
     /// <summary>Cells of the terrain along x (columns) and z (rows), as in the Main scene.</summary>
     public const int GridSize = 20;
 
-    /// <summary>The props' transition masks: a kind of prop has the same one in every theme.</summary>
-    public const int RockMask = 1, TreeMask = 2, StarMask = 3, StartMask = 4, EndMask = 5, TriggerMask = 6,
+    // the props' transition masks: a kind of prop has the same one in every theme
+    const int RockMask = 1, TreeMask = 2, StarMask = 3, StartMask = 4, EndMask = 5, TriggerMask = 6,
                      GateMask = 7, SpikeMask = 8, CrowMask = 9;
 
     static readonly Color[] ThemeColors = { new Color(0.45f, 0.7f, 0.9f), new Color(0.85f, 0.9f, 1.0f), new Color(0.95f, 0.8f, 0.5f) };
@@ -415,11 +414,6 @@ public static class LevelEditorScene
         return panel;
     }
 
-    static MenuItemButton Item(AceMenu menu, object buttonName)
-    {
-        return menu.m_Buttons[Convert.ToInt32(buttonName)];
-    }
-
     static string[] Names(Type enumType)
     {
         List<string> names = new List<string>();
@@ -472,8 +466,8 @@ public static class LevelEditorScene
         menu.m_World = world;
         menu.m_YesNoMenu = yesNoMenu;
         menu.m_FeedbackMenu = feedbackMenu;
-        Wire(Item(menu, 3), go, "ShowFeedbackMenu");
-        Wire(Item(menu, 2), go, "OnShowGridObjectSelection");
+        Wire(menu.m_Buttons[2], go, "OnShowGridObjectSelection");
+        Wire(menu.m_Buttons[3], go, "ShowFeedbackMenu");
 
         string[] pencilNames = { "Stone", "Grass", "Rock", "Tree", "Plateau", "Start Point", "End Point", "Star" };
         menu.m_ComboBoxes = new AceMenuItemComboBox[] {
@@ -499,9 +493,7 @@ public static class LevelEditorScene
         menu.m_Brushes = new MenuItemButton[] {
             PopUpButton(brushes.transform, "Pencil", go, "OnPencilSelected", 0),
             PopUpButton(brushes.transform, "Trigger", go, "OnTriggerSelected", 1),
-            menu.m_Eraser, menu.m_CameraPan };
-        Wire(menu.m_Eraser, go, "OnEraserSelected");
-        Wire(menu.m_CameraPan, go, "OnCameraPanSelected");
+            PopUp(menu.m_Eraser, go, "OnEraserSelected", 2), PopUp(menu.m_CameraPan, go, "OnCameraPanSelected", 3) };
         AddCheckbox(menu.m_SelectedBrush, go, "OnBrushMenu");
 
         // the grid objects of each brush, chosen by their toggles (a side panel)
@@ -576,7 +568,12 @@ public static class LevelEditorScene
     /// <summary>A button of a pop-up (options, brushes): hidden until the pop-up opens, moved by its tween.</summary>
     static MenuItemButton PopUpButton(Transform parent, string name, GameObject menu, string functionName, int index)
     {
-        MenuItemButton button = Button(parent, name, menu, functionName);
+        return PopUp(Button(parent, name, null, null), menu, functionName, index);
+    }
+
+    static MenuItemButton PopUp(MenuItemButton button, GameObject menu, string functionName, int index)
+    {
+        Wire(button, menu, functionName);
         button.m_bShowByDefault = false;
         TweenPosition tween = button.gameObject.AddComponent<TweenPosition>();
         tween.duration = 0.2f;
@@ -594,6 +591,7 @@ public static class LevelEditorScene
         holder.AddComponent<GridObjectReference>().m_GridObject = gridObject;
         ToggleButton toggle = Toggle(holder.transform, name, set, null, null);
         toggle.gameObject.layer = GuiLayer;
+        toggle.transform.localPosition = Vector3.zero;
         toggle.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.01f);
         Wire(toggle, menu, "OnObjectSelected");
         return toggle;

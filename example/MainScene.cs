@@ -19,10 +19,14 @@ public static class MainScene
     public const int GridSize = 20;
 
     static GameObject s_Controller;
+    static InGameUIMenu s_InGameUI;
+    static BattleMenu s_BattleMenu;
+    static YesNoMenu s_YesNoMenu;
 
     public static void Build()
     {
         PersistentData persistent = PersistentData.Get();
+        if (Environment.GetEnvironmentVariable("TMP_TUTORIAL") != null && persistent.LevelToLoad == null) { persistent.SetLevelToLoadPath(Environment.GetEnvironmentVariable("TMP_TUTORIAL"), false, false); persistent.IsTutorial = true; } // TEMPHACK
         if (persistent.LevelToLoad == null && string.IsNullOrEmpty(persistent.LevelToLoadPath))
         {
             TextAsset first = Resources.Load("Levels/Level_0", typeof(TextAsset)) as TextAsset;
@@ -157,7 +161,7 @@ public static class MainScene
 
         GameObject construction = Child(helpers, "Level Construction Data");
         LevelConstructionData constructionData = construction.AddComponent<LevelConstructionData>();
-        FillConstructionData(constructionData);
+        LevelEditorScene.FillConstructionData(constructionData);
 
         GameObject water = Child(helpers, "Water");
         Renderered<MeshRenderer>(water);
@@ -178,6 +182,7 @@ public static class MainScene
         level.m_PathFinder = pathFinder;
 
         level.m_ScoreCalculator = Child(helpers, "Score Calculator").AddComponent<ScoreCalculator>();
+        level.m_ScoreCalculator.m_CrystalsPerHealth = 0.05f;
         level.m_CollectibleCache = Child(helpers, "Collectible Cache").AddComponent<CollectibleCache>();
 
         WeatherController weather = Child(helpers, "Weather").AddComponent<WeatherController>();
@@ -215,34 +220,65 @@ public static class MainScene
 
     static void BuildMenus(AceLevelController level)
     {
-        GameObject ui = SceneKit.Obj("UI Root");
-        ui.transform.position = new Vector3(0.0f, -1000.0f, 0.0f);
+        // the menus sit away from the level, where only the UI cameras look
+        Vector3 uiPosition = new Vector3(0.0f, -1000.0f, 0.0f);
 
         CreateTowerMenu createTower = SceneKit.Menu<CreateTowerMenu>("CreateTowerMenu", null, true);
         createTower.m_OrthoCamera = level.m_OrthoCamera;
+        string[] dragonHandlers = { "PressedDragon00", "PressedDragon01", "PressedDragon02", "PressedDragon03", "PressedDragon04", "PressedDragon05", "CancelTowerBuildingPressed" };
+        WireButtons(createTower, dragonHandlers);
         TowerMenu towerMenu = SceneKit.Menu<TowerMenu>("TowerMenu", null, true);
         towerMenu.m_OrthoCamera = level.m_OrthoCamera;
+        WireButtons(towerMenu, new string[] { "OnUpgradeTower", "OnSellTower", "CloseMenu" });
         // the circle menus' buttons open around the egg or the dragon only
         foreach (MenuItemButton button in createTower.m_Buttons) button.m_bShowByDefault = false;
         foreach (MenuItemButton button in towerMenu.m_Buttons) button.m_bShowByDefault = false;
 
         InGameUIMenu inGame = SceneKit.Menu<InGameUIMenu>("InGameUI", null, false);
         ResultsMenu results = SceneKit.Menu<ResultsMenu>("ResultsMenu", null, false);
+        WireButtons(results, new string[] { "MainMenuPressed", "NextLevelPressed", "ReplayLevelPressed", "SubmitVideoPressed" });
         BattleMenu battle = SceneKit.Menu<BattleMenu>("BattleMenu", null, false);
+        Button(battle, "Battle", "BattleButtonPressed");
+        Button(battle, "Back", "CloseMenu");
         RateLevelMenu rate = SceneKit.Menu<RateLevelMenu>("RateLevelMenu", null, false);
         InGameBoostMenu boost = SceneKit.Menu<InGameBoostMenu>("BoostMenu", null, false);
+        WireButtons(boost, new string[] { "OnBoostLives", "OnBoostStartingGold" });
+        Button(boost, "Continue", "CloseMenu");
         StartGameMenu startGame = SceneKit.Menu<StartGameMenu>("StartGameMenu", null, false);
+        WireButtons(startGame, new string[] { "StartGameButtonPressed" });
 
         level.m_Menus = new AceMenu[] { createTower, towerMenu, inGame, results, battle, rate, boost, startGame };
-        foreach (AceMenu menu in level.m_Menus) menu.transform.position = ui.transform.position;
+        s_InGameUI = inGame;
+        s_BattleMenu = battle;
 
         PauseMenu pause = SceneKit.Menu<PauseMenu>("PauseMenu", null, false);
+        WireButtons(pause, new string[] { "OnResumeButtonPressed", "OnOptionsMenuPressed", "OnMainMenuButtonPressed" });
+        Button(pause, "Restart", "OnRestartPressed");
         OptionsMenu options = SceneKit.Menu<OptionsMenu>("OptionsMenu", null, false);
-        SceneKit.Menu<GameOverMenu>("GameOverMenu", null, false);
+        WireButtons(options, new string[] { "CancelButtonPressed", "ApplyButtonPressed" });
+        foreach (ToggleButton toggle in options.m_Toggles) Checkable(toggle, null, null);
+        GameOverMenu gameOver = SceneKit.Menu<GameOverMenu>("GameOverMenu", null, false);
         PlayTestMenu playTest = SceneKit.Menu<PlayTestMenu>("PlayTestMenu", null, false);
-        YesNoMenu yesNo = SceneKit.Menu<YesNoMenu>("YesNoMenu", null, false);
-        yesNo.m_TextItems = new AceMenuItemText[] { SceneKit.Add<AceMenuItemText>(Child(yesNo.gameObject, "Text")) };
-        foreach (AceMenu menu in new AceMenu[] { pause, options, playTest, yesNo }) menu.transform.position = ui.transform.position;
+        Button(playTest, "SelectDragons", "SelectDragons");
+        Button(playTest, "EditCreeps", "EditCreeps");
+        Button(playTest, "Save", "Save");
+        Button(playTest, "LevelEditor", "ReturnToLevelEditor");
+        Button(playTest, "Back", "CloseMenu");
+
+        // the yes/no pop-up stays on and shows its panel (the store finds it to ask and to tell)
+        YesNoMenu yesNo = SceneKit.Menu<YesNoMenu>("YesNoMenu", null, true);
+        yesNo.m_TextItems = new AceMenuItemText[] { SceneKit.Add<AceMenuItemText>(Child(yesNo.m_MainPanel.gameObject, "Text")) };
+        WireButtons(yesNo, new string[] { "OnYesPressed", "OnNoPressed", "OnYesPressed" });
+        foreach (MenuItemButton button in yesNo.m_Buttons) button.transform.parent = yesNo.m_MainPanel.transform;
+        yesNo.m_MainPanel.gameObject.SetActive(false);
+        s_YesNoMenu = yesNo;
+
+        TutorialMenu tutorialMenu = BuildTutorialMenu();
+        foreach (AceMenu menu in new AceMenu[] { createTower, towerMenu, inGame, results, battle, rate, boost, startGame,
+                                                 pause, options, gameOver, playTest, yesNo, tutorialMenu })
+        {
+            menu.transform.position = uiPosition;
+        }
 
         // the menus that aren't the controller's send their requests to it too
         pause.m_World = s_Controller;
@@ -261,17 +297,67 @@ public static class MainScene
 
         // the controller's selection ignores presses on the level's UI
         s_Controller.GetComponent<InputHandler>().m_InGameUI = inGame;
+        level.m_CollectibleCache.m_InGameMenu = inGame;
 
-        BuildTutorialDisplayer(level, ui, battle);
+        TutorialDisplayer displayer = SceneKit.Obj("Tutorial Displayer").AddComponent<TutorialDisplayer>();
+        displayer.m_Menu = tutorialMenu;
+        level.m_Tutorial = displayer;
+        battle.m_Tutorial = displayer;
     }
 
-    /// <summary>A toggle as NGUI's checkbox holds it: a click on its checkbox toggles it and sends the
-    /// handler's message to the menu.</summary>
-    static void WireToggle(ToggleButton toggle, GameObject receiver, string handler)
+    /// <summary>A button as the scene wires it: its collider takes the click (an off button's collider is
+    /// off), and its UIButtonMessage sends the handler's message to the menu.</summary>
+    static void Clickable(MenuItemButton button, GameObject target, string handler)
     {
-        toggle.m_ToggleButton.gameObject.AddComponent<BoxCollider>();
+        GameObject go = button.gameObject;
+        go.AddComponent<BoxCollider>();
+        UIButton old = button.m_Button;
+        button.m_Button = go.AddComponent<UIButton>();
+        if (old != null) UnityEngine.Object.Destroy(old.gameObject);
+        if (handler != null) Wire(go, target, handler);
+    }
+
+    static void Wire(GameObject go, GameObject target, string handler)
+    {
+        UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+        message.target = target;
+        message.functionName = handler;
+    }
+
+    static void WireButtons(AceMenu menu, string[] handlers)
+    {
+        for (int i = 0; i < handlers.Length; i++)
+        {
+            Clickable(menu.m_Buttons[i], menu.gameObject, handlers[i]);
+        }
+    }
+
+    /// <summary>A button that the menu's enums don't name.</summary>
+    static MenuItemButton Button(AceMenu menu, string name, string handler)
+    {
+        MenuItemButton button = SceneKit.Add<MenuItemButton>(Child(menu.gameObject, name));
+        Clickable(button, menu.gameObject, handler);
+        return button;
+    }
+
+    /// <summary>A toggle as NGUI's checkbox holds it: a click on it toggles its checkbox (on the same object),
+    /// which tells the receiver's handler.</summary>
+    static void Checkable(ToggleButton toggle, GameObject receiver, string handler)
+    {
+        UICheckbox old = toggle.m_ToggleButton;
+        toggle.gameObject.AddComponent<BoxCollider>();
+        toggle.m_ToggleButton = toggle.GetComponent<UICheckbox>();
+        toggle.m_ToggleButton.checkSprite = toggle.m_CheckMark;
         toggle.m_ToggleButton.eventReceiver = receiver;
         toggle.m_ToggleButton.functionName = handler;
+        if (old != null && old != toggle.m_ToggleButton) UnityEngine.Object.Destroy(old.gameObject);
+    }
+
+    static ToggleButton Toggle(GameObject parent, string name)
+    {
+        ToggleButton toggle = SceneKit.Add<ToggleButton>(Child(parent, name));
+        Checkable(toggle, null, null);
+        return toggle;
     }
 
     static void BuildInGameUI(AceLevelController level, InGameUIMenu inGame, PauseMenu pause, PlayTestMenu playTest)
@@ -282,24 +368,24 @@ public static class MainScene
         inGame.m_OrthoCamera = level.m_OrthoCamera;
         inGame.m_VideoUtils = go.AddComponent<AceVideoUtils>();
         inGame.m_RecordingGroup = Child(go, "Recording");
+        inGame.m_RecordingGroup.AddComponent<TweenPosition>();
         inGame.m_PortalSpriteNames = new string[] { "portal_start_purple", "portal_start_orange", "portal_start_green" };
 
-        WireToggle(inGame.m_Toggles[0], go, "FFButtonPressed");
-        WireToggle(inGame.m_Toggles[1], go, "PauseButtonPressed");
-        WireToggle(inGame.m_Toggles[2], go, string.Empty);
-        WireToggle(inGame.m_Toggles[3], go, string.Empty);
+        // Egg, Options, Ability_1..3, PlayTest, Start, Cancel_Egg, RecordShare
+        WireButtons(inGame, new string[] { "EggButtonPressed", "OptionsButtonPressed", null, null, null, "PlayTestButtonPressed", null, "CancelEggButtonPressed", null });
+        Checkable(inGame.m_Toggles[0], go, "FFButtonPressed");
+        Checkable(inGame.m_Toggles[1], go, "PauseButtonPressed");
+        Checkable(inGame.m_Toggles[2], go, "OnToggleRecordingGroup");
+        Checkable(inGame.m_Toggles[3], null, null);
 
+        // the ability buttons time the abilities' cool down; a press sends the button with its slot
         inGame.m_AbilityTimers = new AceMenuItemFilledSprite[3];
         for (int i = 0; i < inGame.m_AbilityTimers.Length; i++)
         {
-            GameObject timer = Child(go, "AbilityTimer" + i);
-            inGame.m_AbilityTimers[i] = SceneKit.Add<AceMenuItemFilledSprite>(timer);
-            GameObject slotObject = Child(timer, "Slot");
-            slotObject.AddComponent<BoxCollider>();
-            UIButtonMessage message = slotObject.AddComponent<UIButtonMessage>();
-            message.target = go;
-            message.functionName = "AbilityButtonPressed";
-            AbilitySlot slot = slotObject.AddComponent<AbilitySlot>();
+            GameObject button = inGame.m_Buttons[2 + i].gameObject;
+            inGame.m_AbilityTimers[i] = SceneKit.Add<AceMenuItemFilledSprite>(button);
+            Wire(button, go, "AbilityButtonPressed");
+            AbilitySlot slot = button.AddComponent<AbilitySlot>();
             slot.m_SlotId = i;
             slot.m_IsUnlocked = true;
         }
@@ -307,8 +393,7 @@ public static class MainScene
         inGame.m_StarsCollected = new ToggleButton[GameDefines.NumStarsPerLevel];
         for (int i = 0; i < inGame.m_StarsCollected.Length; i++)
         {
-            inGame.m_StarsCollected[i] = SceneKit.Add<ToggleButton>(Child(go, "Star" + i));
-            inGame.m_StarsCollected[i].m_ToggleButton.gameObject.AddComponent<BoxCollider>();
+            inGame.m_StarsCollected[i] = Toggle(go, "Star" + i);
         }
 
         GameObject foodReward = SceneKit.Prefab("Food Reward");
@@ -317,7 +402,7 @@ public static class MainScene
     }
 
     /// <summary>The battle menu: a slot area for each slot, and an item to drag for each dragon and ability
-    /// (a toggle with the item's slot under it), locked until unlocked.</summary>
+    /// (with a toggle and the item's slot under it), locked until unlocked.</summary>
     static void BuildBattleMenu(BattleMenu battle)
     {
         GameObject go = battle.gameObject;
@@ -357,10 +442,9 @@ public static class MainScene
     {
         GameObject area = Child(menu, name, position);
         area.layer = GuiLayer;
-        BoxCollider box = area.AddComponent<BoxCollider>();
-        box.size = new Vector3(0.8f, 0.8f, 0.1f);
         ToggleButton toggle = SceneKit.Add<ToggleButton>(area);
-        toggle.m_ToggleButton.gameObject.AddComponent<BoxCollider>();
+        Checkable(toggle, null, null);
+        area.GetComponent<BoxCollider>().size = new Vector3(0.8f, 0.8f, 0.1f);
         T slot = area.AddComponent<T>();
         slot.m_SlotId = id;
         SlotDropArea drop = area.AddComponent<SlotDropArea>();
@@ -378,8 +462,8 @@ public static class MainScene
         GameObject toggleObject = Child(item, item.name);
         toggleObject.layer = GuiLayer;
         ToggleButton toggle = SceneKit.Add<ToggleButton>(toggleObject);
-        toggleObject.AddComponent<BoxCollider>().size = box.size;
-        toggle.m_ToggleButton.gameObject.AddComponent<BoxCollider>();
+        Checkable(toggle, null, null);
+        toggleObject.GetComponent<BoxCollider>().size = box.size;
         Slot slot = item.GetComponent<LockedItemUI_Dragon>() != null ? (Slot)toggleObject.AddComponent<DragonSlot>() : toggleObject.AddComponent<AbilitySlot>();
         slot.SetSlotValue(value);
         return item.AddComponent<DragDropItem>();
@@ -393,8 +477,7 @@ public static class MainScene
         results.m_Stars = new ToggleButton[GameDefines.NumStarsPerLevel];
         for (int i = 0; i < results.m_Stars.Length; i++)
         {
-            results.m_Stars[i] = SceneKit.Add<ToggleButton>(Child(go, "Star" + i));
-            results.m_Stars[i].m_ToggleButton.gameObject.AddComponent<BoxCollider>();
+            results.m_Stars[i] = Toggle(go, "Star" + i);
         }
         GameObject template = SceneKit.Prefab("Score Stats");
         ScoreStatsUI stats = template.AddComponent<ScoreStatsUI>();
@@ -403,29 +486,31 @@ public static class MainScene
         results.m_ScoreTemplate = stats;
     }
 
+    /// <summary>The rating menu: a toggle for each rating and difficulty (1 to 5) that selects it, and rate.</summary>
     static void BuildRateLevelMenu(RateLevelMenu rate)
     {
-        rate.m_Ratings = Stars(rate.gameObject, "Rating", 5);
-        rate.m_Difficulties = Stars(rate.gameObject, "Difficulty", 5);
+        rate.m_Ratings = Ratings(rate, "Rating", "SelectRating");
+        rate.m_Difficulties = Ratings(rate, "Difficulty", "SelectDifficulty");
+        Button(rate, "Rate", "OnRateLevel");
     }
 
-    static ToggleButton[] Stars(GameObject menu, string name, int count)
+    static ToggleButton[] Ratings(AceMenu menu, string name, string handler)
     {
-        ToggleButton[] toggles = new ToggleButton[count];
-        for (int i = 0; i < count; i++)
+        ToggleButton[] toggles = new ToggleButton[5];
+        for (int i = 0; i < toggles.Length; i++)
         {
-            GameObject go = Child(menu, name + (i + 1));
-            toggles[i] = SceneKit.Add<ToggleButton>(go);
-            toggles[i].m_ToggleButton.gameObject.AddComponent<BoxCollider>();
-            go.AddComponent<ListItem>().Id = i + 1;
+            toggles[i] = Toggle(menu.gameObject, name + (i + 1));
+            toggles[i].gameObject.AddComponent<ListItem>().Id = i + 1;
+            Wire(toggles[i].gameObject, menu.gameObject, handler);
         }
         return toggles;
     }
 
-    /// <summary>The tutorial pop-ups of the level: one page for each tutorial, whose OK reads it.</summary>
-    static void BuildTutorialDisplayer(AceLevelController level, GameObject ui, BattleMenu battle)
+    /// <summary>The tutorial pop-ups of the level: a page for each tutorial, whose Ok reads it.</summary>
+    static TutorialMenu BuildTutorialMenu()
     {
         TutorialMenu menu = SceneKit.Menu<TutorialMenu>("TutorialMenu", null, false);
+        menu.m_Buttons[0].gameObject.SetActive(false);
         Array types = Enum.GetValues(typeof(TutorialDisplayer.TutorialType));
         menu.m_Tutorials = new GameObject[types.Length];
         foreach (TutorialDisplayer.TutorialType type in types)
@@ -434,15 +519,12 @@ public static class MainScene
             TutorialUI tutorial = page.AddComponent<TutorialUI>();
             tutorial.m_Type = type;
             tutorial.m_Listener = menu.gameObject;
-            Child(page, "Text").AddComponent<UILabel>().text = type.ToString();
+            SceneKit.Add<AceMenuItemText>(Child(page, "Words")).m_Label.text = type.ToString();
+            Clickable(SceneKit.Add<MenuItemButton>(Child(page, "Ok")), page, "ReadTutorial");
             page.SetActive(false);
             menu.m_Tutorials[(int)type] = page;
         }
-
-        TutorialDisplayer displayer = Child(ui, "Tutorial Displayer").AddComponent<TutorialDisplayer>();
-        displayer.m_Menu = menu;
-        level.m_Tutorial = displayer;
-        battle.m_Tutorial = displayer;
+        return menu;
     }
 
     // Sound --------------------------------------------------------------------------------------
@@ -488,8 +570,80 @@ public static class MainScene
 
     // Tutorial -----------------------------------------------------------------------------------
 
+    /// <summary>The tutorial of the first level: Flippy's story, then the guided steps (the TutorialController
+    /// drives the level through its dialogs: hatch a dragon on the marked spot, kill a footman, strike a
+    /// skeleton with lightning, hatch a second dragon), and the menu to skip it.</summary>
     static void BuildTutorial(AceLevelController level)
     {
+        level.m_GameMode = AceLevelController.GameMode.Tutorial;
+
+        DialogMenu dialogMenu = SceneKit.Menu<DialogMenu>("DialogMenu", null, false);
+        dialogMenu.transform.position = new Vector3(0.0f, -1000.0f, 0.0f);
+        WireButtons(dialogMenu, new string[] { "OnContinueDialog" });
+
+        TutorialSkipMenu skip = SceneKit.Menu<TutorialSkipMenu>("TutorialSkipMenu", null, true);
+        skip.transform.position = dialogMenu.transform.position;
+        skip.m_YesNoMenu = s_YesNoMenu;
+        Button(skip, "Skip", "SkipConfirmation");
+
+        GameObject go = SceneKit.Obj("Tutorial");
+        DialogSet story = Dialogs(go, "Story", dialogMenu, 1, 3);
+        DialogSet tutorial = Dialogs(go, "Tutorial", dialogMenu, 4, 14);
+
+        // Flippy flies in to the dragon, and away when the creeps come
+        GameObject flippy = Child(go, "Flippy", new Vector3(GridSize * 0.5f, 6.0f, -6.0f));
+        flippy.AddComponent<AceMover_Lerp>();
+        Flippy flippyScript = flippy.AddComponent<Flippy>();
+        flippyScript.m_TargetPos = Child(go, "Flippy Target", new Vector3(TutorialDragon.x - 1.5f, 1.0f, TutorialDragon.z));
+        flippyScript.m_FlyAwayPos = Child(go, "Flippy Away", new Vector3(GridSize * 0.5f, 10.0f, GridSize + 6.0f));
+        flippyScript.m_MoveTime = 2.0f;
+
+        // the camera looks around the level, back to where it plays from
+        AceCurve curve = Child(go, "Camera Curve").AddComponent<AceCurve>();
+        Transform camera = level.m_RTSCamera.transform;
+        Vector3[] points = { camera.position, new Vector3(GridSize, camera.position.y, GridSize * 0.5f - 8.0f), camera.position };
+        curve.points = new Transform[points.Length];
+        for (int i = 0; i < points.Length; i++)
+        {
+            curve.points[i] = Child(curve.gameObject, "Point" + i, points[i]).transform;
+            curve.points[i].rotation = camera.rotation;
+        }
+
+        TutorialController controller = go.AddComponent<TutorialController>();
+        controller.m_LevelController = level;
+        controller.m_MainCamera = level.m_RTSCamera;
+        controller.m_Flippy = flippyScript;
+        controller.m_DialogSets = new DialogSet[] { story, tutorial };
+        controller.m_BuildablePositions = new List<Vector3> { TutorialFirstDragon, TutorialSecondDragon };
+        controller.m_CameraCurve = curve;
+        controller.m_CameraCurveTime = 5.0f;
+        controller.m_EggIcon = s_InGameUI.m_Buttons[0].gameObject;
+        controller.m_BottomRightAnchor = s_InGameUI.m_Buttons[2].gameObject;
+        controller.m_DeactivatedListed.Add(controller.m_BottomRightAnchor);
+        controller.m_BattleMenu = s_BattleMenu.gameObject;
+        controller.m_DialogMenu = dialogMenu;
+        flippyScript.m_TutorialController = controller;
+    }
+
+    /// <summary>Where the tutorial puts the first dragon (TutorialController), and where the player hatches
+    /// the next two.</summary>
+    public static readonly Vector3 TutorialDragon = new Vector3(9.5f, 0.0f, 9.5f);
+    public static readonly Vector3 TutorialFirstDragon = new Vector3(9.5f, 0.0f, 11.5f);
+    public static readonly Vector3 TutorialSecondDragon = new Vector3(5.5f, 0.0f, 15.5f);
+
+    static DialogSet Dialogs(GameObject parent, string name, DialogMenu menu, int first, int last)
+    {
+        DialogSet set = Child(parent, name).AddComponent<DialogSet>();
+        set.m_DialogMenu = menu;
+        set.m_Dialogs = new DialogSet.Dialog[last - first + 1];
+        for (int i = first; i <= last; i++)
+        {
+            DialogSet.Dialog dialog = new DialogSet.Dialog();
+            dialog.portrait = "portrait_flippy";
+            dialog.texKey = "Story_Dialog_" + i.ToString("00");
+            set.m_Dialogs[i - first] = dialog;
+        }
+        return set;
     }
 
     // Entity factory -----------------------------------------------------------------------------
@@ -570,6 +724,7 @@ public static class MainScene
             tower = go.AddComponent<Tower>();
         }
         tower.m_Type = type;
+        tower.m_Animation = go.AddComponent<Animation>();
         tower.m_Shadow = Child(go, "Shadow");
         tower.m_GotStunnedEffect = EffectOf<ParticleSystem>("Stunned Effect");
         tower.m_Data = DragonData(type);
@@ -701,6 +856,7 @@ public static class MainScene
 
         Creep creep = go.AddComponent<Creep>();
         creep.m_Type = type;
+        creep.m_Animation = go.AddComponent<Animation>();
         creep.m_bIsFlyer = type == Creep.CreepType.Gargoyle || type == Creep.CreepType.CreepCrow;
         creep.m_ShowHealthBar = type != Creep.CreepType.CreepCrow;
         creep.m_HealthBarNode = Child(go, "Health Bar Node", new Vector3(0.0f, 1.5f, 0.0f)).transform;
@@ -708,28 +864,15 @@ public static class MainScene
         creep.m_Description = "Creep_" + type + "_Description";
         creep.m_DeathSfx = new SoundBank.Sounds[0];
 
-        // health, speed (cells a second), score
-        float[,] stats = {
-            { 60.0f, 1.0f, 10.0f },   // Footman
-            { 150.0f, 0.8f, 20.0f },  // Minotaur
-            { 50.0f, 1.2f, 15.0f },   // Gargoyle
-            { 200.0f, 0.6f, 25.0f },  // Troll
-            { 120.0f, 0.7f, 20.0f },  // Catapult
-            { 40.0f, 1.3f, 10.0f },   // Skeleton
-            { 80.0f, 0.9f, 15.0f },   // Goo
-            { 70.0f, 1.1f, 15.0f },   // Bomber
-            { 100.0f, 0.9f, 20.0f },  // Sandworm
-            { 90.0f, 1.0f, 15.0f },   // Dwarf
-            { 180.0f, 0.7f, 25.0f },  // Carriage
-            { 300.0f, 0.5f, 30.0f },  // Stone_Golem
-            { 90.0f, 1.0f, 20.0f },   // Ice_Witch
-            { 0.0f, 0.0f, 50.0f },    // CreepCrow
-        };
+        // health and speed (cells a second) as the level editor shows them, and score
+        float[] health = { 20f, 60f, 25f, 80f, 50f, 15f, 30f, 20f, 100f, 40f, 70f, 150f, 45f, GameDefines.StartingCreepCrowHealth };
+        float[] speed = { 0.5f, 0.4f, 0.6f, 0.35f, 0.3f, 0.6f, 0.45f, 0.5f, 0.3f, 0.45f, 0.35f, 0.25f, 0.4f, 0.0f };
+        int[] score = { 10, 20, 15, 25, 20, 10, 15, 15, 20, 15, 25, 30, 20, 50 };
         int t = (int)type;
         GameUnitData data = new GameUnitData();
-        data.m_fHealth = data.m_fMaxHealth = stats[t, 0];
-        data.m_fMovementSpeed = stats[t, 1];
-        data.m_ScoreValue = (int)stats[t, 2];
+        data.m_fHealth = data.m_fMaxHealth = health[t];
+        data.m_fMovementSpeed = speed[t];
+        data.m_ScoreValue = score[t];
         for (int i = 0; i < data.m_Resitances.Length; i++) data.m_Resitances[i] = 1.0f;
         creep.m_Data = data;
 
@@ -801,7 +944,12 @@ public static class MainScene
                 ability.m_Strategy = Ability.ActivationStrategy.Target_Grid;
                 ability.m_CostToUse = 5;
                 PathHazard hazard = behaviour.AddComponent<PathHazard>();
-                hazard.m_HitData = new HitData(HitData.HitType.Physical, HitData.HitSource.Ability, 10.0f, 0.0f, false);
+                // it hurts the creeps over it at every physics step
+                hazard.m_HitData = new HitData(HitData.HitType.Physical, HitData.HitSource.Ability, 0.2f, 0.0f, false);
+                BoxCollider spikes = behaviour.AddComponent<BoxCollider>();
+                spikes.isTrigger = true;
+                spikes.center = new Vector3(0.0f, 0.5f, 0.0f);
+                spikes.size = new Vector3(0.8f, 1.0f, 0.8f);
                 ability.m_AbilityBehaviour = hazard;
                 break;
         }
@@ -837,110 +985,4 @@ public static class MainScene
         return slider;
     }
 
-    // The level editor's grid objects -------------------------------------------------------------
-
-    static void FillConstructionData(LevelConstructionData data)
-    {
-        data.m_TextureSets = new LevelConstructionData.LevelEditorSkinData[(int)EpicDragonsStoreProductStock.Themes.NUM_THEMES];
-        for (int i = 0; i < data.m_TextureSets.Length; i++)
-        {
-            LevelConstructionData.LevelEditorSkinData skin = new LevelConstructionData.LevelEditorSkinData();
-            skin.m_DisplayName = ((EpicDragonsStoreProductStock.Themes)i).ToString();
-            skin.m_TerrainMat = Mat(skin.m_DisplayName + "_terrain");
-            skin.m_PropMat = Mat(skin.m_DisplayName + "_props");
-            data.m_TextureSets[i] = skin;
-        }
-
-        GridCell.CellFlags floor = GridCell.CellFlags.Buildable | GridCell.CellFlags.Walkable | GridCell.CellFlags.OriginallyWalkable | GridCell.CellFlags.Flyable;
-        GridCell.CellFlags path = GridCell.CellFlags.Walkable | GridCell.CellFlags.OriginallyWalkable | GridCell.CellFlags.Flyable;
-        List<GridObject> objects = new List<GridObject>();
-        objects.Add(GridObjectPrefab("Stone", GridObject.GridObjectType.Stone, floor));
-        objects.Add(GridObjectPrefab("Grass", GridObject.GridObjectType.Grass, floor));
-        objects.Add(GridObjectPrefab("Tree", GridObject.GridObjectType.Prop, GridCell.CellFlags.Flyable));
-        objects.Add(GridObjectPrefab("Rock", GridObject.GridObjectType.Prop, GridCell.CellFlags.Flyable));
-
-        GridObject start = GridObjectPrefab("StartPortal", GridObject.GridObjectType.Prop, path | GridCell.CellFlags.StartPoint);
-        GridObject end = GridObjectPrefab("EndPortal", GridObject.GridObjectType.Prop, path | GridCell.CellFlags.EndPoint);
-        foreach (GridObject portal in new GridObject[] { start, end })
-        {
-            portal.GOFlags = GridObject.GridObjectFlags.Connector;
-            for (int i = 0; i < (int)SpawnLocationController.SpawnLocationColors.MAX_SPAWN_LOCATIONS; i++)
-            {
-                Child(portal.gameObject, "Mesh_" + (SpawnLocationController.SpawnLocationColors)i);
-            }
-            portal.gameObject.AddComponent<SpawnLocation>();
-            portal.gameObject.AddComponent<DestroyLink>();
-            objects.Add(portal);
-        }
-
-        GridObject star = GridObjectPrefab("Star", GridObject.GridObjectType.Prop, floor);
-        Interactable collectible = star.gameObject.AddComponent<Interactable>();
-        collectible.m_Type = Interactable.InteractableType.Star;
-        collectible.m_AllowedColliders = 1 << CreepLayer;
-        collectible.m_SetGridCellBuildableAfterInteraction = false;
-        TriggerArea(star.gameObject);
-        objects.Add(star);
-
-        GridObject trigger = GridObjectPrefab("Trigger", GridObject.GridObjectType.Prop, path);
-        trigger.GOFlags = GridObject.GridObjectFlags.Connector;
-        trigger.gameObject.AddComponent<Switch>();
-        trigger.gameObject.AddComponent<DestroyLink>();
-        Interactable pressure = trigger.gameObject.AddComponent<Interactable>();
-        pressure.m_Type = Interactable.InteractableType.Switch;
-        pressure.m_AllowedColliders = 1 << CreepLayer;
-        pressure.m_InteractedWithReceiver = trigger.gameObject;
-        pressure.m_InteractedWithReceiverFunction = "TurnOn";
-        pressure.m_DestroyAfterInteraction = false;
-        pressure.m_SetGridCellBuildableAfterInteraction = false;
-        TriggerArea(trigger.gameObject);
-        objects.Add(trigger);
-
-        GridObject gate = GridObjectPrefab("Gate", GridObject.GridObjectType.Prop, GridCell.CellFlags.Flyable);
-        gate.gameObject.AddComponent<Animator>();
-        gate.gameObject.AddComponent<DestroyLink>();
-        PathOpener opener = gate.gameObject.AddComponent<PathOpener>();
-        opener.m_Animator = gate.GetComponent<Animator>();
-        opener.m_OpenPathAnim = "Open";
-        objects.Add(gate);
-
-        GridObject crow = GridObjectPrefab("CreepCrow", GridObject.GridObjectType.Prop, GridCell.CellFlags.Flyable);
-        GameObject crowCreep = CreepPrefab(Creep.CreepType.CreepCrow);
-        Creep crowPart = crow.gameObject.AddComponent<Creep>();
-        crowPart.m_Type = Creep.CreepType.CreepCrow;
-        crowPart.m_Data = crowCreep.GetComponent<Creep>().m_Data;
-        crowPart.m_DeathSfx = new SoundBank.Sounds[0];
-        crow.gameObject.AddComponent<Animator>();
-        crow.gameObject.AddComponent<AudioSource>();
-        crow.gameObject.layer = CreepLayer;
-        crow.gameObject.AddComponent<BoxCollider>().center = new Vector3(0.0f, 0.5f, 0.0f);
-        crow.gameObject.AddComponent<Taunter>();
-        objects.Add(crow);
-
-        GridObject spike = GridObjectPrefab("SinkingSpike", GridObject.GridObjectType.Prop, GridCell.CellFlags.Flyable);
-        spike.gameObject.AddComponent<Sinker>();
-        objects.Add(spike);
-
-        data.m_GridObjects = objects.ToArray();
-    }
-
-    static GridObject GridObjectPrefab(string name, GridObject.GridObjectType type, GridCell.CellFlags flags)
-    {
-        GameObject go = SceneKit.Prefab(name);
-        Renderered<MeshRenderer>(Child(go, "Mesh"));
-        GridObject gridObject = go.AddComponent<GridObject>();
-        gridObject.DisplayName = name;
-        gridObject.ObjectType = type;
-        gridObject.CellFlags = flags;
-        gridObject.TransitionMaskFlags = (GridObject.TransitionMask)GridObject.AllTransitionFlagsOnValue();
-        gridObject.GOFlags = GridObject.GridObjectFlags.Rotateable;
-        return gridObject;
-    }
-
-    static void TriggerArea(GameObject go)
-    {
-        BoxCollider box = go.AddComponent<BoxCollider>();
-        box.isTrigger = true;
-        box.center = new Vector3(0.0f, 0.5f, 0.0f);
-        box.size = new Vector3(0.5f, 1.0f, 0.5f);
-    }
 }

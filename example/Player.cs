@@ -8,6 +8,7 @@
 //   type <object> <text>                  type into the input box under that object
 //   wait <seconds>                        let that many seconds of frames pass
 //   look                                  print the visible menus with their labels, and the level's values
+//   map                                   print the grid: its ground a row a line, and the objects on it
 //   quit
 using System;
 using System.Collections.Generic;
@@ -126,6 +127,9 @@ public class Player
             case "look":
                 output.Write(Look());
                 break;
+            case "map":
+                output.Write(Map());
+                break;
             default:
                 throw new ArgumentException("unknown action " + words[0]);
         }
@@ -202,6 +206,33 @@ public class Player
         Step(1);
     }
 
+    /// <summary>The grid from its last row down: a cell's ground is '.' (none), '#' (cliff), 'o' (stone) or 'g' (grass), in
+    /// upper case on a level above the ground; then each prop with its row, column and meta data.</summary>
+    public string Map()
+    {
+        AceGrid grid = GameObject.FindObjectOfType<AceGrid>();
+        StringBuilder text = new StringBuilder();
+        StringBuilder props = new StringBuilder();
+        for (int row = grid.NumRows - 1; row >= 0; row--)
+        {
+            text.Append(row.ToString("00") + " ");
+            for (int col = 0; col < grid.NumCols; col++)
+            {
+                GridCell cell = grid.GetCellData(row, col);
+                GridObject ground = (cell.HasProp && cell.CellProp.Level > 0) ? cell.CellProp : cell.CellTerrain;
+                char c = ground == null ? '.' : (ground.IsCliff ? '#' : (ground.ObjectType == GridObject.GridObjectType.Grass ? 'g' : 'o'));
+                text.Append(ground != null && ground.Level > 0 ? char.ToUpper(c == '#' ? '%' : c) : c);
+                if (cell.HasProp && cell.CellProp.Level == 0 && cell.PropIsSource)
+                {
+                    props.Append(" " + cell.CellProp.DisplayName + " " + row + "," + col + (string.IsNullOrEmpty(cell.CellProp.MetaData) ? "" : " (" + cell.CellProp.MetaData + ")") + ";");
+                }
+            }
+            text.AppendLine();
+        }
+        text.AppendLine("props:" + props);
+        return text.ToString();
+    }
+
     /// <summary>The visible menus with their buttons and labels, and in a level its values.</summary>
     public string Look()
     {
@@ -231,6 +262,20 @@ public class Player
             text.AppendLine(string.Format("magic {0} crystals {1} lives {2} score {3} wave {4}/{5} state {6}",
                 level.Currency, level.Food, level.Lives, level.Score, (int)wave.GetValue(level) + 1,
                 level.m_WaveManager.NumWaves, level.LevelState == null ? "-" : level.LevelState.GetType().Name));
+            // where the dragons and the live creeps are (ground x z), to aim at them
+            StringBuilder units = new StringBuilder();
+            if (AceLevelController.EntityFactory != null)
+            {
+                foreach (Tower tower in AceLevelController.EntityFactory.Towers)
+                {
+                    units.Append(string.Format("dragon {0} level {1} at {2:0.0} {3:0.0}; ", tower.m_Type, tower.Level, tower.transform.position.x, tower.transform.position.z));
+                }
+                foreach (Creep creep in AceLevelController.EntityFactory.Creeps)
+                {
+                    if (!creep.IsDead) units.Append(string.Format("creep {0} at {1:0.0} {2:0.0}; ", creep.m_Type, creep.transform.position.x, creep.transform.position.z));
+                }
+            }
+            if (units.Length > 0) text.AppendLine(units.ToString());
         }
         return text.ToString();
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -8,12 +7,12 @@ using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
-// Community levels through the project's own LevelDispatcher (and LevelRater, EpicDragonsUserStats) against
-// the game's server stand-in, started in-process on a free local port that GAME_SERVER_URL names.
+// Community levels through the scenes as the program joins them, against the game's server stand-in (started
+// in-process on a free local port that GAME_SERVER_URL names): feedback and uploads from the level editor,
+// browsing, buying, downloading and playing in the main menu's community menu.
 public class CommunityTests : IDisposable
 {
     private GameServer m_Server;
-    private GameObject m_Object;
 
     public CommunityTests()
     {
@@ -24,121 +23,136 @@ public class CommunityTests : IDisposable
 
         m_Server = GameServer.Start(port, Path.Combine(Path.GetTempPath(), "epic-dragons-server-" + Guid.NewGuid().ToString("N")));
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
-        m_Object = new GameObject("Community");
     }
 
     public void Dispose()
     {
-        UnityEngine.Object.Destroy(m_Object);
-        Host.Step(0.02f);
+        BillingService.AnswerPaid = false;
+        Thread.Sleep(100);      // an answer that the server is sending goes out before it stops
         m_Server.Stop();
     }
 
-    // Steps frames (the WWW requests run in the background) until the condition holds.
-    private static void WaitUntil(Func<bool> condition)
+    // Runs frames (the WWW requests run in the background) until the condition holds.
+    private static void WaitUntil(Player player, Func<bool> condition)
     {
         DateTime giveUp = DateTime.Now.AddSeconds(20);
         while (!condition() && DateTime.Now < giveUp)
         {
-            Host.Step(0.02f);
+            player.Step(1);
             Thread.Sleep(5);
         }
         Assert.True(condition());
     }
 
-    private int Upload(LevelDispatcher dispatcher, string name, string creator, byte[] mapData)
+    // The names of the community menu's list, once both levels are listed.
+    private static string Listed(Player player)
     {
-        int createdId = 0;
-        bool done = false;
-        dispatcher.UploadLevel(delegate(bool success, int id, string error) { Assert.True(success, error); createdId = id; done = true; },
-                               name, "Desert", creator, "GameCenter", -1, 1, mapData, new Texture2D(64, 32), true);
-        WaitUntil(delegate() { return done; });
-        return createdId;
+        string list = string.Empty;
+        WaitUntil(player, delegate()
+        {
+            CommunityLevelListItem[] items = GameObject.Find("CommunityMenu/Grid").GetComponentsInChildren<CommunityLevelListItem>();
+            list = items.Length == 2 ? items[0].m_NameLabel.text + " " + items[1].m_NameLabel.text : string.Empty;
+            return list.Length > 0;
+        });
+        return list;
     }
 
-    private List<CommunityLevel.CommunityLevelData> List(LevelDispatcher dispatcher, LevelDispatcher.SortingCategory category, bool ascending,
-                                                         bool ownedOnly, List<int> owned, out int total)
+    private static byte[] ShippedLevel(int id)
     {
-        List<CommunityLevel.CommunityLevelData> levels = null;
-        int count = 0;
-        dispatcher.RequestLevelList(0, 5, category, ascending, string.Empty, ownedOnly, owned,
-                                    delegate(bool success, List<CommunityLevel.CommunityLevelData> received, int totalNumLevels)
-                                    {
-                                        Assert.True(success);
-                                        levels = received;
-                                        count = totalNumLevels;
-                                    });
-        WaitUntil(delegate() { return levels != null; });
-        total = count;
-        return levels;
+        return ((TextAsset)Resources.Load("Levels/Level_" + id, typeof(TextAsset))).bytes;
     }
 
     [Fact]
-    public void UploadListDownloadAndRate()
+    public void FeedbackFromTheEditorReachesTheServer()
     {
-        LevelDispatcher dispatcher = m_Object.AddComponent<LevelDispatcher>();
-        LevelRater rater = m_Object.AddComponent<LevelRater>();
-        byte[] alphaData = new byte[] { 1, 2, 3, 4, 5 };
-        int alpha = Upload(dispatcher, "Alpha", "tester", alphaData);
-        int beta = Upload(dispatcher, "Beta", "tester", new byte[] { 9, 8, 7 });
-        Assert.NotEqual(alpha, beta);
+        Player player = TestGame.Start("LevelEditor");
+        LevelEditorTests.Do(player, "press LevelEditorMenu/Feedback", "type FeedbackMenu More trees please", "press FeedbackMenu/Submit");
 
-        int total;
-        List<CommunityLevel.CommunityLevelData> newest = List(dispatcher, LevelDispatcher.SortingCategory.id, false, false, new List<int>(), out total);
-        Assert.Equal(2, total);
-        Assert.Equal("Beta", newest[0].m_Name);
-        Assert.Equal("tester", newest[0].m_Creator);
-        Assert.Equal("Alpha", List(dispatcher, LevelDispatcher.SortingCategory.name, true, false, new List<int>(), out total)[0].m_Name);
-        Assert.Single(List(dispatcher, LevelDispatcher.SortingCategory.id, true, true, new List<int> { beta }, out total));
-
-        // the picture is served under the level's image URL
-        WWW picture = new WWW(newest[1].m_MapImageUrl);
-        WaitUntil(delegate() { return picture.isDone; });
-        Assert.Equal(64, picture.texture.width);
-
-        byte[] downloaded = null;
-        dispatcher.DownloadLevel(alpha, delegate(byte[] levelData) { downloaded = levelData; });
-        WaitUntil(delegate() { return downloaded != null; });
-        Assert.Equal(alphaData, downloaded);
-
-        rater.RateLevel(alpha, 5, 2);
-        rater.RateLevel(alpha, 2, 4);
-        WaitUntil(delegate() { return m_Server.Store.Get(alpha).Ratings.Count == 2; });
-
-        CommunityLevel.CommunityLevelData best = List(dispatcher, LevelDispatcher.SortingCategory.avg_rating, false, false, new List<int>(), out total)[0];
-        Assert.Equal(alpha, best.m_Id);
-        Assert.Equal(3.5f, best.m_Rating);
-        Assert.Equal(3.0f, best.m_Difficulty);
-        Assert.Equal(1, best.m_TotalDownloads);
+        WaitUntil(player, delegate() { return m_Server.Store.NumFeedback == 1; });
+        Assert.DoesNotContain("[FeedbackMenu]", player.Look());
     }
 
     [Fact]
-    public void UserStatsAndCreatorPayment()
+    public void UploadChecksTheRulesAndGivesCrystalsForTheFirstUploadOnly()
     {
-        LevelDispatcher dispatcher = m_Object.AddComponent<LevelDispatcher>();
-        EpicDragonsUserStats userStats = m_Object.AddComponent<EpicDragonsUserStats>();
-        int level = Upload(dispatcher, "Gamma", "maker", new byte[] { 4, 2 });
-        byte[] downloaded = null;
-        dispatcher.DownloadLevel(level, delegate(byte[] levelData) { downloaded = levelData; });
-        WaitUntil(delegate() { return downloaded != null; });
+        // a level that its play test has perfected, as the Main scene saves it back
+        Player player = TestGame.Start("LevelEditor");
+        string folder = Path.Combine(Application.persistentDataPath, "Created");
+        Directory.CreateDirectory(folder);
+        string path = Path.Combine(folder, "meadow" + SaveLoadMenu.SaveFileExtension);
+        FileHandler_dat files = new FileHandler_dat();
+        File.WriteAllBytes(path, ShippedLevel(0));
+        LevelSaveData level = files.DeserializeFile<LevelSaveData>(path);
+        level.LevelSettings.HasBeenPerfected = true;
+        files.Serialize(path, level);
 
-        EpicDragonsUserStats.EDUserStats stats = null;
-        Dictionary<string, string> args = new Dictionary<string, string>();
-        args.Add("creator", "maker");
-        args.Add("platform", "GameCenter");
-        userStats.GetServerInfo(delegate(AceServerInfo.ServerInfo info) { stats = (EpicDragonsUserStats.EDUserStats)info; }, args);
-        WaitUntil(delegate() { return stats != null; });
-        Assert.Equal(1, stats.NumLevelsCreated);
-        Assert.Equal(1, stats.NumCommunityDownloads);
+        string[] upload = { "press LevelEditorMenu OnUploadLevelButtonPressed", "press YesNoMenu OnYesPressed", "press LevelNameMenu/Submit" };
+        LevelEditorTests.Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/meadow", "press SaveLoadMenu/Open");
+        LevelEditorTests.Do(player, upload);
+        Assert.Equal("Unlock the highlands theme to share levels made with it.", LevelEditorTests.PopUpText());
 
-        int payment = -1;
-        userStats.GetCreatorPayment("maker", delegate(int paid, int numDownloads) { payment = paid; Assert.Equal(1, numDownloads); });
-        WaitUntil(delegate() { return payment >= 0; });
-        Assert.Equal(stats.AverageLevelPrice * LevelStore.CreatorSharePercent / 100, payment);
+        BillingService.AnswerPaid = true;
+        LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu OnThemeButtonPressed",
+                            "press LevelEditorMenu/ThemeSelectPanel/highlands/BuyButton", "press YesNoMenu OnYesPressed");
+        Assert.True(PersistentData.Get().IsThemeUnlocked(EpicDragonsStoreProductStock.Themes.highlands));
+        LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu/ThemeSelectPanel/Close");
 
-        payment = -1;
-        userStats.GetCreatorPayment("maker", delegate(int paid, int numDownloads) { payment = paid; });
-        WaitUntil(delegate() { return payment >= 0; });
-        Assert.Equal(0, payment);
+        LevelEditorTests.Do(player, upload);
+        WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Show your name"); });
+        Assert.Equal("Show your name, LocalPlayer, as the author of this level?", LevelEditorTests.PopUpText());
+        LevelEditorTests.Do(player, "press YesNoMenu/MainPanel/No");
+        WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Your level"); });
+        Assert.Equal("Your level has been shared! You earned 25 crystals.", LevelEditorTests.PopUpText());
+        Assert.Equal(25UL, PersistentData.Get().NumCrystals);
+        LevelRecord shared = m_Server.Store.Get(1);
+        Assert.Equal("Meadow Path", shared.Name);
+        Assert.False(shared.ShowCreator);
+        Assert.Equal(1, files.DeserializeFile<LevelSaveData>(path).LevelSettings.LevelId);   // saved with its id
+
+        LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed");
+        LevelEditorTests.Do(player, upload);
+        WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Show your name"); });
+        LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed");
+        WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Your level"); });
+        Assert.Equal("Your level has been updated!", LevelEditorTests.PopUpText());
+        Assert.Equal(25UL, PersistentData.Get().NumCrystals);
+        Assert.Null(m_Server.Store.Get(2));
+        Assert.True(m_Server.Store.Get(1).ShowCreator);
+    }
+
+    [Fact]
+    public void CommunityLevelsAreBrowsedByCategoryBoughtWithCrystalsDownloadedAndPlayed()
+    {
+        m_Server.Store.Upload(-1, "Zeta", "highlands", "maker", "GameCenter", true, 0, ShippedLevel(1), null).Ratings.Add(5);
+        m_Server.Store.Upload(-1, "Alpha", "highlands", "maker", "GameCenter", false, 0, ShippedLevel(0), null).Ratings.Add(2);
+        Player player = TestGame.Start("MainMenu");
+        PersistentData.Get().DepositCrystals(250);
+        LevelEditorTests.Do(player, "press MainMenu/Community");
+        Assert.Equal("Alpha Zeta", Listed(player));                                   // the newest first
+        LevelEditorTests.Do(player, "press CommunityMenu/SortByRating");
+        Assert.Equal("Alpha Zeta", Listed(player));                                   // each press turns the order
+        LevelEditorTests.Do(player, "press CommunityMenu/SortByRating");
+        Assert.Equal("Zeta Alpha", Listed(player));
+        LevelEditorTests.Do(player, "press CommunityMenu/SortByName");
+        Assert.Equal("Alpha Zeta", Listed(player));
+
+        LevelEditorTests.Do(player, "press CommunityMenu/Grid/LevelListItem(Clone)");
+        string details = player.Look();
+        Assert.Contains("[LevelDetails] <Buy>", details);
+        Assert.Contains("\"Alpha\" \"highlands\" \"200\"", details);
+        Assert.Contains("\"Anonymous\"", details);
+
+        LevelEditorTests.Do(player, "press LevelDetails/BuyOption/Buy", "press YesNoMenu OnNoPressed");   // crystals, not an ad
+        WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Alpha is yours"); });
+        Assert.Equal(50UL, PersistentData.Get().NumCrystals);
+        Assert.Equal(1, m_Server.Store.Get(2).Downloads);
+        string downloaded = PersistentData.Get().LevelToLoadPath;
+        Assert.Equal(ShippedLevel(0), File.ReadAllBytes(downloaded));
+
+        LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed", "press LevelDetails/PlayOption/Play");
+        Assert.Equal("Main", player.Scene);
+        Assert.True(PersistentData.Get().IsCommunityLevel);
+        Assert.Equal(2, PersistentData.Get().CurrentLevelId);
+        Assert.Equal(downloaded, PersistentData.Get().LevelToLoadPath);
     }
 }

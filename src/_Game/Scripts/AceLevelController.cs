@@ -587,6 +587,7 @@ public class AceLevelController : MonoBehaviour
         Currency += moneyEarned;
         
         int crystalsEarned = m_ScoreCalculator.GetCreepCrystalValue(c.MaxHealth, c.MaxSpeed);
+        Food += (ulong)crystalsEarned;
         Score += c.ScoreValue;
 
         ShowFloatingText(c.GetAimingPosition(), "+" + moneyEarned.ToString());

@@ -15,6 +15,11 @@ public class PathHazard : AbilityBehaviour
 		grid.OnSetCellBuildable (transform.position, false);
 	}
 
+	void OnTriggerStay( Collider other )
+	{
+		Apply (other.gameObject);
+	}
+
 	void Apply( GameObject target )
 	{
 		// Query for a creep script
