@@ -26,7 +26,6 @@ public static class MainScene
     public static void Build()
     {
         PersistentData persistent = PersistentData.Get();
-        if (Environment.GetEnvironmentVariable("TMP_TUTORIAL") != null && persistent.LevelToLoad == null) { persistent.SetLevelToLoadPath(Environment.GetEnvironmentVariable("TMP_TUTORIAL"), false, false); persistent.IsTutorial = true; } // TEMPHACK
         if (persistent.LevelToLoad == null && string.IsNullOrEmpty(persistent.LevelToLoadPath))
         {
             TextAsset first = Resources.Load("Levels/Level_0", typeof(TextAsset)) as TextAsset;
@@ -68,7 +67,7 @@ public static class MainScene
         return new Material(Shader.Find(name));
     }
 
-    static T Renderered<T>(GameObject go) where T : Renderer
+    static T WithRenderer<T>(GameObject go) where T : Renderer
     {
         T r = go.AddComponent<T>();
         r.sharedMaterial = Mat(go.name);
@@ -142,7 +141,7 @@ public static class MainScene
         ground.size = new Vector3(GridSize, 0.0f, GridSize);
 
         GameObject cellPlane = SceneKit.Prefab("Cell Plane");
-        Renderered<MeshRenderer>(cellPlane);
+        WithRenderer<MeshRenderer>(cellPlane);
 
         AceGrid grid = gridObject.AddComponent<AceGrid>();
         grid.m_Terrain = terrain;
@@ -164,7 +163,7 @@ public static class MainScene
         LevelEditorScene.FillConstructionData(constructionData);
 
         GameObject water = Child(helpers, "Water");
-        Renderered<MeshRenderer>(water);
+        WithRenderer<MeshRenderer>(water);
 
         Level_IO levelIO = Child(helpers, "Level IO").AddComponent<Level_IO>();
         levelIO.m_ConstructionData = constructionData;
@@ -203,9 +202,9 @@ public static class MainScene
 
         // the range HUDs and the upgrade effect are prefabs that the controller copies
         GameObject rangeHud = SceneKit.Prefab("Range HUD");
-        Renderered<MeshRenderer>(rangeHud);
+        WithRenderer<MeshRenderer>(rangeHud);
         GameObject minRangeHud = SceneKit.Prefab("Min Range HUD");
-        Renderered<MeshRenderer>(minRangeHud);
+        WithRenderer<MeshRenderer>(minRangeHud);
         level.m_RangeHUD = rangeHud;
         level.m_MinRangeHUD = minRangeHud;
         level.m_AttackRangeHUDTex = Tex("range_attack");
@@ -264,6 +263,10 @@ public static class MainScene
         Button(playTest, "Save", "Save");
         Button(playTest, "LevelEditor", "ReturnToLevelEditor");
         Button(playTest, "Back", "CloseMenu");
+        // a play test goes back to the level editor through the save menu (the level is saved already)
+        SaveLoadMenu saveLoad = SceneKit.Menu<SaveLoadMenu>("SaveLoadMenu", null, false);
+        saveLoad.m_World = s_Controller;
+        playTest.m_SaveLoadMenu = saveLoad;
 
         // the yes/no pop-up stays on and shows its panel (the store finds it to ask and to tell)
         YesNoMenu yesNo = SceneKit.Menu<YesNoMenu>("YesNoMenu", null, true);
@@ -271,11 +274,12 @@ public static class MainScene
         WireButtons(yesNo, new string[] { "OnYesPressed", "OnNoPressed", "OnYesPressed" });
         foreach (MenuItemButton button in yesNo.m_Buttons) button.transform.parent = yesNo.m_MainPanel.transform;
         yesNo.m_MainPanel.gameObject.SetActive(false);
+        saveLoad.m_YesNoMenu = yesNo;
         s_YesNoMenu = yesNo;
 
         TutorialMenu tutorialMenu = BuildTutorialMenu();
         foreach (AceMenu menu in new AceMenu[] { createTower, towerMenu, inGame, results, battle, rate, boost, startGame,
-                                                 pause, options, gameOver, playTest, yesNo, tutorialMenu })
+                                                 pause, options, gameOver, playTest, saveLoad, yesNo, tutorialMenu })
         {
             menu.transform.position = uiPosition;
         }
@@ -371,18 +375,24 @@ public static class MainScene
         inGame.m_RecordingGroup.AddComponent<TweenPosition>();
         inGame.m_PortalSpriteNames = new string[] { "portal_start_purple", "portal_start_orange", "portal_start_green" };
 
-        // Egg, Options, Ability_1..3, PlayTest, Start, Cancel_Egg, RecordShare
-        WireButtons(inGame, new string[] { "EggButtonPressed", "OptionsButtonPressed", null, null, null, "PlayTestButtonPressed", null, "CancelEggButtonPressed", null });
+        // Egg, Options, (Ability_1..3 below), PlayTest, Start, Cancel_Egg, RecordShare
+        string[] handlers = { "EggButtonPressed", "OptionsButtonPressed", null, null, null, "PlayTestButtonPressed", null, "CancelEggButtonPressed", null };
+        for (int i = 0; i < handlers.Length; i++)
+        {
+            if (i < 2 || i > 4) Clickable(inGame.m_Buttons[i], go, handlers[i]);
+        }
         Checkable(inGame.m_Toggles[0], go, "FFButtonPressed");
         Checkable(inGame.m_Toggles[1], go, "PauseButtonPressed");
         Checkable(inGame.m_Toggles[2], go, "OnToggleRecordingGroup");
         Checkable(inGame.m_Toggles[3], null, null);
 
-        // the ability buttons time the abilities' cool down; a press sends the button with its slot
+        // the ability buttons time the abilities' cool down (their collider is off while they fill) and show
+        // whether there are crystals; a press sends the button with its slot
         inGame.m_AbilityTimers = new AceMenuItemFilledSprite[3];
         for (int i = 0; i < inGame.m_AbilityTimers.Length; i++)
         {
             GameObject button = inGame.m_Buttons[2 + i].gameObject;
+            button.AddComponent<BoxCollider>();
             inGame.m_AbilityTimers[i] = SceneKit.Add<AceMenuItemFilledSprite>(button);
             Wire(button, go, "AbilityButtonPressed");
             AbilitySlot slot = button.AddComponent<AbilitySlot>();
@@ -559,7 +569,7 @@ public static class MainScene
         GameObject services = SceneKit.Obj("Services");
         Child(services, "Store Shopper").AddComponent<EpicDragonsStoreShopper>();
         Child(services, "Play Service").AddComponent<EpicDragonsPlayServiceGame>();
-        Child(services, "Unity Ads").AddComponent<AceAdNetwork_UnityAds>();
+        Child(services, "Unity Ads").AddComponent<AceAdNetwork_UnityAds>().m_AppKey = "EpicDragons";
         Child(services, "Supersonic").AddComponent<AceAdNetwork_Supersonic>();
         Child(services, "Video Sharer").AddComponent<AceVideoSharer>();
 
@@ -705,7 +715,7 @@ public static class MainScene
         box.center = new Vector3(0.0f, 0.5f, 0.0f);
         go.AddComponent<AudioSource>();
         go.AddComponent<Animator>();
-        Renderered<MeshRenderer>(Child(go, "Mesh"));
+        WithRenderer<MeshRenderer>(Child(go, "Mesh"));
         Child(go, "Mouth Node", new Vector3(0.0f, 0.8f, 0.4f));
         Child(go, "Halo Node", new Vector3(0.0f, 1.2f, 0.0f));
         Child(go, "Hit Node", new Vector3(0.0f, 0.5f, 0.0f));
@@ -850,7 +860,7 @@ public static class MainScene
         body.isKinematic = true;
         go.AddComponent<AudioSource>();
         go.AddComponent<Animator>();
-        Renderered<MeshRenderer>(Child(go, "Mesh"));
+        WithRenderer<MeshRenderer>(Child(go, "Mesh"));
         Child(go, "Shadow");
         Child(go, "Hit Node", new Vector3(0.0f, 0.5f, 0.0f));
 
@@ -907,7 +917,7 @@ public static class MainScene
                 ability.m_CostToUse = 20;
                 ability.m_fExplosionRadius = 2.0f;
                 ability.m_SpawnDistanceFromTarget = new Vector3(0.0f, 5.0f, 0.0f);
-                Renderered<MeshRenderer>(behaviour);
+                WithRenderer<MeshRenderer>(behaviour);
                 behaviour.AddComponent<Mover>().m_Force = new Vector3(0.0f, -10.0f, 0.0f);
                 MeteorStrike meteor = behaviour.AddComponent<MeteorStrike>();
                 meteor.m_Rays = EffectOf<ParticleRenderer>("Meteor Rays");
@@ -959,7 +969,7 @@ public static class MainScene
     static Egg EggPrefab()
     {
         GameObject go = SceneKit.Prefab("Egg");
-        Renderered<MeshRenderer>(go);
+        WithRenderer<MeshRenderer>(go);
         Child(go, "Shadow");
         Child(go, "Grid Display");
         Egg egg = go.AddComponent<Egg>();

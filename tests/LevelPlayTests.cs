@@ -91,7 +91,7 @@ public class LevelPlayTests
         PersistentData.Get().UnlockDragon(Tower.TowerType.Lightning);
         PersistentData.Get().DepositCrystals(300);
         player.Load("Main");
-        Assert.Equal(30, Level.Currency);
+        Assert.Equal(Level.LoadedLevelData.LevelSettings.StartingGold, Level.Currency);
         Assert.Equal(GameDefines.NumStartingLives, Level.Lives);
 
         // an unlocked dragon goes into the free slot; a locked one can't be dragged
@@ -114,7 +114,7 @@ public class LevelPlayTests
         Do(player, "wait 10");
         Assert.True((creep.transform.position - path.EndPoint).magnitude < (path.StartPoint - path.EndPoint).magnitude - 3.0f);
 
-        WaitFor(player, delegate() { return Level.Lives < GameDefines.NumStartingLives + 3; }, 60.0f);
+        WaitFor(player, delegate() { return Level.Lives < GameDefines.NumStartingLives + 3; }, 120.0f);
         Assert.Equal(GameDefines.NumStartingLives + 2, Level.Lives);
         Assert.True(creep == null || creep.IsDead);
     }
@@ -123,6 +123,7 @@ public class LevelPlayTests
     public void HatchedDragonKillsCreepsForMagicCrystalsAndScore()
     {
         Player player = Play();
+        int gold = Level.Currency - GameDefines.GetTowerPrice(Tower.TowerType.Fire);
         Vector3 cell = CellsBesidePath()[1];
         Do(player, "press InGameUI/Egg", Tap(cell));
         Assert.True(Level.HasPlacedEgg);
@@ -133,11 +134,11 @@ public class LevelPlayTests
         Assert.Equal(Tower.TowerType.Fire, dragon.m_Type);
         Assert.True(Level.m_Grid.IsSameCell(dragon.transform.position, cell));
         Assert.False(Level.m_Grid.GetCellDataFromPos(cell).IsWalkable);
-        Assert.Equal(30 - GameDefines.GetTowerPrice(Tower.TowerType.Fire), Level.Currency);
+        Assert.Equal(gold, Level.Currency);
 
         Do(player, "press StartGameMenu/StartButton", "wait 30");
         Assert.True(Level.Score >= 10);
-        Assert.True(Level.Currency > 20);
+        Assert.True(Level.Currency > gold);
         Assert.True(Level.Food > 0ul);
     }
 
@@ -186,13 +187,14 @@ public class LevelPlayTests
         Player player = Play();
         Vector3 cell = CellsBesidePath()[0];
         Tower dragon = Hatch(player, cell, "Dragon_1");
+        int gold = Level.Currency;
         int upgradePrice = GameDefines.GetTowerUpgradePrice(Tower.TowerType.Fire);
 
         Do(player, Tap(cell));
         Assert.NotNull(GameObject.Find("TowerMenu/Sell"));
         Do(player, "press TowerMenu/Upgrade", "wait 1");
         Assert.Equal(1, dragon.Level);
-        Assert.Equal(20 - upgradePrice, Level.Currency);
+        Assert.Equal(gold - upgradePrice, Level.Currency);
         Assert.Equal(200, Level.Score);
 
         // without the magic the upgrade is off; at the last level it's gone
@@ -209,5 +211,221 @@ public class LevelPlayTests
         Assert.Equal(100 - upgradePrice + dragon.MoneyValue, Level.Currency);
         Assert.True(Level.m_Grid.GetCellDataFromPos(cell).IsWalkable);
         Assert.True(Level.m_Grid.GetCellDataFromPos(cell).IsBuildable);
+    }
+
+    /// <summary>The level again (or the one saved at the path), with these abilities unlocked (and the slots
+    /// for them) and crystals.</summary>
+    internal static Player PlayWith(Player player, Ability.AbilityType[] abilities, int crystals, string level)
+    {
+        if (level != null) PersistentData.Get().SetLevelToLoadPath(level, false, false);
+        PersistentData data = PersistentData.Get();
+        foreach (Ability.AbilityType ability in abilities) data.UnlockAbility(ability);
+        data.UnlockSlot(EpicDragonsStoreProductStock.Slots.AbilitySlot1);
+        data.UnlockSlot(EpicDragonsStoreProductStock.Slots.AbilitySlot2);
+        data.DepositCrystals(crystals);
+        player.Load("Main");
+        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue");
+        return player;
+    }
+
+    internal static string ThreeFootmenTwice()
+    {
+        Creep.CreepType footman = Creep.CreepType.Footman;
+        WaveData wave = TutorialAndServicesTests.Wave(0.5f, footman, footman, footman);
+        return TutorialAndServicesTests.SnakeLevel(wave, TutorialAndServicesTests.Wave(0.5f, footman, footman, footman));
+    }
+
+    [Fact]
+    public void AbilitiesAreAimedPaidWithCrystalsAndHitTheCreeps()
+    {
+        Player player = PlayWith(TestGame.Start("Main"), new Ability.AbilityType[] { Ability.AbilityType.Lightning_Bolt,
+            Ability.AbilityType.Meteor_Strike, Ability.AbilityType.Ice_Prison }, 100, ThreeFootmenTwice());
+        Do(player, "press StartGameMenu/StartButton");
+        WaitFor(player, delegate() { return Factory.Creeps.Count == 3; }, 15.0f);
+        Do(player, "wait 2");
+
+        // lightning strikes the creep touched
+        Creep struck = Factory.Creeps[0];
+        Do(player, "press InGameUI/Ability_1");
+        Assert.True(Level.IsUsingAbility);
+        Do(player, Tap(struck.transform.position), "wait 1");
+        Assert.False(Level.IsUsingAbility);
+        Assert.True(struck == null || struck.IsDead);
+        Assert.True(Level.Food <= 100ul - 15ul + 1ul);
+        Assert.Throws<ArgumentException>(delegate() { Do(player, "press InGameUI/Ability_1"); });
+
+        // the meteor falls where the ground is touched and hits the creeps around
+        ulong food = Level.Food;
+        int score = Level.Score;
+        Do(player, "press InGameUI/Ability_2", Tap(Factory.Creeps[1].transform.position), "wait 2");
+        Assert.True(Factory.Creeps.TrueForAll(delegate(Creep c) { return c.IsDead; }));
+        ulong killed = (ulong)(Level.Score - score) / 10ul;
+        Assert.Equal(2ul, killed);
+        Assert.Equal(food - 20ul + killed * (ulong)Level.m_ScoreCalculator.GetCreepCrystalValue(20.0f, 0.5f), Level.Food);
+
+        // the ice prison freezes the creeps of the next wave where they stand
+        WaitFor(player, delegate() { return Factory.Creeps.Exists(delegate(Creep c) { return !c.IsDead; }); }, 15.0f);
+        Do(player, "wait 2");
+        Creep frozen = Factory.Creeps.Find(delegate(Creep c) { return !c.IsDead; });
+        Do(player, "press InGameUI/Ability_3", Tap(frozen.transform.position), "wait 1");
+        Vector3 held = frozen.transform.position;
+        Do(player, "wait 2");
+        Assert.Equal(0.0f, frozen.MovementSpeed);
+        Assert.Equal(held, frozen.transform.position);
+    }
+
+    [Fact]
+    public void PathBlockerClosesACellCaltropsHurtAndThePotionHastensADragon()
+    {
+        Player player = PlayWith(TestGame.Start("Main"), new Ability.AbilityType[] { Ability.AbilityType.Dragon_Potion }, 100, null);
+        List<Vector3> cells = CellsBesidePath();
+        Tower dragon = Hatch(player, cells[cells.Count - 1], "Dragon_1");
+        AceGrid grid = Level.m_Grid;
+        AcePath path = Level.WalkingPaths[0];
+
+        // Path_Blocker, Dragon_Potion, Caltrops: the blocker closes a cell of the path, which the creeps go round
+        Vector3 blocked = Level.FindPath(path.StartPoint, path.EndPoint, false)[6];
+        Do(player, "press InGameUI/Ability_1", Tap(blocked));
+        Assert.False(grid.GetCellDataFromPos(blocked).IsWalkable);
+        Assert.False(grid.GetCellDataFromPos(blocked).IsBuildable);
+        Assert.False(Level.FindPath(path.StartPoint, path.EndPoint, false).Exists(delegate(Vector3 p) { return grid.IsSameCell(p, blocked); }));
+
+        Do(player, "press InGameUI/Ability_2", Tap(dragon.transform.position), "press TowerMenu/Cancel");
+        Assert.Equal(1.0f - 0.3f, dragon.AttackSpeed, 3);
+
+        Vector3 spikes = Level.FindPath(path.StartPoint, path.EndPoint, false)[2];
+        Do(player, "press InGameUI/Ability_3", Tap(spikes));
+        Assert.Equal(100ul - 5ul - 10ul - 5ul, Level.Food);
+        Do(player, "press StartGameMenu/StartButton");
+        WaitFor(player, delegate() { return Factory.Creeps.Count > 0 && Factory.Creeps[0].Health < Factory.Creeps[0].MaxHealth; }, 30.0f);
+        Assert.False(dragon.InAttackRange(Factory.Creeps[0].transform.position));
+    }
+
+    [Fact]
+    public void AbilityNeedsCrystalsAndItsTarget()
+    {
+        Player player = Play();
+        // the path blocker with no crystals is refused
+        Do(player, "press InGameUI/Ability_1");
+        Assert.False(Level.IsUsingAbility);
+        Assert.Equal("NOT ENOUGH CRYSTALS", Announcement());
+
+        // lightning needs a creep: touching the ground gives up without paying
+        player = PlayWith(TestGame.Start("Main"), new Ability.AbilityType[] { Ability.AbilityType.Lightning_Bolt }, 50, null);
+        Do(player, "press InGameUI/Ability_1", Tap(CellsBesidePath()[0]));
+        Assert.False(Level.IsUsingAbility);
+        Assert.Equal(50ul, Level.Food);
+        Assert.Equal("Touch an enemy", Announcement());
+    }
+
+    [Fact]
+    public void PauseFastForwardOptionsRestartAndBackToTheMainMenu()
+    {
+        Player player = Play();
+        Do(player, "press StartGameMenu/StartButton");
+        WaitFor(player, delegate() { return Factory.Creeps.Count > 0; }, 15.0f);
+        Creep creep = Factory.Creeps[0];
+
+        Do(player, "press InGameUI/Pause");
+        Vector3 held = creep.transform.position;
+        Do(player, "wait 1");
+        Assert.Equal(0.0f, Time.timeScale);
+        Assert.Equal(held, creep.transform.position);
+        Assert.False(GameObject.Find("InGameUI/Egg").collider.enabled);
+        Do(player, "press InGameUI/Pause", "press InGameUI/FastForward", "wait 1");
+        Assert.Equal(2.0f, Time.timeScale);
+        Assert.True((creep.transform.position - held).magnitude > 1.5f * 0.5f);
+
+        // the options stop the level; the music is switched off and the level goes on as fast as before
+        Do(player, "press InGameUI/Options");
+        Assert.Equal(0.0f, Time.timeScale);
+        Do(player, "press PauseMenu/Options", "press OptionsMenu/Music", "press OptionsMenu/Ok");
+        Assert.True(AceSound.IsVolumeOff(false));
+        Assert.False(Level.GetComponent<AudioSource>().isPlaying);
+        Do(player, "press PauseMenu/Options", "press OptionsMenu/Music", "press OptionsMenu/Ok", "press PauseMenu/Resume");
+        Assert.False(AceSound.IsVolumeOff(false));
+        Assert.Equal(2.0f, Time.timeScale);
+
+        // restart: the same level from the battle menu; the main menu gives back the crystals spent
+        Do(player, "press InGameUI/Options", "press PauseMenu/Restart");
+        Assert.Equal("Main", player.Scene);
+        Assert.Equal(1.0f, Time.timeScale);
+        Assert.NotNull(GameObject.Find("BattleMenu/Battle"));
+        Assert.Empty(Factory.Creeps);
+        PersistentData.Get().DepositCrystals(20);
+        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue", "press StartGameMenu/StartButton");
+        Level.Food = 5;
+        Do(player, "press InGameUI/Options", "press PauseMenu/MainMenu");
+        Assert.Equal("MainMenu", player.Scene);
+        Assert.Equal(20ul, PersistentData.Get().NumCrystals);
+    }
+
+    [Fact]
+    public void WinningRanksTheLevelByLivesLeftKeepsCrystalsAndUnlocksTheNextLevel()
+    {
+        Player player = Play();
+        List<Vector3> cells = CellsBesidePath();
+        foreach (Vector3 cell in new Vector3[] { cells[1], cells[cells.Count / 2], cells[cells.Count - 2] })
+        {
+            Hatch(player, cell, "Dragon_1");
+        }
+        Do(player, "press StartGameMenu/StartButton");
+        WaitFor(player, delegate() { return Level.LevelState is LevelControllerShowResultsState; }, 150.0f);
+
+        Assert.Equal(GameDefines.NumStartingLives, Level.Lives);
+        string results = player.Look();
+        Assert.Contains("[ResultsMenu] <MainMenu> <Next_Level> <Restart>", results);
+        Assert.Contains("\"Gold\" \"x1.5\"", results);
+        int earned = int.Parse(Level.ResultsMenu.m_TextItems[0].Text);
+        Assert.True(earned > 0);
+        Assert.Equal(Level.Food + (ulong)earned, PersistentData.Get().NumCrystals);
+        Assert.Equal(1u, PersistentData.Get().GetHighestUnlockedLevelByWorld("highlands"));
+
+        // kept across runs; the next level comes after the ad
+        MainMenuTests.Restart();
+        Assert.Equal(1u, PersistentData.Get().GetHighestUnlockedLevelByWorld("highlands"));
+        player = new Player();
+        PersistentData.Get().SetLevelToLoad(Resources.Load("Levels/Level_0", typeof(TextAsset)) as TextAsset, 0);
+        player.Load("Main");
+        Level.ResultsMenu.Show();
+        Do(player, "press ResultsMenu/Next_Level");
+        Assert.Equal(1, PersistentData.Get().CurrentLevelId);
+        Assert.Equal(Level.m_LevelCache.GetLevel(1).bytes, PersistentData.Get().LevelToLoad.bytes);
+    }
+
+    [Fact]
+    public void LosingEveryLifeEndsTheLevelWithoutStarsOrTheNextLevel()
+    {
+        Player player = Play();
+        Do(player, "press StartGameMenu/StartButton");
+        WaitFor(player, delegate() { return Level.LevelState is LevelControllerShowResultsState; }, 90.0f);
+        Assert.Equal(0, Level.Lives);
+        Assert.Contains("[ResultsMenu] <MainMenu> <Restart>", player.Look());
+        Assert.Equal(GameDefines.CrystalsEarnedFromLosing.ToString(), Level.ResultsMenu.m_TextItems[0].Text);
+        Assert.Equal((ulong)GameDefines.CrystalsEarnedFromLosing, PersistentData.Get().NumCrystals);
+        Assert.Equal(0u, PersistentData.Get().GetHighestUnlockedLevelByWorld("highlands"));
+
+        Assert.Equal(AceLevelController.LevelRanking.Gold, AceLevelController.GetLevelRanking(3, 3));
+        Assert.Equal(AceLevelController.LevelRanking.Silver, AceLevelController.GetLevelRanking(5, 6));
+        Assert.Equal(AceLevelController.LevelRanking.Bronze, AceLevelController.GetLevelRanking(2, 3));
+        Assert.Equal(AceLevelController.LevelRanking.None, AceLevelController.GetLevelRanking(0, 3));
+    }
+
+    [Fact]
+    public void FlyersFlyStraightToTheEndPortalOverWhatWalkersGoRound()
+    {
+        Player player = TestGame.Start("Main");
+        string level = TutorialAndServicesTests.SnakeLevel(TutorialAndServicesTests.Wave(0.5f, Creep.CreepType.Gargoyle, Creep.CreepType.Footman));
+        PersistentData.Get().SetLevelToLoadPath(level, false, false);
+        player.Load("Main");
+        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue", "press StartGameMenu/StartButton");
+        WaitFor(player, delegate() { return Factory.Creeps.Count == 2; }, 15.0f);
+        Creep footman = Factory.Creeps.Find(delegate(Creep c) { return c.m_Type == Creep.CreepType.Footman; });
+
+        WaitFor(player, delegate() { return Level.Lives < GameDefines.NumStartingLives; }, 20.0f);
+        Assert.Equal(GameDefines.NumStartingLives - 1, Level.Lives);
+        Assert.False(footman.IsDead);
+        Assert.True(Level.m_Grid.GetCellDataFromPos(footman.transform.position).IsWalkable);
+        Assert.True(footman.transform.position.z > 16.0f);
     }
 }

@@ -59,6 +59,7 @@ public class LevelSelectionMenu : AceMenu
         if ( level != null )
         {
             PersistentData.Get().SetLevelToLoad( level, levelId );
+            PersistentData.Get().IsTutorial = levelId == 0 && PlayerPrefs.GetInt( GameDefines.TutorialFinishedKey, 0 ) == 0;
             Utils.LoadLevel( Utils.LevelNames.Main );
         }
     }

@@ -853,7 +853,7 @@ public class AceLevelController : MonoBehaviour
         if (Food >= m_ActiveAbility.CostToUse || m_GameMode == GameMode.Tutorial)
         {
             InGameUI.SetSpecialAbilityCooldownTimer(m_ActiveAbility.m_CooldownTime);
-            Food -= m_ActiveAbility.CostToUse;
+            Food -= (m_GameMode == GameMode.Tutorial) ? 0 : m_ActiveAbility.CostToUse;
             Vector3 startPoint = m_ActiveAbility.TargetPosition + m_ActiveAbility.m_SpawnDistanceFromTarget;
                  
             m_ActiveAbility.ActivateAbility(gameObject, startPoint, Quaternion.identity);
