@@ -281,6 +281,7 @@ public static class LevelEditorScene
         Creep crowCreep = crow.gameObject.AddComponent<Creep>();
         crowCreep.m_Type = Creep.CreepType.CreepCrow;
         crowCreep.m_Data = CreepData(GameDefines.StartingCreepCrowHealth, 0.0f);
+        crowCreep.m_Animation = crow.gameObject.AddComponent<Animation>();
         crowCreep.m_DeathSfx = new SoundBank.Sounds[0];
         crow.gameObject.AddComponent<Animator>();
         crow.gameObject.AddComponent<AudioSource>();
@@ -354,6 +355,7 @@ public static class LevelEditorScene
         data.m_fHealth = health;
         data.m_fMaxHealth = health;
         data.m_fMovementSpeed = speed;
+        for (int i = 0; i < data.m_Resitances.Length; i++) data.m_Resitances[i] = 1.0f;
         return data;
     }
 

@@ -747,11 +747,15 @@ public static class MainScene
             case Tower.TowerType.Flamethrower:
                 AttackBehaviour_ProjectilePersistent flames = go.AddComponent<AttackBehaviour_ProjectilePersistent>();
                 flames.m_Projectile = Child(go, "Flames").AddComponent<ParticleSystem>();
+                // the flames before the mouth, on while it attacks, hurt the creeps in them at every physics step
                 GameObject area = Child(go, "Damage Area");
                 BoxCollider areaBox = area.AddComponent<BoxCollider>();
                 areaBox.isTrigger = true;
                 areaBox.enabled = false;
+                areaBox.center = new Vector3(0.0f, 0.5f, 1.0f);
+                areaBox.size = new Vector3(1.0f, 1.0f, 2.0f);
                 flames.m_DamageArea = areaBox;
+                Relay(area, go, null, "InflictDamage", null);
                 go.AddComponent<AnimationBehaviour_Hold>();
                 break;
             case Tower.TowerType.Cannon:
@@ -798,7 +802,13 @@ public static class MainScene
         }
         if (type == Tower.TowerType.Aura)
         {
+            // the dragons that come within its attack area (a sphere of its attack range) attack faster; the area
+            // moves with the dragon's kinematic Rigidbody, so it doesn't take in the dragon itself
             go.AddComponent<GameUnitModifier>();
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            tower.m_AttackArea = Child(go, "Aura Area");
+            tower.m_AttackArea.AddComponent<SphereCollider>().isTrigger = true;
+            Relay(tower.m_AttackArea, go, "AddAttackSpeed", null, "SubtractAttackSpeed");
         }
 
         GameUnitUpgrader upgrader = go.AddComponent<GameUnitUpgrader>();
@@ -821,13 +831,23 @@ public static class MainScene
         return go;
     }
 
+    /// <summary>A trigger's relay: the objects that enter, stay in and leave it, as messages to the receiver.</summary>
+    static void Relay(GameObject trigger, GameObject receiver, string enter, string stay, string exit)
+    {
+        TriggerMessenger messenger = trigger.AddComponent<TriggerMessenger>();
+        messenger.m_Receiver = receiver;
+        messenger.m_EnterMessage = enter;
+        messenger.m_StayMessage = stay;
+        messenger.m_ExitMessage = exit;
+    }
+
     static GameUnitData DragonData(Tower.TowerType type)
     {
         // damage, range (cells), attack time (seconds)
         float[,] stats = {
             { 20.0f, 3.0f, 1.0f },   // Fire
             { 8.0f, 3.0f, 1.0f },    // Ice
-            { 6.0f, 2.0f, 1.0f },    // Flamethrower
+            { 0.4f, 2.0f, 1.0f },    // Flamethrower (a hit at every physics step in its flames)
             { 18.0f, 3.0f, 1.2f },   // Lightning
             { 10.0f, 2.5f, 1.5f },   // Gold
             { 40.0f, 4.0f, 2.0f },   // Cannon
@@ -960,6 +980,7 @@ public static class MainScene
                 spikes.isTrigger = true;
                 spikes.center = new Vector3(0.0f, 0.5f, 0.0f);
                 spikes.size = new Vector3(0.8f, 1.0f, 0.8f);
+                Relay(behaviour, behaviour, null, "Apply", null);
                 ability.m_AbilityBehaviour = hazard;
                 break;
         }

@@ -245,4 +245,33 @@ public class LevelEditorTests
         Assert.True(Cell(5, 4).IsStartPoint);
         Assert.Equal(4, Settings().WaveSettings.Count);
     }
+
+    [Fact]
+    public void CreepCrowPropTakesTheDragonsHitsAndPausesWhenTheLevelEnds()
+    {
+        // the first level with a creep crow on the grass beside the dragon's cell
+        Player player = TestGame.Start("Main");
+        FileHandler_dat files = new FileHandler_dat();
+        LevelSaveData level = files.DeserializeFile<LevelSaveData>((TextAsset)Resources.Load("Levels/Level_0", typeof(TextAsset)));
+        GridObjectSaveData crowProp = new GridObjectSaveData();
+        crowProp.ObjectName = "CreepCrow";
+        crowProp.Row = 17;
+        crowProp.Col = 12;
+        level.GridObjects.Add(crowProp);
+        string path = Path.Combine(Application.persistentDataPath, "Crow.dat");
+        Assert.True(files.Serialize(path, level));
+        PersistentData.Get().SetLevelToLoadPath(path, false, false);
+        player.Load("Main");
+        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue");
+        LevelPlayTests.Hatch(player, new Vector3(12.5f, 0.0f, 16.5f), "Dragon_1");
+
+        // when the level starts it is a creep that the dragon hits; the level's end pauses it with the others
+        Do(player, "press StartGameMenu/StartButton", "wait 8");
+        Creep crow = LevelPlayTests.Factory.Creeps.Find(delegate(Creep c) { return c.m_Type == Creep.CreepType.CreepCrow; });
+        Assert.True(crow.Health < GameDefines.StartingCreepCrowHealth);
+        LevelPlayTests.Level.Lives = 0;
+        Do(player, "wait 1");
+        Assert.True(LevelPlayTests.Level.LevelState is LevelControllerShowResultsState);
+        Assert.False(crow.IsDead || crow.Animation.enabled);
+    }
 }

@@ -112,7 +112,7 @@ public class LevelPlayTests
         AcePath path = Level.WalkingPaths[0];
         Assert.True(Level.m_Grid.IsSameCell(creep.transform.position, path.StartPoint));
         Do(player, "wait 10");
-        Assert.True((creep.transform.position - path.EndPoint).magnitude < (path.StartPoint - path.EndPoint).magnitude - 3.0f);
+        Assert.True(Level.FindPath(creep.transform.position, path.EndPoint, false).Count < Level.FindPath(path.StartPoint, path.EndPoint, false).Count - 3);
 
         WaitFor(player, delegate() { return Level.Lives < GameDefines.NumStartingLives + 3; }, 120.0f);
         Assert.Equal(GameDefines.NumStartingLives + 2, Level.Lives);
@@ -302,6 +302,48 @@ public class LevelPlayTests
     }
 
     [Fact]
+    public void AuraHastensTheDragonBesideItAndTheFlamesHurtTheCreepInThem()
+    {
+        Player player = Play();
+        List<Vector3> cells = CellsBesidePath();
+        Tower aura = Level.CreateTower(Tower.TowerType.Aura, cells[3], Quaternion.identity);
+        Tower flamethrower = Level.CreateTower(Tower.TowerType.Flamethrower, cells[2], Quaternion.identity);
+        player.Step(1);
+        Assert.Equal(1.0f - 0.1f, flamethrower.AttackSpeed, 3);
+        Assert.Equal(1.0f, aura.AttackSpeed, 3);
+        Do(player, Tap(cells[3]), "press TowerMenu/Sell", "wait 1");
+        Assert.Equal(1.0f, flamethrower.AttackSpeed, 3);
+
+        // a creep in the flames is hurt at every physics step (the cone of the attack only every 0.25 seconds)
+        Collider flames = flamethrower.GetComponent<AttackBehaviour_ProjectilePersistent>().m_DamageArea;
+        Do(player, "press StartGameMenu/StartButton");
+        WaitFor(player, delegate() { return flames.enabled; }, 20.0f);
+        Creep creep = Factory.Creeps[0];
+        creep.transform.position = flames.bounds.center - Vector3.up * 0.5f;
+        float health = creep.Health;
+        player.Step(6);
+        Assert.True(creep.Health < health - 2.0f);
+    }
+
+    [Fact]
+    public void WaveStoryIsShownWhenItsCreepSpawns()
+    {
+        Player player = TestGame.Start("Main");
+        WaveData wave = TutorialAndServicesTests.Wave(1.0f, Creep.CreepType.Footman, Creep.CreepType.Footman);
+        StoryData story = new StoryData(StoryData.ShowTime.Creep_Spawn, "Here comes the captain");
+        story.m_CreepIndex = 1;
+        wave.m_Stories.Add(story);
+        PersistentData.Get().SetLevelToLoadPath(TutorialAndServicesTests.SnakeLevel(wave), false, false);
+        player.Load("Main");
+        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue", "press StartGameMenu/StartButton");
+        WaitFor(player, delegate() { return Factory.Creeps.Count == 1; }, 15.0f);
+        Assert.DoesNotContain("Here comes the captain", player.Look());
+        WaitFor(player, delegate() { return Factory.Creeps.Count == 2; }, 5.0f);
+        Do(player, "wait 1");
+        Assert.Contains("\"Here comes the captain\"", player.Look());
+    }
+
+    [Fact]
     public void AbilityNeedsCrystalsAndItsTarget()
     {
         Player player = Play();
@@ -398,7 +440,7 @@ public class LevelPlayTests
     {
         Player player = Play();
         Do(player, "press StartGameMenu/StartButton");
-        WaitFor(player, delegate() { return Level.LevelState is LevelControllerShowResultsState; }, 90.0f);
+        WaitFor(player, delegate() { return Level.LevelState is LevelControllerShowResultsState; }, 150.0f);
         Assert.Equal(0, Level.Lives);
         Assert.Contains("[ResultsMenu] <MainMenu> <Restart>", player.Look());
         Assert.Equal(GameDefines.CrystalsEarnedFromLosing.ToString(), Level.ResultsMenu.m_TextItems[0].Text);

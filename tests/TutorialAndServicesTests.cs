@@ -87,12 +87,10 @@ public class TutorialAndServicesTests
     [Fact]
     public void TutorialGuidesThroughHatchingKillingStrikingAndASecondDragon()
     {
-        Player player = TestGame.Start("Main");
-        // the tutorial's script wants a footman, then a skeleton and a footman some seconds after it
-        string level = SnakeLevel(Wave(0.5f, Creep.CreepType.Footman), Wave(15.0f, Creep.CreepType.Skeleton, Creep.CreepType.Footman));
-        PersistentData.Get().SetLevelToLoadPath(level, false, false);
-        PersistentData.Get().IsTutorial = true;
-        player.Load("Main");
+        // the first shipped level, as a new player starts it
+        Player player = TestGame.Start("MainMenu");
+        Do(player, "press MainMenu/Play", "press ThemeSelectionMenu/Highlands", "press LevelSelectionMenu/Level1/Play");
+        Assert.True(PersistentData.Get().IsTutorial);
 
         Do(player, "wait 4", "press DialogMenu/Continue", "wait 2", "press DialogMenu/Continue", "wait 2", "press DialogMenu/Continue", "wait 7");
         Assert.Equal(AceTranslator.Translate("Story_Dialog_04"), Dialog());

@@ -475,7 +475,7 @@ namespace UnityEngine
                 fixedSteps++;
                 Time.s_InFixedUpdate = true;
                 CallAll("FixedUpdate");
-                Physics.SendTriggerStays();
+                Physics.SendTriggerMessages();
                 Time.s_InFixedUpdate = false;
             }
             CallAll("Update");

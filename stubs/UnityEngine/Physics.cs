@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's physics (UnityEngine): Physics.Raycast against the enabled box and
-// sphere colliders of active objects, OnTriggerStay for overlapping trigger colliders,
+// sphere colliders of active objects, OnTriggerEnter/Stay/Exit for overlapping trigger colliders,
 // Collider/BoxCollider/SphereCollider, Rigidbody (keeps velocity, AddForce changes it) and LayerMask.
 using System;
 using System.Collections.Generic;
@@ -195,29 +195,79 @@ namespace UnityEngine
 
         public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
 
-        /// <summary>Each fixed step: OnTriggerStay(other) to both objects of every pair of overlapping colliders
-        /// (bounds) of which one is a trigger and one has a Rigidbody, as Unity requires.</summary>
-        internal static void SendTriggerStays()
+        static List<Collider[]> s_Touching = new List<Collider[]>();
+
+        /// <summary>Each fixed step, for every pair of colliders whose bounds overlap, of which one is a trigger and
+        /// which move with different Rigidbodies (so one at least has one, as Unity requires): to the objects of
+        /// both, OnTriggerEnter(other) when the pair starts to overlap, OnTriggerStay(other) at every step it
+        /// overlaps, and OnTriggerExit(other) when it stops or a collider is disabled, inactive or destroyed.</summary>
+        internal static void SendTriggerMessages()
         {
-            List<Collider> triggers = new List<Collider>();
             List<Collider> all = new List<Collider>();
+            List<Rigidbody> bodies = new List<Rigidbody>();
+            List<Bounds> bounds = new List<Bounds>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
                 if (!c.m_Enabled) continue;
                 all.Add(c);
-                if (c.isTrigger) triggers.Add(c);
+                bodies.Add(AttachedRigidbody(c));
+                bounds.Add(c.bounds);
             }
-            foreach (Collider t in triggers)
+            List<Collider[]> touching = new List<Collider[]>();
+            for (int i = 0; i < all.Count; i++)
             {
-                foreach (Collider o in all)
+                if (!all[i].isTrigger) continue;
+                for (int j = 0; j < all.Count; j++)
                 {
-                    if (o == t || o.gameObject == t.gameObject || (o.isTrigger && all.IndexOf(o) < all.IndexOf(t))) continue;
-                    if (t.GetComponent<Rigidbody>() == null && o.GetComponent<Rigidbody>() == null) continue;
-                    if (!t.m_Enabled || !o.m_Enabled || t.m_Destroyed || o.m_Destroyed || !t.bounds.Intersects(o.bounds)) continue;
-                    t.gameObject.SendMessage("OnTriggerStay", o, SendMessageOptions.DontRequireReceiver);
-                    if (!o.m_Destroyed && !t.m_Destroyed) o.gameObject.SendMessage("OnTriggerStay", t, SendMessageOptions.DontRequireReceiver);
+                    // a pair of triggers once; colliders of one Rigidbody, or of none, don't meet
+                    if (j == i || (all[j].isTrigger && j < i) || (object)bodies[i] == bodies[j]) continue;
+                    if (bounds[i].Intersects(bounds[j])) touching.Add(new Collider[] { all[i], all[j] });
                 }
             }
+            List<Collider[]> before = s_Touching;
+            s_Touching = touching;
+            foreach (Collider[] pair in before)
+            {
+                if (IndexOf(touching, pair) < 0) Send("OnTriggerExit", pair[0], pair[1]);
+            }
+            foreach (Collider[] pair in touching)
+            {
+                if (IndexOf(before, pair) < 0) SendWhileTouching("OnTriggerEnter", pair[0], pair[1]);
+                SendWhileTouching("OnTriggerStay", pair[0], pair[1]);
+            }
+        }
+
+        /// <summary>The Rigidbody that the collider moves with: on its own object or the nearest parent.</summary>
+        static Rigidbody AttachedRigidbody(Collider c)
+        {
+            for (Transform t = c.transform; t != null; t = t.parent)
+            {
+                Rigidbody body = t.GetComponent<Rigidbody>();
+                if (body != null) return body;
+            }
+            return null;
+        }
+
+        static int IndexOf(List<Collider[]> pairs, Collider[] pair)
+        {
+            for (int i = 0; i < pairs.Count; i++)
+            {
+                if ((ReferenceEquals(pairs[i][0], pair[0]) && ReferenceEquals(pairs[i][1], pair[1])) ||
+                    (ReferenceEquals(pairs[i][0], pair[1]) && ReferenceEquals(pairs[i][1], pair[0]))) return i;
+            }
+            return -1;
+        }
+
+        /// <summary>Enter and stay only while both colliders are on (an earlier message may have switched one off).</summary>
+        static void SendWhileTouching(string message, Collider a, Collider b)
+        {
+            if (a.m_Enabled && b.m_Enabled && !a.m_Destroyed && !b.m_Destroyed) Send(message, a, b);
+        }
+
+        static void Send(string message, Collider a, Collider b)
+        {
+            a.gameObject.SendMessage(message, b, SendMessageOptions.DontRequireReceiver);
+            b.gameObject.SendMessage(message, a, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

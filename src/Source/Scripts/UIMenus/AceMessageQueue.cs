@@ -15,6 +15,7 @@ public class AceMessageQueue
     private int                 m_nShowId = 0;       // a new id ends the showing under way
     private bool                m_bShowing = false;
     private float               m_fShowEndTime = 0.0f;   // when the text on show is due to go
+    private string              m_OnShow = null;         // the message last shown (on show until m_fShowEndTime)
 
     public AceMessageQueue(float displayLength, GameObject textObject)
     {
@@ -35,6 +36,7 @@ public class AceMessageQueue
         if (clearQueue)
         {
             m_Messages.Clear();
+            m_OnShow = null;
             m_nShowId++;
             m_bShowing = false;
             SetText(0, string.Empty, Color.white);
@@ -70,6 +72,15 @@ public class AceMessageQueue
             return;
         }
 
+        // a message cut short shows again after the text
+        if (m_OnShow != null && Time.time < m_fShowEndTime)
+        {
+            List<string> messages = new List<string>(m_Messages);
+            messages.Insert(0, m_OnShow);
+            m_Messages = new Queue<string>(messages);
+        }
+        m_OnShow = null;
+
         m_nShowId++;
         m_bShowing = true;
         m_fShowEndTime = Time.time + duration;
@@ -81,7 +92,8 @@ public class AceMessageQueue
     {
         while (m_Messages.Count > 0 && showId == m_nShowId)
         {
-            SetText(0, m_Messages.Dequeue(), Color.white);
+            m_OnShow = m_Messages.Dequeue();
+            SetText(0, m_OnShow, Color.white);
             m_fShowEndTime = Time.time + m_DisplayLength;
 
             yield return new WaitForSeconds(m_DisplayLength);
@@ -122,10 +134,16 @@ public class AceMessageQueue
     }
 
     /// <summary>
-    /// The queue isn't a script: its timing runs as a coroutine of its first text item.
+    /// The queue isn't a script: its timing runs as a coroutine of its first text item, which is switched
+    /// on to show the text (the level switches the announcement off when the waves start).
     /// </summary>
     private void StartShowing(IEnumerator routine)
     {
+        if (m_TextItems.Length > 0)
+        {
+            m_TextItems[0].gameObject.SetActive(true);
+        }
+
         if (m_TextItems.Length > 0 && m_TextItems[0].gameObject.activeInHierarchy)
         {
             m_TextItems[0].StartCoroutine(routine);

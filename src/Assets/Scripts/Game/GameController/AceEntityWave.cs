@@ -157,6 +157,7 @@ public abstract class AceEntityWave
         if (creep != null)
         {
             creep.Wave = this as CreepWave;
+            m_World.m_WaveManager.OnCreepSpawned(creep.Wave, creep);
         }
 
         return creep;

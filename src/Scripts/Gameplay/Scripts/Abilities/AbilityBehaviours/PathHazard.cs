@@ -15,11 +15,6 @@ public class PathHazard : AbilityBehaviour
 		grid.OnSetCellBuildable (transform.position, false);
 	}
 
-	void OnTriggerStay( Collider other )
-	{
-		Apply (other.gameObject);
-	}
-
 	void Apply( GameObject target )
 	{
 		// Query for a creep script
