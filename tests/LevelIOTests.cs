@@ -43,11 +43,12 @@ public class LevelIOTests
 
     [Theory]
     [InlineData("xml")]
+    [InlineData("json")]
     [InlineData("dat")]
     public void SavedLevelLoadsBackTheSame(string format)
     {
         Level_IO levelIO = new GameObject("Level_IO").AddComponent<Level_IO>();
-        levelIO.SetHandler(format == "xml" ? (FileHandler)new FileHandler_xml() : new FileHandler_dat());
+        levelIO.SetHandler(format == "xml" ? new FileHandler_xml() : format == "json" ? (FileHandler)new FileHandler_json() : new FileHandler_dat());
 
         string folder = Path.Combine(Path.GetTempPath(), "epic-dragons-levels-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);

@@ -102,24 +102,43 @@ public class FileHandler_xml : FileHandler
 
 public class FileHandler_json : FileHandler
 {    
+    private static System.Text.Json.JsonSerializerOptions Options = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
+
     public override bool Serialize<T>(string filePathAndName, T data)
     {                
-        return false;        
+        try
+        {
+            System.IO.File.WriteAllText(filePathAndName, System.Text.Json.JsonSerializer.Serialize(data, Options));
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogError(string.Format("Error when serializing. Error: {0}", e.Message));
+            return false;
+        }
+        return true;        
     }
 
 
     public override T DeserializeFile<T>(string filePathAndName)
     {    
-        return default(T);
+        return Deserialize<T>(System.IO.File.ReadAllText(filePathAndName));
     }
 
     public override T DeserializeFile<T>(TextAsset textAsset)
     {
-        return default(T);
+        return Deserialize<T>(textAsset.text);
     }
 
     public override T Deserialize<T>(string fileData)
     {
+        try
+        {
+            return System.Text.Json.JsonSerializer.Deserialize<T>(fileData, Options);
+        }
+        catch (System.Exception e)
+        {
+            Debug.LogError(string.Format("Error when deserializing. Error: {0}", e.Message));
+        }
         return default(T);
     }
 }
