@@ -412,19 +412,19 @@ public static class MainScene
     }
 
     /// <summary>The battle menu: a slot area for each slot, and an item to drag for each dragon and ability
-    /// (with a toggle and the item's slot under it), locked until unlocked.</summary>
+    /// (with a toggle and the item's slot under it); a locked item or slot has a lock button to buy it.</summary>
     static void BuildBattleMenu(BattleMenu battle)
     {
         GameObject go = battle.gameObject;
         List<DragonSlot> dragonSlots = new List<DragonSlot>();
         for (int i = 0; i < 5; i++)
         {
-            dragonSlots.Add(SlotArea<DragonSlot>(go, "DragonSlot" + i, new Vector3(-2.0f + i, 1.0f, 0.0f), i));
+            dragonSlots.Add(SlotArea<DragonSlot>(go, "DragonSlot" + i, new Vector3(-2.0f + i, 1.0f, 0.0f), i, EpicDragonsStoreProductStock.Slots.DragonSlot0 + i));
         }
         List<AbilitySlot> abilitySlots = new List<AbilitySlot>();
         for (int i = 0; i < 3; i++)
         {
-            abilitySlots.Add(SlotArea<AbilitySlot>(go, "AbilitySlot" + i, new Vector3(-1.0f + i, 0.0f, 0.0f), i));
+            abilitySlots.Add(SlotArea<AbilitySlot>(go, "AbilitySlot" + i, new Vector3(-1.0f + i, 0.0f, 0.0f), i, EpicDragonsStoreProductStock.Slots.AbilitySlot0 + i));
         }
         battle.m_DragonSlots = dragonSlots.ToArray();
         battle.m_AbilitySlots = abilitySlots.ToArray();
@@ -448,7 +448,7 @@ public static class MainScene
         }
     }
 
-    static T SlotArea<T>(GameObject menu, string name, Vector3 position, int id) where T : Slot
+    static T SlotArea<T>(GameObject menu, string name, Vector3 position, int id, EpicDragonsStoreProductStock.Slots type) where T : Slot
     {
         GameObject area = Child(menu, name, position);
         area.layer = GuiLayer;
@@ -460,7 +460,19 @@ public static class MainScene
         SlotDropArea drop = area.AddComponent<SlotDropArea>();
         drop.m_ToggleButton = toggle;
         drop.m_Slot = slot;
+        area.AddComponent<LockedItemUI_Slot>().m_Type = type;
+        Lock(area.GetComponent<LockedItemUI>());
         return slot;
+    }
+
+    /// <summary>The lock of a locked item or slot: a button, shown while it is locked, that offers to buy it
+    /// (the table has no description for it); its collider is on once it is unlocked.</summary>
+    static void Lock(LockedItemUI locked)
+    {
+        locked.m_PopUpMenu = s_YesNoMenu;
+        locked.m_UnlockedCollider = locked.collider;
+        locked.m_LockButton = SceneKit.Add<MenuItemButton>(Child(locked.gameObject, "Lock"));
+        Clickable(locked.m_LockButton, locked.gameObject, "OnLockInteraction");
     }
 
     static DragDropItem DragItem(GameObject item, int value)
@@ -468,7 +480,7 @@ public static class MainScene
         item.layer = GuiLayer;
         BoxCollider box = item.AddComponent<BoxCollider>();
         box.size = new Vector3(0.8f, 0.8f, 0.1f);
-        item.GetComponent<LockedItemUI>().m_UnlockedCollider = box;
+        Lock(item.GetComponent<LockedItemUI>());
         GameObject toggleObject = Child(item, item.name);
         toggleObject.layer = GuiLayer;
         ToggleButton toggle = SceneKit.Add<ToggleButton>(toggleObject);

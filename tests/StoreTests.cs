@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The store as the main menu scene holds it: its shopper, the yes/no pop-up it confirms with and the
-// crystal menu.
+// The store as the scenes hold it: its shopper, the yes/no pop-up it confirms with, the battle menu's lock
+// buttons and the main menu's crystal menu.
 public class StoreTests
 {
     private static EpicDragonsStoreShopper Shopper()
@@ -24,25 +24,36 @@ public class StoreTests
     }
 
     [Fact]
-    public void CrystalPurchaseUnlocksWithdrawsAndIsKeptAcrossRuns()
+    public void CrystalPurchaseThroughTheLocksUnlocksWithdrawsAndIsKeptAcrossRuns()
     {
-        Player player = TestGame.Start("MainMenu");
+        Player player = TestGame.Start("Main");
         SetCrystals(10500);
         Assert.False(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Sniper));
 
-        AceStoreProduct bought = null;
-        Shopper().PurchaseDragon(Tower.TowerType.Sniper, delegate(AceStoreProduct product) { bought = product; });
+        // the battle menu's lock buttons: a dragon, then a slot, each asked and congratulated
+        player.Do("press BattleMenu/Dragon_Sniper/Lock", Console.Out);
         Assert.Equal("Unlock Sniper Dragon for 10000 crystals?", PopUpText());
         player.Do("press YesNoMenu/MainPanel/Yes", Console.Out);
-
         Assert.True(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Sniper));
         Assert.Equal(500UL, PersistentData.Get().NumCrystals);
-        Assert.Equal("Sniper_dragon", bought.SKU);
         Assert.Equal("Congratulations! You unlocked Sniper Dragon.", PopUpText());
+        Assert.Null(GameObject.Find("BattleMenu/Dragon_Sniper/Lock"));
+
+        player.Do("press YesNoMenu/MainPanel/Ok", Console.Out);
+        player.Do("press BattleMenu/DragonSlot3/Lock", Console.Out);
+        player.Do("press YesNoMenu/MainPanel/Yes", Console.Out);
+        Assert.True(PersistentData.Get().IsSlotUnlocked(EpicDragonsStoreProductStock.Slots.DragonSlot3));
+        Assert.Equal(0UL, PersistentData.Get().NumCrystals);
+
+        // the bought dragon in the bought slot goes to battle
+        player.Do("drag BattleMenu/Dragon_Sniper BattleMenu/DragonSlot3", Console.Out);
+        player.Do("press BattleMenu/Battle", Console.Out);
+        Assert.Contains(Tower.TowerType.Sniper, PersistentData.Get().GetLastSelectedDragons());
 
         MainMenuTests.Restart();
         Assert.True(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Sniper));
-        Assert.Equal(500UL, PersistentData.Get().NumCrystals);
+        Assert.True(PersistentData.Get().IsSlotUnlocked(EpicDragonsStoreProductStock.Slots.DragonSlot3));
+        Assert.Equal(0UL, PersistentData.Get().NumCrystals);
     }
 
     [Fact]

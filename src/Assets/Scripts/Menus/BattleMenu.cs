@@ -87,6 +87,9 @@ public class BattleMenu : AceMenu
 
     private void BattleButtonPressed()
     {
+        // a slot may have been bought (LockedItemUI_Slot) since the menu was shown
+        UpdateSlotLocks(m_DragonSlots, EpicDragonsStoreProductStock.Slots.DragonSlot0);
+        UpdateSlotLocks(m_AbilitySlots, EpicDragonsStoreProductStock.Slots.AbilitySlot0);
         BattleData data = GetBattleData();
 
         Hide();

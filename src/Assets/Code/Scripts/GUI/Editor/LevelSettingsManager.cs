@@ -149,8 +149,10 @@ public class LevelSettingsManager : MonoBehaviour
         m_LevelSettingsMenu.SetStartingGold(m_LevelSettings.StartingGold);
         m_LevelSettingsMenu.SetWeatherChance(m_LevelSettings.WeatherChance);
 
+        // The wave's creeps go to the menu when it is shown and asks for its wave (LevelSettingsMenu.Hide):
+        // hidden, its portraits can't be found to select
         m_SelectedWave = 0;
-        ShowSelectedWave();
+        ShowSelectedStory();
     }
 
     private void ShowSelectedWave()
