@@ -32,23 +32,11 @@ public class CommunityTests : IDisposable
         m_Server.Stop();
     }
 
-    // Runs frames (the WWW requests run in the background) until the condition holds.
-    private static void WaitUntil(Player player, Func<bool> condition)
-    {
-        DateTime giveUp = DateTime.Now.AddSeconds(20);
-        while (!condition() && DateTime.Now < giveUp)
-        {
-            player.Step(1);
-            Thread.Sleep(5);
-        }
-        Assert.True(condition());
-    }
-
     // The names of the community menu's list, once both levels are listed.
     private static string Listed(Player player)
     {
         string list = string.Empty;
-        WaitUntil(player, delegate()
+        TestGame.WaitUntil(player, delegate()
         {
             CommunityLevelListItem[] items = GameObject.Find("CommunityMenu/Grid").GetComponentsInChildren<CommunityLevelListItem>();
             list = items.Length == 2 ? items[0].m_NameLabel.text + " " + items[1].m_NameLabel.text : string.Empty;
@@ -68,7 +56,7 @@ public class CommunityTests : IDisposable
         Player player = TestGame.Start("LevelEditor");
         LevelEditorTests.Do(player, "press LevelEditorMenu/Feedback", "type FeedbackMenu More trees please", "press FeedbackMenu/Submit");
 
-        WaitUntil(player, delegate() { return m_Server.Store.NumFeedback == 1; });
+        TestGame.WaitUntil(player, delegate() { return m_Server.Store.NumFeedback == 1; });
         Assert.DoesNotContain("[FeedbackMenu]", player.Look());
     }
 
@@ -98,10 +86,10 @@ public class CommunityTests : IDisposable
         LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu/ThemeSelectPanel/Close");
 
         LevelEditorTests.Do(player, upload);
-        WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Show your name"); });
+        TestGame.WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Show your name"); });
         Assert.Equal("Show your name, LocalPlayer, as the author of this level?", LevelEditorTests.PopUpText());
         LevelEditorTests.Do(player, "press YesNoMenu/MainPanel/No");
-        WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Your level"); });
+        TestGame.WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Your level"); });
         Assert.Equal("Your level has been shared! You earned 25 crystals.", LevelEditorTests.PopUpText());
         Assert.Equal(25UL, PersistentData.Get().NumCrystals);
         LevelRecord shared = m_Server.Store.Get(1);
@@ -111,9 +99,9 @@ public class CommunityTests : IDisposable
 
         LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed");
         LevelEditorTests.Do(player, upload);
-        WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Show your name"); });
+        TestGame.WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Show your name"); });
         LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed");
-        WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Your level"); });
+        TestGame.WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Your level"); });
         Assert.Equal("Your level has been updated!", LevelEditorTests.PopUpText());
         Assert.Equal(25UL, PersistentData.Get().NumCrystals);
         Assert.Null(m_Server.Store.Get(2));
@@ -143,7 +131,7 @@ public class CommunityTests : IDisposable
         Assert.Contains("\"Anonymous\"", details);
 
         LevelEditorTests.Do(player, "press LevelDetails/BuyOption/Buy", "press YesNoMenu OnNoPressed");   // crystals, not an ad
-        WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Alpha is yours"); });
+        TestGame.WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Alpha is yours"); });
         Assert.Equal(50UL, PersistentData.Get().NumCrystals);
         Assert.Equal(1, m_Server.Store.Get(2).Downloads);
         string downloaded = PersistentData.Get().LevelToLoadPath;

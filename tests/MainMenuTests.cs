@@ -154,7 +154,7 @@ public class MainMenuTests
 
             Player player = TestGame.Start("MainMenu");
             player.Do("press MainMenu/UserStats", Console.Out);
-            WaitUntil(player, delegate() { return Shown("YesNoMenu/MainPanel"); });
+            TestGame.WaitUntil(player, delegate() { return Shown("YesNoMenu/MainPanel"); });
             Assert.Equal("Your levels earned you 60 crystals! 2 people downloaded them.", PopUpText());
             Assert.Equal(60UL, PersistentData.Get().NumCrystals);
             Assert.False(Shown("UserStatsMenu/StatTexts"));
@@ -165,7 +165,7 @@ public class MainMenuTests
             // paid once: opening the stats again pays nothing more
             player.Do("press UserStatsMenu/Back", Console.Out);
             player.Do("press MainMenu/UserStats", Console.Out);
-            WaitUntil(player, delegate() { return Shown("UserStatsMenu/StatTexts") && !Host.RequestsInFlight; });
+            TestGame.WaitUntil(player, delegate() { return Shown("UserStatsMenu/StatTexts") && !Host.RequestsInFlight; });
             player.Wait(0.2f);
             Assert.False(Shown("YesNoMenu/MainPanel"));
             Assert.Equal(60UL, PersistentData.Get().NumCrystals);
@@ -174,17 +174,6 @@ public class MainMenuTests
         {
             server.Stop();
         }
-    }
-
-    private static void WaitUntil(Player player, Func<bool> condition)
-    {
-        DateTime giveUp = DateTime.Now.AddSeconds(20);
-        while (!condition() && DateTime.Now < giveUp)
-        {
-            player.Step(1);
-            Thread.Sleep(5);
-        }
-        Assert.True(condition());
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -18,5 +19,17 @@ public static class TestGame
         Player player = new Player();
         player.Load(scene);
         return player;
+    }
+
+    /// <summary>Runs frames (the WWW requests run in the background) until the condition holds.</summary>
+    public static void WaitUntil(Player player, Func<bool> condition)
+    {
+        DateTime giveUp = DateTime.Now.AddSeconds(20);
+        while (!condition() && DateTime.Now < giveUp)
+        {
+            player.Step(1);
+            Thread.Sleep(5);
+        }
+        Xunit.Assert.True(condition());
     }
 }
