@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using GameServerStandIn;
 using UnityEngine;
@@ -16,13 +14,7 @@ public class CommunityTests : IDisposable
 
     public CommunityTests()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-
-        m_Server = GameServer.Start(port, Path.Combine(Path.GetTempPath(), "epic-dragons-server-" + Guid.NewGuid().ToString("N")));
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+        m_Server = TestGame.StartServer();
     }
 
     public void Dispose()
@@ -54,7 +46,7 @@ public class CommunityTests : IDisposable
     public void FeedbackFromTheEditorReachesTheServer()
     {
         Player player = TestGame.Start("LevelEditor");
-        LevelEditorTests.Do(player, "press LevelEditorMenu/Feedback", "type FeedbackMenu More trees please", "press FeedbackMenu/Submit");
+        TestGame.Do(player, "press LevelEditorMenu/Feedback", "type FeedbackMenu More trees please", "press FeedbackMenu/Submit");
 
         TestGame.WaitUntil(player, delegate() { return m_Server.Store.NumFeedback == 1; });
         Assert.DoesNotContain("[FeedbackMenu]", player.Look());
@@ -75,34 +67,34 @@ public class CommunityTests : IDisposable
         files.Serialize(path, level);
 
         string[] upload = { "press LevelEditorMenu OnUploadLevelButtonPressed", "press YesNoMenu OnYesPressed", "press LevelNameMenu/Submit" };
-        LevelEditorTests.Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/meadow", "press SaveLoadMenu/Open");
-        LevelEditorTests.Do(player, upload);
-        Assert.Equal("Unlock the highlands theme to share levels made with it.", LevelEditorTests.PopUpText());
+        TestGame.Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/meadow", "press SaveLoadMenu/Open");
+        TestGame.Do(player, upload);
+        Assert.Equal("Unlock the highlands theme to share levels made with it.", TestGame.PopUpText());
 
         BillingService.AnswerPaid = true;
-        LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu OnThemeButtonPressed",
-                            "press LevelEditorMenu/ThemeSelectPanel/highlands/BuyButton", "press YesNoMenu OnYesPressed");
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu OnThemeButtonPressed",
+                    "press LevelEditorMenu/ThemeSelectPanel/highlands/BuyButton", "press YesNoMenu OnYesPressed");
         Assert.True(PersistentData.Get().IsThemeUnlocked(EpicDragonsStoreProductStock.Themes.highlands));
-        LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu/ThemeSelectPanel/Close");
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu/ThemeSelectPanel/Close");
 
-        LevelEditorTests.Do(player, upload);
-        TestGame.WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Show your name"); });
-        Assert.Equal("Show your name, LocalPlayer, as the author of this level?", LevelEditorTests.PopUpText());
-        LevelEditorTests.Do(player, "press YesNoMenu/MainPanel/No");
-        TestGame.WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Your level"); });
-        Assert.Equal("Your level has been shared! You earned 25 crystals.", LevelEditorTests.PopUpText());
+        TestGame.Do(player, upload);
+        TestGame.WaitUntil(player, delegate() { return TestGame.PopUpText().StartsWith("Show your name"); });
+        Assert.Equal("Show your name, LocalPlayer, as the author of this level?", TestGame.PopUpText());
+        TestGame.Do(player, "press YesNoMenu/MainPanel/No");
+        TestGame.WaitUntil(player, delegate() { return TestGame.PopUpText().StartsWith("Your level"); });
+        Assert.Equal("Your level has been shared! You earned 25 crystals.", TestGame.PopUpText());
         Assert.Equal(25UL, PersistentData.Get().NumCrystals);
         LevelRecord shared = m_Server.Store.Get(1);
         Assert.Equal("Meadow Path", shared.Name);
         Assert.False(shared.ShowCreator);
         Assert.Equal(1, files.DeserializeFile<LevelSaveData>(path).LevelSettings.LevelId);   // saved with its id
 
-        LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed");
-        LevelEditorTests.Do(player, upload);
-        TestGame.WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Show your name"); });
-        LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed");
-        TestGame.WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Your level"); });
-        Assert.Equal("Your level has been updated!", LevelEditorTests.PopUpText());
+        TestGame.Do(player, "press YesNoMenu OnYesPressed");
+        TestGame.Do(player, upload);
+        TestGame.WaitUntil(player, delegate() { return TestGame.PopUpText().StartsWith("Show your name"); });
+        TestGame.Do(player, "press YesNoMenu OnYesPressed");
+        TestGame.WaitUntil(player, delegate() { return TestGame.PopUpText().StartsWith("Your level"); });
+        Assert.Equal("Your level has been updated!", TestGame.PopUpText());
         Assert.Equal(25UL, PersistentData.Get().NumCrystals);
         Assert.Null(m_Server.Store.Get(2));
         Assert.True(m_Server.Store.Get(1).ShowCreator);
@@ -115,29 +107,29 @@ public class CommunityTests : IDisposable
         m_Server.Store.Upload(-1, "Alpha", "highlands", "maker", "GameCenter", false, 0, ShippedLevel(0), null).Ratings.Add(2);
         Player player = TestGame.Start("MainMenu");
         PersistentData.Get().DepositCrystals(250);
-        LevelEditorTests.Do(player, "press MainMenu/Community");
+        TestGame.Do(player, "press MainMenu/Community");
         Assert.Equal("Alpha Zeta", Listed(player));                                   // the newest first
-        LevelEditorTests.Do(player, "press CommunityMenu/SortByRating");
+        TestGame.Do(player, "press CommunityMenu/SortByRating");
         Assert.Equal("Alpha Zeta", Listed(player));                                   // each press turns the order
-        LevelEditorTests.Do(player, "press CommunityMenu/SortByRating");
+        TestGame.Do(player, "press CommunityMenu/SortByRating");
         Assert.Equal("Zeta Alpha", Listed(player));
-        LevelEditorTests.Do(player, "press CommunityMenu/SortByName");
+        TestGame.Do(player, "press CommunityMenu/SortByName");
         Assert.Equal("Alpha Zeta", Listed(player));
 
-        LevelEditorTests.Do(player, "press CommunityMenu/Grid/LevelListItem(Clone)");
+        TestGame.Do(player, "press CommunityMenu/Grid/LevelListItem(Clone)");
         string details = player.Look();
         Assert.Contains("[LevelDetails] <Buy>", details);
         Assert.Contains("\"Alpha\" \"highlands\" \"200\"", details);
         Assert.Contains("\"Anonymous\"", details);
 
-        LevelEditorTests.Do(player, "press LevelDetails/BuyOption/Buy", "press YesNoMenu OnNoPressed");   // crystals, not an ad
-        TestGame.WaitUntil(player, delegate() { return LevelEditorTests.PopUpText().StartsWith("Alpha is yours"); });
+        TestGame.Do(player, "press LevelDetails/BuyOption/Buy", "press YesNoMenu OnNoPressed");   // crystals, not an ad
+        TestGame.WaitUntil(player, delegate() { return TestGame.PopUpText().StartsWith("Alpha is yours"); });
         Assert.Equal(50UL, PersistentData.Get().NumCrystals);
         Assert.Equal(1, m_Server.Store.Get(2).Downloads);
         string downloaded = PersistentData.Get().LevelToLoadPath;
         Assert.Equal(ShippedLevel(0), File.ReadAllBytes(downloaded));
 
-        LevelEditorTests.Do(player, "press YesNoMenu OnYesPressed", "press LevelDetails/PlayOption/Play");
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", "press LevelDetails/PlayOption/Play");
         Assert.Equal("Main", player.Scene);
         Assert.True(PersistentData.Get().IsCommunityLevel);
         Assert.Equal(2, PersistentData.Get().CurrentLevelId);

@@ -8,14 +8,6 @@ using Xunit;
 // settings, the save/load menu and the play-test rules, through the menus' handlers and wired buttons.
 public class LevelEditorTests
 {
-    internal static void Do(Player player, params string[] lines)
-    {
-        foreach (string line in lines)
-        {
-            player.Do(line, TextWriter.Null);
-        }
-    }
-
     internal static string Touch(int row, int col)
     {
         return "touch " + col + ".5 " + row + ".5";
@@ -31,10 +23,10 @@ public class LevelEditorTests
         return UnityEngine.Object.FindObjectOfType<LevelSettingsManager>().LevelSettings;
     }
 
-    internal static string PopUpText()
+    /// <summary>How many of the wave's creeps come out of the portal.</summary>
+    private static int NumCreeps(WaveData wave, int spawnPortalId)
     {
-        YesNoMenu menu = UnityEngine.Object.FindObjectOfType<YesNoMenu>();
-        return menu.m_MainPanel.gameObject.activeSelf ? menu.m_TextItems[0].Text : string.Empty;
+        return wave.m_CreepData.FindAll(delegate(CreepData c) { return c.m_SpawnPortalId == spawnPortalId; }).Count;
     }
 
     internal static string Pick(string pencilObject)
@@ -45,7 +37,7 @@ public class LevelEditorTests
     /// <summary>A start portal and, through its advanced options, its end portal of that colour.</summary>
     internal static void Portals(Player player, int startRow, int startCol, int endRow, int endCol, string color)
     {
-        Do(player, Pick("Start"), Touch(startRow, startCol), "wait 1",
+        TestGame.Do(player, Pick("Start"), Touch(startRow, startCol), "wait 1",
            "press GridObjectAdvancedOptionsMenu OnPressedEndPortal" + color, Touch(endRow, endCol), "wait 1");
     }
 
@@ -60,7 +52,7 @@ public class LevelEditorTests
     public void EachPencilObjectIsPaintedAndTheEraserClearsIt()
     {
         Player player = TestGame.Start("LevelEditor");
-        Do(player, Touch(5, 5), Touch(5, 6), Touch(12, 12), Pick("Grass"), Touch(6, 5), Pick("Rock"), Touch(5, 6), Pick("Tree"), Touch(6, 5),
+        TestGame.Do(player, Touch(5, 5), Touch(5, 6), Touch(12, 12), Pick("Grass"), Touch(6, 5), Pick("Rock"), Touch(5, 6), Pick("Tree"), Touch(6, 5),
            Pick("Star"), Touch(5, 5), Pick("Plateau"), Touch(12, 12), Touch(0, 3));
 
         Assert.Equal("Stone", Cell(5, 5).CellTerrain.DisplayName);
@@ -77,13 +69,13 @@ public class LevelEditorTests
         Assert.Equal("Plateau Cliff", Cell(11, 11).CellProp.DisplayName);
         Assert.Null(Cell(0, 3).CellTerrain);                                          // nothing is painted in the margin
 
-        Do(player, "press LevelEditorMenu/SelectedBrush", "press LevelEditorMenu/Eraser", Touch(5, 6), Touch(5, 6), Touch(12, 12));
+        TestGame.Do(player, "press LevelEditorMenu/SelectedBrush", "press LevelEditorMenu/Eraser", Touch(5, 6), Touch(5, 6), Touch(12, 12));
         Assert.Null(Cell(5, 6).CellProp);
         Assert.Equal(GridObject.GridObjectType.Cliff, Cell(5, 6).CellTerrain.ObjectType);
         Assert.Null(Cell(12, 12).CellProp);
         Assert.Null(Cell(11, 11).CellProp);
 
-        Do(player, "press LevelEditorMenu OnPencilSelected", Touch(8, 8));
+        TestGame.Do(player, "press LevelEditorMenu OnPencilSelected", Touch(8, 8));
         Assert.Equal("Plateau", Cell(8, 8).CellProp.DisplayName);                     // the pencil takes up its last object again
     }
 
@@ -93,11 +85,11 @@ public class LevelEditorTests
         Player player = TestGame.Start("LevelEditor");
         for (int col = 3; col <= 9; col++)
         {
-            Do(player, Touch(10, col));                                               // a corridor, one cell wide
+            TestGame.Do(player, Touch(10, col));                                               // a corridor, one cell wide
         }
-        Do(player, Pick("Start"), Touch(10, 3), "wait 1");
+        TestGame.Do(player, Pick("Start"), Touch(10, 3), "wait 1");
         Assert.Contains("<EndPortal_Purple>", player.Look());
-        Do(player, "press GridObjectAdvancedOptionsMenu OnPressedEndPortalPurple", Touch(10, 9), "wait 1");
+        TestGame.Do(player, "press GridObjectAdvancedOptionsMenu OnPressedEndPortalPurple", Touch(10, 9), "wait 1");
 
         Assert.True(Cell(10, 3).IsStartPoint);
         Assert.True(Cell(10, 9).IsEndPoint);
@@ -106,12 +98,12 @@ public class LevelEditorTests
         Assert.Single(UnityEngine.Object.FindObjectOfType<AceGrid>().GetWayPoints());
 
         // the rune stone is sold: its toggle can't be pressed until it is bought
-        Do(player, "press LevelEditorMenu OnTriggerSelected");
-        Assert.Throws<ArgumentException>(delegate() { Do(player, "press LevelEditorMenu/TriggerSet/RuneStone/RuneStone"); });
+        TestGame.Do(player, "press LevelEditorMenu OnTriggerSelected");
+        Assert.Throws<ArgumentException>(delegate() { TestGame.Do(player, "press LevelEditorMenu/TriggerSet/RuneStone/RuneStone"); });
         BillingService.AnswerPaid = true;
         try
         {
-            Do(player, "press LevelEditorMenu/TriggerSet/RuneStone/Lock", "press YesNoMenu OnYesPressed", "press YesNoMenu OnYesPressed",
+            TestGame.Do(player, "press LevelEditorMenu/TriggerSet/RuneStone/Lock", "press YesNoMenu OnYesPressed", "press YesNoMenu OnYesPressed",
                "press LevelEditorMenu/TriggerSet/SinkingSpike/Lock", "press YesNoMenu OnYesPressed", "press YesNoMenu OnYesPressed");
         }
         finally
@@ -119,13 +111,13 @@ public class LevelEditorTests
             BillingService.AnswerPaid = false;
         }
         Assert.True(PersistentData.Get().IsPropUnlocked(EpicDragonsStoreProductStock.EditorPropType.rune_stone));
-        Do(player, "press LevelEditorMenu/TriggerSet/RuneStone/RuneStone", Touch(10, 5), "wait 1",
+        TestGame.Do(player, "press LevelEditorMenu/TriggerSet/RuneStone/RuneStone", Touch(10, 5), "wait 1",
            "press GridObjectAdvancedOptionsMenu OnPressedGate", Touch(10, 7), "wait 1");
-        Do(player, "press LevelEditorMenu/TriggerSet/SinkingSpike/SinkingSpike", Touch(10, 8));
+        TestGame.Do(player, "press LevelEditorMenu/TriggerSet/SinkingSpike/SinkingSpike", Touch(10, 8));
         string sinkTime = player.Look();
         Assert.Contains("\"Sink Time\"", sinkTime);
         Assert.Contains("\"60\"", sinkTime);
-        Do(player, "press VariableModifierMenu/Increase", "press VariableModifierMenu/Increase", "press VariableModifierMenu/Close");
+        TestGame.Do(player, "press VariableModifierMenu/Increase", "press VariableModifierMenu/Increase", "press VariableModifierMenu/Close");
         Assert.Equal("62", Cell(10, 8).CellProp.MetaData);
 
         Assert.Equal("Gate", Cell(10, 7).CellProp.name);
@@ -134,7 +126,7 @@ public class LevelEditorTests
         Assert.False(Cell(10, 7).IsWalkable);
 
         // erasing a portal takes its linked end with it
-        Do(player, "press LevelEditorMenu OnEraserSelected", Touch(10, 3), "wait 0.1");
+        TestGame.Do(player, "press LevelEditorMenu OnEraserSelected", Touch(10, 3), "wait 0.1");
         Assert.Null(Cell(10, 3).CellProp);
         Assert.Null(Cell(10, 9).CellProp);
     }
@@ -143,33 +135,33 @@ public class LevelEditorTests
     public void LevelSettingsKeepWavesPerPortalMoneyThemeAndStory()
     {
         Player player = TestGame.Start("LevelEditor");
-        Do(player, Touch(5, 3), Touch(8, 3), Touch(5, 9), Touch(8, 9));
+        TestGame.Do(player, Touch(5, 3), Touch(8, 3), Touch(5, 9), Touch(8, 9));
         Portals(player, 5, 3, 5, 9, "Purple");
         Portals(player, 8, 3, 8, 9, "Orange");
 
-        Do(player, "press LevelEditorMenu OnWaveSettingsButtonPressed", "press LevelSettingsMenu/Wave_Selection SetSelection Wave 1",
+        TestGame.Do(player, "press LevelEditorMenu OnWaveSettingsButtonPressed", "press LevelSettingsMenu/Wave_Selection SetSelection Wave 1",
            "press LevelSettingsMenu/SpawnPurple");
-        Do(player, AddCreep("Footman"));
-        Do(player, AddCreep("Footman"));
-        Do(player, AddCreep("Troll"));
-        Do(player, "press LevelSettingsMenu OnSetCreepSpawnLocation01", "press LevelSettingsMenu/HealthPlus",
+        TestGame.Do(player, AddCreep("Footman"));
+        TestGame.Do(player, AddCreep("Footman"));
+        TestGame.Do(player, AddCreep("Troll"));
+        TestGame.Do(player, "press LevelSettingsMenu OnSetCreepSpawnLocation01", "press LevelSettingsMenu/HealthPlus",
            "press LevelSettingsMenu/AddWave");
-        Do(player, AddCreep("Gargoyle"));
-        Do(player, "type LevelSettingsMenu/Story Here they come!", "press LevelSettingsMenu/SaveStoryText",
+        TestGame.Do(player, AddCreep("Gargoyle"));
+        TestGame.Do(player, "type LevelSettingsMenu/Story Here they come!", "press LevelSettingsMenu/SaveStoryText",
            "press LevelSettingsMenu/PlusStartingGold", "press LevelSettingsMenu/PlusStartingGold", "press LevelSettingsMenu/MinusStartingGold",
            "press LevelSettingsMenu/Weather_Type_Selection SetSelection Rain", "press LevelSettingsMenu/WeatherChancePlus");
         Assert.Contains("\"26\"", player.Look());
-        Do(player, "press LevelSettingsMenu CloseMenu", "press LevelEditorMenu OnThemeButtonPressed", "press LevelEditorMenu/ThemeSelectPanel/snow/UseButton");
+        TestGame.Do(player, "press LevelSettingsMenu CloseMenu", "press LevelEditorMenu OnThemeButtonPressed", "press LevelEditorMenu/ThemeSelectPanel/snow/UseButton");
 
         LevelSettingsData settings = Settings();
         Assert.Equal(2, settings.WaveSettings.Count);
         WaveData first = settings.WaveSettings[0];
-        Assert.Equal(2, first.GetNumCreeps(0));
-        Assert.Equal(1, first.GetNumCreeps(1));
+        Assert.Equal(2, NumCreeps(first, 0));
+        Assert.Equal(1, NumCreeps(first, 1));
         Assert.Equal(Creep.CreepType.Troll, first.m_CreepData[2].m_Type);
         Assert.Equal(1.0f, first.m_CreepData[2].m_Health);
         Assert.Equal(Creep.CreepType.Gargoyle, settings.WaveSettings[1].m_CreepData[0].m_Type);
-        Assert.Equal(1, settings.WaveSettings[1].GetNumCreeps(1));
+        Assert.Equal(1, NumCreeps(settings.WaveSettings[1], 1));
         Assert.Equal("Here they come!", settings.WaveSettings[1].GetStory(StoryData.ShowTime.Wave_Start).m_Text);
         Assert.Equal(26, settings.StartingGold);
         Assert.Equal(WeatherController.WeatherType.Rain, settings.Weather);
@@ -181,25 +173,25 @@ public class LevelEditorTests
     public void LevelsAreSavedOpenedStartedAnewAndDeleted()
     {
         Player player = TestGame.Start("LevelEditor");
-        Do(player, Touch(5, 5), Pick("Rock"), Touch(5, 6), "press LevelEditorMenu OnSaveButtonPressed",
+        TestGame.Do(player, Touch(5, 5), Pick("Rock"), Touch(5, 6), "press LevelEditorMenu OnSaveButtonPressed",
            "type SaveLoadMenu alpha", "press SaveLoadMenu/Save", "wait 0.1");
         string path = Path.Combine(Application.persistentDataPath, "Created", "alpha" + SaveLoadMenu.SaveFileExtension);
         Assert.True(File.Exists(path));
         float rotation = Cell(5, 6).CellProp.transform.rotation.eulerAngles.y;
 
-        Do(player, "press LevelEditorMenu OnNewButtonPressed");
-        Assert.Equal("Save alpha before starting a new level?", PopUpText());
-        Do(player, "press YesNoMenu/MainPanel/No", "wait 0.1");
+        TestGame.Do(player, "press LevelEditorMenu OnNewButtonPressed");
+        Assert.Equal("Save alpha before starting a new level?", TestGame.PopUpText());
+        TestGame.Do(player, "press YesNoMenu/MainPanel/No", "wait 0.1");
         Assert.Null(Cell(5, 5).CellTerrain);
 
-        Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/alpha", "press SaveLoadMenu/Open", "wait 0.1");
+        TestGame.Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/alpha", "press SaveLoadMenu/Open", "wait 0.1");
         Assert.Equal("Stone", Cell(5, 5).CellTerrain.DisplayName);
         Assert.Equal(rotation, Cell(5, 6).CellProp.transform.rotation.eulerAngles.y, 3);
         Assert.Equal(LevelSettingsData.DefaultStartingGold, Settings().StartingGold);
 
-        Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/alpha", "press SaveLoadMenu/Delete");
-        Assert.Equal("Delete alpha?", PopUpText());
-        Do(player, "press YesNoMenu OnYesPressed", "wait 0.1");
+        TestGame.Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/alpha", "press SaveLoadMenu/Delete");
+        Assert.Equal("Delete alpha?", TestGame.PopUpText());
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", "wait 0.1");
         Assert.False(File.Exists(path));
         Assert.DoesNotContain("<alpha", player.Look());
     }
@@ -208,35 +200,35 @@ public class LevelEditorTests
     public void PlayTestRulesRefuseABrokenLevelAndAGoodOneGoesToMainAndBack()
     {
         Player player = TestGame.Start("LevelEditor");
-        Do(player, Touch(5, 3), Touch(5, 4), Touch(5, 5), Touch(5, 7), Touch(5, 8), "press LevelEditorMenu OnPlayTestButtonPressed");
-        Assert.Equal("Save the level before play testing it.", PopUpText());
-        Do(player, "press YesNoMenu OnYesPressed", "type SaveLoadMenu beta", "press SaveLoadMenu OnSavePressed", "wait 0.1");
+        TestGame.Do(player, Touch(5, 3), Touch(5, 4), Touch(5, 5), Touch(5, 7), Touch(5, 8), "press LevelEditorMenu OnPlayTestButtonPressed");
+        Assert.Equal("Save the level before play testing it.", TestGame.PopUpText());
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", "type SaveLoadMenu beta", "press SaveLoadMenu OnSavePressed", "wait 0.1");
 
         string playTest = "press LevelEditorMenu OnPlayTestButtonPressed";
-        Do(player, playTest, "press YesNoMenu OnYesPressed");
-        Assert.Equal("A level needs at least 4 waves of enemies.", PopUpText());
-        Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu OnWaveSettingsButtonPressed");
-        Do(player, "press LevelSettingsMenu OnAddWave", "press LevelSettingsMenu OnAddWave", "press LevelSettingsMenu OnAddWave",
+        TestGame.Do(player, playTest, "press YesNoMenu OnYesPressed");
+        Assert.Equal("A level needs at least 4 waves of enemies.", TestGame.PopUpText());
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu OnWaveSettingsButtonPressed");
+        TestGame.Do(player, "press LevelSettingsMenu OnAddWave", "press LevelSettingsMenu OnAddWave", "press LevelSettingsMenu OnAddWave",
            "press LevelSettingsMenu CloseMenu", playTest, "press YesNoMenu OnYesPressed");
-        Assert.Equal("Every wave needs at least one enemy.", PopUpText());
+        Assert.Equal("Every wave needs at least one enemy.", TestGame.PopUpText());
 
-        Do(player, "press YesNoMenu OnYesPressed", Pick("Star"), Touch(5, 3), Touch(5, 4), Touch(5, 5), Touch(5, 7));
-        Assert.Equal("Only 3 Star's are allowed per level", PopUpText());
-        Do(player, "press YesNoMenu OnYesPressed");
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", Pick("Star"), Touch(5, 3), Touch(5, 4), Touch(5, 5), Touch(5, 7));
+        Assert.Equal("Only 3 Star's are allowed per level", TestGame.PopUpText());
+        TestGame.Do(player, "press YesNoMenu OnYesPressed");
         Portals(player, 5, 4, 5, 8, "Purple");
-        Do(player, "press LevelEditorMenu OnWaveSettingsButtonPressed");
+        TestGame.Do(player, "press LevelEditorMenu OnWaveSettingsButtonPressed");
         for (int wave = 0; wave < 4; wave++)
         {
-            Do(player, "press LevelSettingsMenu/Wave_Selection SetSelection Wave " + (wave + 1), "press LevelSettingsMenu OnAddCreep");
+            TestGame.Do(player, "press LevelSettingsMenu/Wave_Selection SetSelection Wave " + (wave + 1), "press LevelSettingsMenu OnAddCreep");
         }
-        Do(player, "press LevelSettingsMenu CloseMenu", playTest, "press YesNoMenu OnYesPressed");
-        Assert.Equal("A level needs 3 stars.", PopUpText());                          // a star went under the start portal
-        Do(player, "press YesNoMenu OnYesPressed", Pick("Star"), Touch(5, 7), playTest, "press YesNoMenu OnYesPressed");
-        Assert.Equal("Every start portal needs a clear path to its end portal.", PopUpText());
+        TestGame.Do(player, "press LevelSettingsMenu CloseMenu", playTest, "press YesNoMenu OnYesPressed");
+        Assert.Equal("A level needs 3 stars.", TestGame.PopUpText());                          // a star went under the start portal
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", Pick("Star"), Touch(5, 7), playTest, "press YesNoMenu OnYesPressed");
+        Assert.Equal("Every start portal needs a clear path to its end portal.", TestGame.PopUpText());
 
-        Do(player, "press YesNoMenu OnYesPressed", Pick("Stone"), Touch(5, 6), "press LevelEditorMenu OnSaveButtonPressed", "wait 0.1", playTest);
-        Assert.Equal("Play test this level?", PopUpText());
-        Do(player, "press YesNoMenu OnYesPressed");
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", Pick("Stone"), Touch(5, 6), "press LevelEditorMenu OnSaveButtonPressed", "wait 0.1", playTest);
+        Assert.Equal("Play test this level?", TestGame.PopUpText());
+        TestGame.Do(player, "press YesNoMenu OnYesPressed");
         Assert.Equal("Main", player.Scene);
         Assert.True(PersistentData.Get().IsPlayTest);
         Assert.Equal("beta", PersistentData.Get().LevelToLoadFilenameNoExt);
@@ -262,15 +254,15 @@ public class LevelEditorTests
         Assert.True(files.Serialize(path, level));
         PersistentData.Get().SetLevelToLoadPath(path, false, false);
         player.Load("Main");
-        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue");
+        TestGame.Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue");
         LevelPlayTests.Hatch(player, new Vector3(12.5f, 0.0f, 16.5f), "Dragon_1");
 
         // when the level starts it is a creep that the dragon hits; the level's end pauses it with the others
-        Do(player, "press StartGameMenu/StartButton", "wait 8");
+        TestGame.Do(player, "press StartGameMenu/StartButton", "wait 8");
         Creep crow = LevelPlayTests.Factory.Creeps.Find(delegate(Creep c) { return c.m_Type == Creep.CreepType.CreepCrow; });
         Assert.True(crow.Health < GameDefines.StartingCreepCrowHealth);
         LevelPlayTests.Level.Lives = 0;
-        Do(player, "wait 1");
+        TestGame.Do(player, "wait 1");
         Assert.True(LevelPlayTests.Level.LevelState is LevelControllerShowResultsState);
         Assert.False(crow.IsDead || crow.Animation.enabled);
     }

@@ -88,7 +88,6 @@ public class LevelIOTests
             }
             Assert.Equal(savedWave.m_Stories.Count, wave.m_Stories.Count);
         }
-        Assert.Equal(1, settings.WaveSettings[0].GetNumCreeps(1));
         StoryData story = settings.WaveSettings[0].GetStory(StoryData.ShowTime.Creep_Death);
         Assert.Equal("The troll falls.", story.m_Text);
         Assert.Equal(0.5f, story.m_Delay);

@@ -19,14 +19,6 @@ public class LevelPlayTests
         get { return AceLevelController.EntityFactory; }
     }
 
-    internal static void Do(Player player, params string[] lines)
-    {
-        foreach (string line in lines)
-        {
-            player.Do(line, Console.Out);
-        }
-    }
-
     internal static string Tap(Vector3 point)
     {
         return string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", point.x, point.z);
@@ -41,7 +33,7 @@ public class LevelPlayTests
     internal static Player Play()
     {
         Player player = TestGame.Start("Main");
-        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue");
+        TestGame.Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue");
         return player;
     }
 
@@ -80,7 +72,7 @@ public class LevelPlayTests
 
     internal static Tower Hatch(Player player, Vector3 cell, string dragonButton)
     {
-        Do(player, "press InGameUI/Egg", Tap(cell), "press CreateTowerMenu/" + dragonButton, "wait 2");
+        TestGame.Do(player, "press InGameUI/Egg", Tap(cell), "press CreateTowerMenu/" + dragonButton, "wait 2");
         return Factory.Towers[Factory.Towers.Count - 1];
     }
 
@@ -95,23 +87,23 @@ public class LevelPlayTests
         Assert.Equal(GameDefines.NumStartingLives, Level.Lives);
 
         // an unlocked dragon goes into the free slot; a locked one can't be dragged
-        Do(player, "drag BattleMenu/Dragon_Lightning BattleMenu/DragonSlot2");
-        Assert.Throws<ArgumentException>(delegate() { Do(player, "drag BattleMenu/Dragon_Sniper BattleMenu/DragonSlot2"); });
-        Do(player, "press BattleMenu/Battle");
+        TestGame.Do(player, "drag BattleMenu/Dragon_Lightning BattleMenu/DragonSlot2");
+        Assert.Throws<ArgumentException>(delegate() { TestGame.Do(player, "drag BattleMenu/Dragon_Sniper BattleMenu/DragonSlot2"); });
+        TestGame.Do(player, "press BattleMenu/Battle");
         Assert.Equal(new List<Tower.TowerType> { Tower.TowerType.Fire, Tower.TowerType.Ice, Tower.TowerType.Lightning },
                      PersistentData.Get().GetLastSelectedDragons());
 
-        Do(player, "press BoostMenu/BoostLives");
+        TestGame.Do(player, "press BoostMenu/BoostLives");
         Assert.Equal(GameDefines.NumStartingLives + 3, Level.Lives);
         Assert.Equal(0ul, Level.Food);
         Assert.Null(GameObject.Find("BoostMenu/BoostLives"));
 
-        Do(player, "press BoostMenu/Continue", "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press BoostMenu/Continue", "press StartGameMenu/StartButton");
         WaitFor(player, delegate() { return Factory.Creeps.Count > 0; }, 15.0f);
         Creep creep = Factory.Creeps[0];
         AcePath path = Level.WalkingPaths[0];
         Assert.True(Level.m_Grid.IsSameCell(creep.transform.position, path.StartPoint));
-        Do(player, "wait 10");
+        TestGame.Do(player, "wait 10");
         Assert.True(Level.FindPath(creep.transform.position, path.EndPoint, false).Count < Level.FindPath(path.StartPoint, path.EndPoint, false).Count - 3);
 
         WaitFor(player, delegate() { return Level.Lives < GameDefines.NumStartingLives + 3; }, 120.0f);
@@ -125,18 +117,18 @@ public class LevelPlayTests
         Player player = Play();
         int gold = Level.Currency - GameDefines.GetTowerPrice(Tower.TowerType.Fire);
         Vector3 cell = CellsBesidePath()[1];
-        Do(player, "press InGameUI/Egg", Tap(cell));
+        TestGame.Do(player, "press InGameUI/Egg", Tap(cell));
         Assert.True(Level.HasPlacedEgg);
         Assert.Null(GameObject.Find("CreateTowerMenu/Dragon_3"));
 
-        Do(player, "press CreateTowerMenu/Dragon_1", "wait 2");
+        TestGame.Do(player, "press CreateTowerMenu/Dragon_1", "wait 2");
         Tower dragon = Factory.Towers[0];
         Assert.Equal(Tower.TowerType.Fire, dragon.m_Type);
         Assert.True(Level.m_Grid.IsSameCell(dragon.transform.position, cell));
         Assert.False(Level.m_Grid.GetCellDataFromPos(cell).IsWalkable);
         Assert.Equal(gold, Level.Currency);
 
-        Do(player, "press StartGameMenu/StartButton", "wait 30");
+        TestGame.Do(player, "press StartGameMenu/StartButton", "wait 30");
         Assert.True(Level.Score >= 10);
         Assert.True(Level.Currency > gold);
         Assert.True(Level.Food > 0ul);
@@ -162,21 +154,21 @@ public class LevelPlayTests
             }
         }
         Assert.NotEmpty(Level.FindPath(Level.WalkingPaths[0].StartPoint, Level.WalkingPaths[0].EndPoint, false));
-        Do(player, "press InGameUI/Egg", Tap(gap));
+        TestGame.Do(player, "press InGameUI/Egg", Tap(gap));
         Assert.False(Level.HasPlacedEgg);
         Assert.Equal("CANNOT HATCH THERE", Announcement());
         Assert.True(grid.GetCellDataFromPos(gap).IsWalkable);
 
         // a dragon too dear can't be chosen; without magic for any, the egg isn't placed
         Level.Currency = 10;
-        Do(player, "press InGameUI/Egg", Tap(CellsBesidePath()[0]));
+        TestGame.Do(player, "press InGameUI/Egg", Tap(CellsBesidePath()[0]));
         Assert.True(Level.HasPlacedEgg);
-        Assert.Throws<ArgumentException>(delegate() { Do(player, "press CreateTowerMenu/Dragon_2"); });
-        Do(player, "press CreateTowerMenu/Cancel");
+        Assert.Throws<ArgumentException>(delegate() { TestGame.Do(player, "press CreateTowerMenu/Dragon_2"); });
+        TestGame.Do(player, "press CreateTowerMenu/Cancel");
         Assert.True(grid.GetCellDataFromPos(CellsBesidePath()[0]).IsBuildable);
 
         Level.Currency = 5;
-        Do(player, "wait 3", "press InGameUI/Egg", Tap(CellsBesidePath()[0]));
+        TestGame.Do(player, "wait 3", "press InGameUI/Egg", Tap(CellsBesidePath()[0]));
         Assert.False(Level.HasPlacedEgg);
         Assert.Equal(Translation.NOT_ENOUGH_MONEY, Announcement());
     }
@@ -190,23 +182,23 @@ public class LevelPlayTests
         int gold = Level.Currency;
         int upgradePrice = GameDefines.GetTowerUpgradePrice(Tower.TowerType.Fire);
 
-        Do(player, Tap(cell));
+        TestGame.Do(player, Tap(cell));
         Assert.NotNull(GameObject.Find("TowerMenu/Sell"));
-        Do(player, "press TowerMenu/Upgrade", "wait 1");
+        TestGame.Do(player, "press TowerMenu/Upgrade", "wait 1");
         Assert.Equal(1, dragon.Level);
         Assert.Equal(gold - upgradePrice, Level.Currency);
         Assert.Equal(200, Level.Score);
 
         // without the magic the upgrade is off; at the last level it's gone
         Level.Currency = upgradePrice - 1;
-        Do(player, Tap(cell));
-        Assert.Throws<ArgumentException>(delegate() { Do(player, "press TowerMenu/Upgrade"); });
+        TestGame.Do(player, Tap(cell));
+        Assert.Throws<ArgumentException>(delegate() { TestGame.Do(player, "press TowerMenu/Upgrade"); });
         Level.Currency = 100;
-        Do(player, "press TowerMenu/Cancel", "wait 1", Tap(cell), "press TowerMenu/Upgrade", "wait 1", Tap(cell));
+        TestGame.Do(player, "press TowerMenu/Cancel", "wait 1", Tap(cell), "press TowerMenu/Upgrade", "wait 1", Tap(cell));
         Assert.Equal(Tower.MaxLevel, dragon.Level);
         Assert.Null(GameObject.Find("TowerMenu/Upgrade"));
 
-        Do(player, "press TowerMenu/Sell", "wait 1");
+        TestGame.Do(player, "press TowerMenu/Sell", "wait 1");
         Assert.Empty(Factory.Towers);
         Assert.Equal(100 - upgradePrice + dragon.MoneyValue, Level.Currency);
         Assert.True(Level.m_Grid.GetCellDataFromPos(cell).IsWalkable);
@@ -224,7 +216,7 @@ public class LevelPlayTests
         data.UnlockSlot(EpicDragonsStoreProductStock.Slots.AbilitySlot2);
         data.DepositCrystals(crystals);
         player.Load("Main");
-        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue");
+        TestGame.Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue");
         return player;
     }
 
@@ -240,24 +232,24 @@ public class LevelPlayTests
     {
         Player player = PlayWith(TestGame.Start("Main"), new Ability.AbilityType[] { Ability.AbilityType.Lightning_Bolt,
             Ability.AbilityType.Meteor_Strike, Ability.AbilityType.Ice_Prison }, 100, ThreeFootmenTwice());
-        Do(player, "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press StartGameMenu/StartButton");
         WaitFor(player, delegate() { return Factory.Creeps.Count == 3; }, 15.0f);
-        Do(player, "wait 2");
+        TestGame.Do(player, "wait 2");
 
         // lightning strikes the creep touched
         Creep struck = Factory.Creeps[0];
-        Do(player, "press InGameUI/Ability_1");
+        TestGame.Do(player, "press InGameUI/Ability_1");
         Assert.True(Level.IsUsingAbility);
-        Do(player, Tap(struck.transform.position), "wait 1");
+        TestGame.Do(player, Tap(struck.transform.position), "wait 1");
         Assert.False(Level.IsUsingAbility);
         Assert.True(struck == null || struck.IsDead);
         Assert.True(Level.Food <= 100ul - 15ul + 1ul);
-        Assert.Throws<ArgumentException>(delegate() { Do(player, "press InGameUI/Ability_1"); });
+        Assert.Throws<ArgumentException>(delegate() { TestGame.Do(player, "press InGameUI/Ability_1"); });
 
         // the meteor falls where the ground is touched and hits the creeps around
         ulong food = Level.Food;
         int score = Level.Score;
-        Do(player, "press InGameUI/Ability_2", Tap(Factory.Creeps[1].transform.position), "wait 2");
+        TestGame.Do(player, "press InGameUI/Ability_2", Tap(Factory.Creeps[1].transform.position), "wait 2");
         Assert.True(Factory.Creeps.TrueForAll(delegate(Creep c) { return c.IsDead; }));
         ulong killed = (ulong)(Level.Score - score) / 10ul;
         Assert.Equal(2ul, killed);
@@ -265,11 +257,11 @@ public class LevelPlayTests
 
         // the ice prison freezes the creeps of the next wave where they stand
         WaitFor(player, delegate() { return Factory.Creeps.Exists(delegate(Creep c) { return !c.IsDead; }); }, 15.0f);
-        Do(player, "wait 2");
+        TestGame.Do(player, "wait 2");
         Creep frozen = Factory.Creeps.Find(delegate(Creep c) { return !c.IsDead; });
-        Do(player, "press InGameUI/Ability_3", Tap(frozen.transform.position), "wait 1");
+        TestGame.Do(player, "press InGameUI/Ability_3", Tap(frozen.transform.position), "wait 1");
         Vector3 held = frozen.transform.position;
-        Do(player, "wait 2");
+        TestGame.Do(player, "wait 2");
         Assert.Equal(0.0f, frozen.MovementSpeed);
         Assert.Equal(held, frozen.transform.position);
     }
@@ -285,18 +277,18 @@ public class LevelPlayTests
 
         // Path_Blocker, Dragon_Potion, Caltrops: the blocker closes a cell of the path, which the creeps go round
         Vector3 blocked = Level.FindPath(path.StartPoint, path.EndPoint, false)[6];
-        Do(player, "press InGameUI/Ability_1", Tap(blocked));
+        TestGame.Do(player, "press InGameUI/Ability_1", Tap(blocked));
         Assert.False(grid.GetCellDataFromPos(blocked).IsWalkable);
         Assert.False(grid.GetCellDataFromPos(blocked).IsBuildable);
         Assert.False(Level.FindPath(path.StartPoint, path.EndPoint, false).Exists(delegate(Vector3 p) { return grid.IsSameCell(p, blocked); }));
 
-        Do(player, "press InGameUI/Ability_2", Tap(dragon.transform.position), "press TowerMenu/Cancel");
+        TestGame.Do(player, "press InGameUI/Ability_2", Tap(dragon.transform.position), "press TowerMenu/Cancel");
         Assert.Equal(1.0f - 0.3f, dragon.AttackSpeed, 3);
 
         Vector3 spikes = Level.FindPath(path.StartPoint, path.EndPoint, false)[2];
-        Do(player, "press InGameUI/Ability_3", Tap(spikes));
+        TestGame.Do(player, "press InGameUI/Ability_3", Tap(spikes));
         Assert.Equal(100ul - 5ul - 10ul - 5ul, Level.Food);
-        Do(player, "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press StartGameMenu/StartButton");
         WaitFor(player, delegate() { return Factory.Creeps.Count > 0 && Factory.Creeps[0].Health < Factory.Creeps[0].MaxHealth; }, 30.0f);
         Assert.False(dragon.InAttackRange(Factory.Creeps[0].transform.position));
     }
@@ -311,12 +303,12 @@ public class LevelPlayTests
         player.Step(1);
         Assert.Equal(1.0f - 0.1f, flamethrower.AttackSpeed, 3);
         Assert.Equal(1.0f, aura.AttackSpeed, 3);
-        Do(player, Tap(cells[3]), "press TowerMenu/Sell", "wait 1");
+        TestGame.Do(player, Tap(cells[3]), "press TowerMenu/Sell", "wait 1");
         Assert.Equal(1.0f, flamethrower.AttackSpeed, 3);
 
         // a creep in the flames is hurt at every physics step (the cone of the attack only every 0.25 seconds)
         Collider flames = flamethrower.GetComponent<AttackBehaviour_ProjectilePersistent>().m_DamageArea;
-        Do(player, "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press StartGameMenu/StartButton");
         WaitFor(player, delegate() { return flames.enabled; }, 20.0f);
         Creep creep = Factory.Creeps[0];
         creep.transform.position = flames.bounds.center - Vector3.up * 0.5f;
@@ -335,11 +327,11 @@ public class LevelPlayTests
         wave.m_Stories.Add(story);
         PersistentData.Get().SetLevelToLoadPath(TutorialAndServicesTests.SnakeLevel(wave), false, false);
         player.Load("Main");
-        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue", "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue", "press StartGameMenu/StartButton");
         WaitFor(player, delegate() { return Factory.Creeps.Count == 1; }, 15.0f);
         Assert.DoesNotContain("Here comes the captain", player.Look());
         WaitFor(player, delegate() { return Factory.Creeps.Count == 2; }, 5.0f);
-        Do(player, "wait 1");
+        TestGame.Do(player, "wait 1");
         Assert.Contains("\"Here comes the captain\"", player.Look());
     }
 
@@ -348,13 +340,13 @@ public class LevelPlayTests
     {
         Player player = Play();
         // the path blocker with no crystals is refused
-        Do(player, "press InGameUI/Ability_1");
+        TestGame.Do(player, "press InGameUI/Ability_1");
         Assert.False(Level.IsUsingAbility);
         Assert.Equal("NOT ENOUGH CRYSTALS", Announcement());
 
         // lightning needs a creep: touching the ground gives up without paying
         player = PlayWith(TestGame.Start("Main"), new Ability.AbilityType[] { Ability.AbilityType.Lightning_Bolt }, 50, null);
-        Do(player, "press InGameUI/Ability_1", Tap(CellsBesidePath()[0]));
+        TestGame.Do(player, "press InGameUI/Ability_1", Tap(CellsBesidePath()[0]));
         Assert.False(Level.IsUsingAbility);
         Assert.Equal(50ul, Level.Food);
         Assert.Equal("Touch an enemy", Announcement());
@@ -364,40 +356,40 @@ public class LevelPlayTests
     public void PauseFastForwardOptionsRestartAndBackToTheMainMenu()
     {
         Player player = Play();
-        Do(player, "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press StartGameMenu/StartButton");
         WaitFor(player, delegate() { return Factory.Creeps.Count > 0; }, 15.0f);
         Creep creep = Factory.Creeps[0];
 
-        Do(player, "press InGameUI/Pause");
+        TestGame.Do(player, "press InGameUI/Pause");
         Vector3 held = creep.transform.position;
-        Do(player, "wait 1");
+        TestGame.Do(player, "wait 1");
         Assert.Equal(0.0f, Time.timeScale);
         Assert.Equal(held, creep.transform.position);
         Assert.False(GameObject.Find("InGameUI/Egg").collider.enabled);
-        Do(player, "press InGameUI/Pause", "press InGameUI/FastForward", "wait 1");
+        TestGame.Do(player, "press InGameUI/Pause", "press InGameUI/FastForward", "wait 1");
         Assert.Equal(2.0f, Time.timeScale);
         Assert.True((creep.transform.position - held).magnitude > 1.5f * 0.5f);
 
         // the options stop the level; the music is switched off and the level goes on as fast as before
-        Do(player, "press InGameUI/Options");
+        TestGame.Do(player, "press InGameUI/Options");
         Assert.Equal(0.0f, Time.timeScale);
-        Do(player, "press PauseMenu/Options", "press OptionsMenu/Music", "press OptionsMenu/Ok");
+        TestGame.Do(player, "press PauseMenu/Options", "press OptionsMenu/Music", "press OptionsMenu/Ok");
         Assert.True(AceSound.IsVolumeOff(false));
         Assert.False(Level.GetComponent<AudioSource>().isPlaying);
-        Do(player, "press PauseMenu/Options", "press OptionsMenu/Music", "press OptionsMenu/Ok", "press PauseMenu/Resume");
+        TestGame.Do(player, "press PauseMenu/Options", "press OptionsMenu/Music", "press OptionsMenu/Ok", "press PauseMenu/Resume");
         Assert.False(AceSound.IsVolumeOff(false));
         Assert.Equal(2.0f, Time.timeScale);
 
         // restart: the same level from the battle menu; the main menu gives back the crystals spent
-        Do(player, "press InGameUI/Options", "press PauseMenu/Restart");
+        TestGame.Do(player, "press InGameUI/Options", "press PauseMenu/Restart");
         Assert.Equal("Main", player.Scene);
         Assert.Equal(1.0f, Time.timeScale);
         Assert.NotNull(GameObject.Find("BattleMenu/Battle"));
         Assert.Empty(Factory.Creeps);
         PersistentData.Get().DepositCrystals(20);
-        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue", "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue", "press StartGameMenu/StartButton");
         Level.Food = 5;
-        Do(player, "press InGameUI/Options", "press PauseMenu/MainMenu");
+        TestGame.Do(player, "press InGameUI/Options", "press PauseMenu/MainMenu");
         Assert.Equal("MainMenu", player.Scene);
         Assert.Equal(20ul, PersistentData.Get().NumCrystals);
     }
@@ -411,7 +403,7 @@ public class LevelPlayTests
         {
             Hatch(player, cell, "Dragon_1");
         }
-        Do(player, "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press StartGameMenu/StartButton");
         WaitFor(player, delegate() { return Level.LevelState is LevelControllerShowResultsState; }, 150.0f);
 
         Assert.Equal(GameDefines.NumStartingLives, Level.Lives);
@@ -424,13 +416,13 @@ public class LevelPlayTests
         Assert.Equal(1u, PersistentData.Get().GetHighestUnlockedLevelByWorld("highlands"));
 
         // kept across runs; the next level comes after the ad
-        MainMenuTests.Restart();
+        TestGame.Restart("MainMenu");
         Assert.Equal(1u, PersistentData.Get().GetHighestUnlockedLevelByWorld("highlands"));
         player = new Player();
         PersistentData.Get().SetLevelToLoad(Resources.Load("Levels/Level_0", typeof(TextAsset)) as TextAsset, 0);
         player.Load("Main");
         Level.ResultsMenu.Show();
-        Do(player, "press ResultsMenu/Next_Level");
+        TestGame.Do(player, "press ResultsMenu/Next_Level");
         Assert.Equal(1, PersistentData.Get().CurrentLevelId);
         Assert.Equal(Level.m_LevelCache.GetLevel(1).bytes, PersistentData.Get().LevelToLoad.bytes);
     }
@@ -439,7 +431,7 @@ public class LevelPlayTests
     public void LosingEveryLifeEndsTheLevelWithoutStarsOrTheNextLevel()
     {
         Player player = Play();
-        Do(player, "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press StartGameMenu/StartButton");
         WaitFor(player, delegate() { return Level.LevelState is LevelControllerShowResultsState; }, 150.0f);
         Assert.Equal(0, Level.Lives);
         Assert.Contains("[ResultsMenu] <MainMenu> <Restart>", player.Look());
@@ -460,7 +452,7 @@ public class LevelPlayTests
         string level = TutorialAndServicesTests.SnakeLevel(TutorialAndServicesTests.Wave(0.5f, Creep.CreepType.Gargoyle, Creep.CreepType.Footman));
         PersistentData.Get().SetLevelToLoadPath(level, false, false);
         player.Load("Main");
-        Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue", "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue", "press StartGameMenu/StartButton");
         WaitFor(player, delegate() { return Factory.Creeps.Count == 2; }, 15.0f);
         Creep footman = Factory.Creeps.Find(delegate(Creep c) { return c.m_Type == Creep.CreepType.Footman; });
 

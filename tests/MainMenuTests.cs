@@ -1,9 +1,4 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
-using System.Threading;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -12,18 +7,6 @@ using Xunit;
 // debug menu, through the buttons the scene wires (press Menu/Button) and the menus' handlers.
 public class MainMenuTests
 {
-    /// <summary>The game started again on the same data folder, as a new run of the program.</summary>
-    internal static Player Restart()
-    {
-        Host.Reset();
-        typeof(PersistentData).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        AceSound.MusicVolume = 1.0f;
-        AceSound.SfxVolume = 1.0f;
-        Player player = new Player();
-        player.Load("MainMenu");
-        return player;
-    }
-
     private static bool Shown(string path)
     {
         return GameObject.Find(path) != null;
@@ -32,11 +15,6 @@ public class MainMenuTests
     private static bool IsChecked(string path)
     {
         return GameObject.Find(path).GetComponent<ToggleButton>().IsChecked;
-    }
-
-    private static string PopUpText()
-    {
-        return UnityEngine.Object.FindObjectOfType<YesNoMenu>().m_TextItems[0].Text;
     }
 
     [Fact]
@@ -59,7 +37,7 @@ public class MainMenuTests
         player.Do("press OptionsMenu/Back", Console.Out);
         Assert.False(AceSound.IsVolumeOff(true));
 
-        player = Restart();
+        player = TestGame.Restart("MainMenu");
         player.Do("press MainMenu/Options", Console.Out);
         Assert.False(IsChecked("OptionsMenu/Music"));
         Assert.True(IsChecked("OptionsMenu/Sfx"));
@@ -97,7 +75,7 @@ public class MainMenuTests
         }
         PersistentData.Get().SavePlayerData();
 
-        player = Restart();
+        player = TestGame.Restart("MainMenu");
         player.Do("press MainMenu/Play", Console.Out);
         Assert.Contains("<Highlands> <Snow> <Desert off> <Lock> <Back> \"90\"", player.Look());
         player.Do("press ThemeSelectionMenu/Snow", Console.Out);
@@ -139,12 +117,7 @@ public class MainMenuTests
     [Fact]
     public void UserStatsShowTheServersNumbersAndPayTheCreator()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        GameServer server = GameServer.Start(port, Path.Combine(Path.GetTempPath(), "epic-dragons-server-" + Guid.NewGuid().ToString("N")));
-        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port);
+        GameServer server = TestGame.StartServer();
         try
         {
             // two downloads of a level that the local Game Center player shared (price 300: one premium prop)
@@ -155,7 +128,7 @@ public class MainMenuTests
             Player player = TestGame.Start("MainMenu");
             player.Do("press MainMenu/UserStats", Console.Out);
             TestGame.WaitUntil(player, delegate() { return Shown("YesNoMenu/MainPanel"); });
-            Assert.Equal("Your levels earned you 60 crystals! 2 people downloaded them.", PopUpText());
+            Assert.Equal("Your levels earned you 60 crystals! 2 people downloaded them.", TestGame.PopUpText());
             Assert.Equal(60UL, PersistentData.Get().NumCrystals);
             Assert.False(Shown("UserStatsMenu/StatTexts"));
 
@@ -194,7 +167,7 @@ public class MainMenuTests
         Assert.False(Shown("DebugMenu"));
 
         // shown again after a new run: what was locked stays locked
-        player = Restart();
+        player = TestGame.Restart("MainMenu");
         player.Do("press MainMenu/Debug", Console.Out);
         Assert.False(IsChecked("DebugMenu/Grid/00_Dragon_Fire"));
         Assert.True(IsChecked("DebugMenu/Grid/03_Dragon_Lightning"));

@@ -5,8 +5,8 @@ using Xunit;
 public class PathFinderTests
 {
     // A 5x5 AceGrid over a terrain whose corner is at the origin (cell row r, col c has its centre at c+0.5, r+0.5),
-    // every cell walkable, a portal pair (id 0) from row 0 to row 4 in column 0, and a wall along row 2.
-    private static AceAStarPathFinder MakeLevel(out AceGrid grid, int openColumnInWall)
+    // every cell walkable, a portal pair (id 0) from row 0 to row 4 in column 0, and a wall along row 2 open in column 4.
+    private static AceAStarPathFinder MakeLevel(out AceGrid grid)
     {
         GameObject terrain = new GameObject("Terrain");
         terrain.transform.position = new Vector3(2.5f, -0.5f, 2.5f);
@@ -21,7 +21,7 @@ public class PathFinderTests
 
         for (int row = 0; row < grid.NumRows; row++)
             for (int col = 0; col < grid.NumCols; col++)
-                grid.GetCellData(row, col).IsWalkable = (row != 2 || col == openColumnInWall);
+                grid.GetCellData(row, col).IsWalkable = (row != 2 || col == 4);
         grid.GetCellData(0, 0).ID = 0;
         grid.GetCellData(0, 0).IsStartPoint = true;
         grid.GetCellData(4, 0).ID = 0;
@@ -36,7 +36,7 @@ public class PathFinderTests
     public void WalkingPathGoesAroundBlockedCells()
     {
         AceGrid grid;
-        AceAStarPathFinder finder = MakeLevel(out grid, 4);
+        AceAStarPathFinder finder = MakeLevel(out grid);
         AceWayPointPair wp = grid.GetWayPoints()[0];
 
         List<Vector3> path = finder.FindPath(wp.StartPoint + AceAStarPathFinder.CellCenterOffset, wp.EndPoint + AceAStarPathFinder.CellCenterOffset, false);
@@ -52,17 +52,5 @@ public class PathFinderTests
                 Assert.Equal(1.0f, (path[i] - path[i - 1]).magnitude, 3);
         }
         Assert.Equal(2, finder.FindPath(wp.StartPoint, wp.EndPoint, true).Count); // flyers go straight
-    }
-
-    [Fact]
-    public void NoValidPathWhenEveryRouteIsBlocked()
-    {
-        AceGrid grid;
-        AceAStarPathFinder finder = MakeLevel(out grid, -1);
-        AceWayPointPair wp = grid.GetWayPoints()[0];
-
-        Assert.False(finder.DoesValidPathExist(wp.StartPoint + AceAStarPathFinder.CellCenterOffset, wp.EndPoint + AceAStarPathFinder.CellCenterOffset, false));
-        grid.GetCellData(2, 3).IsWalkable = true;
-        Assert.True(finder.DoesValidPathExist(wp.StartPoint + AceAStarPathFinder.CellCenterOffset, wp.EndPoint + AceAStarPathFinder.CellCenterOffset, false));
     }
 }

@@ -11,11 +11,6 @@ public class StoreTests
         return UnityEngine.Object.FindObjectOfType<EpicDragonsStoreShopper>();
     }
 
-    private static string PopUpText()
-    {
-        return UnityEngine.Object.FindObjectOfType<YesNoMenu>().m_TextItems[0].Text;
-    }
-
     private static void SetCrystals(int amount)
     {
         PersistentData data = PersistentData.Get();
@@ -32,11 +27,11 @@ public class StoreTests
 
         // the battle menu's lock buttons: a dragon, then a slot, each asked and congratulated
         player.Do("press BattleMenu/Dragon_Sniper/Lock", Console.Out);
-        Assert.Equal("Unlock Sniper Dragon for 10000 crystals?", PopUpText());
+        Assert.Equal("Unlock Sniper Dragon for 10000 crystals?", TestGame.PopUpText());
         player.Do("press YesNoMenu/MainPanel/Yes", Console.Out);
         Assert.True(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Sniper));
         Assert.Equal(500UL, PersistentData.Get().NumCrystals);
-        Assert.Equal("Congratulations! You unlocked Sniper Dragon.", PopUpText());
+        Assert.Equal("Congratulations! You unlocked Sniper Dragon.", TestGame.PopUpText());
         Assert.Null(GameObject.Find("BattleMenu/Dragon_Sniper/Lock"));
 
         player.Do("press YesNoMenu/MainPanel/Ok", Console.Out);
@@ -50,7 +45,7 @@ public class StoreTests
         player.Do("press BattleMenu/Battle", Console.Out);
         Assert.Contains(Tower.TowerType.Sniper, PersistentData.Get().GetLastSelectedDragons());
 
-        MainMenuTests.Restart();
+        TestGame.Restart("MainMenu");
         Assert.True(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Sniper));
         Assert.True(PersistentData.Get().IsSlotUnlocked(EpicDragonsStoreProductStock.Slots.DragonSlot3));
         Assert.Equal(0UL, PersistentData.Get().NumCrystals);
@@ -66,7 +61,7 @@ public class StoreTests
         Shopper().PurchaseDragon(Tower.TowerType.Cannon, delegate(AceStoreProduct product) { bought = product; });
         player.Do("press YesNoMenu OnYesPressed", Console.Out);
 
-        Assert.Equal(AceTranslator.Translate("Error_NoEnoughCrystals"), PopUpText());
+        Assert.Equal(AceTranslator.Translate("Error_NoEnoughCrystals"), TestGame.PopUpText());
         Assert.False(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Cannon));
         Assert.Equal(7999UL, PersistentData.Get().NumCrystals);
         Assert.Null(bought);

@@ -8,11 +8,6 @@ using Xunit;
 // and the services a level reports to: Game Center achievements and scores, ads and analytics.
 public class TutorialAndServicesTests
 {
-    static void Do(Player player, params string[] lines)
-    {
-        LevelPlayTests.Do(player, lines);
-    }
-
     static string Dialog()
     {
         return GameObject.Find("DialogMenu/Dialog").GetComponent<AceMenuItemText>().Text;
@@ -66,7 +61,7 @@ public class TutorialAndServicesTests
     public void FirstLevelChosenInTheMainMenuIsTheTutorialUntilSkipped()
     {
         Player player = TestGame.Start("MainMenu");
-        Do(player, "press MainMenu/Play", "press ThemeSelectionMenu/Highlands", "press LevelSelectionMenu/Level1/Play");
+        TestGame.Do(player, "press MainMenu/Play", "press ThemeSelectionMenu/Highlands", "press LevelSelectionMenu/Level1/Play");
         Assert.Equal("Main", player.Scene);
         Assert.True(PersistentData.Get().IsTutorial);
         Assert.IsType<LevelControllerTutorialState>(LevelPlayTests.Level.LevelState);
@@ -74,12 +69,12 @@ public class TutorialAndServicesTests
         Assert.NotNull(LevelPlayTests.Factory.Towers.Find(delegate(Tower t) { return t.transform.position == MainScene.TutorialDragon; }));
 
         // Flippy comes to the dragon and tells the story
-        Do(player, "wait 4");
+        TestGame.Do(player, "wait 4");
         Assert.Equal(AceTranslator.Translate("Story_Dialog_01"), Dialog());
 
-        Do(player, "press TutorialSkipMenu/Skip", "press YesNoMenu/MainPanel/Ok");
+        TestGame.Do(player, "press TutorialSkipMenu/Skip", "press YesNoMenu/MainPanel/Ok");
         Assert.Equal("MainMenu", player.Scene);
-        Do(player, "press MainMenu/Play", "press ThemeSelectionMenu/Highlands", "press LevelSelectionMenu/Level1/Play");
+        TestGame.Do(player, "press MainMenu/Play", "press ThemeSelectionMenu/Highlands", "press LevelSelectionMenu/Level1/Play");
         Assert.False(PersistentData.Get().IsTutorial);
         Assert.NotNull(GameObject.Find("BattleMenu/Battle"));
     }
@@ -89,20 +84,20 @@ public class TutorialAndServicesTests
     {
         // the first shipped level, as a new player starts it
         Player player = TestGame.Start("MainMenu");
-        Do(player, "press MainMenu/Play", "press ThemeSelectionMenu/Highlands", "press LevelSelectionMenu/Level1/Play");
+        TestGame.Do(player, "press MainMenu/Play", "press ThemeSelectionMenu/Highlands", "press LevelSelectionMenu/Level1/Play");
         Assert.True(PersistentData.Get().IsTutorial);
 
-        Do(player, "wait 4", "press DialogMenu/Continue", "wait 2", "press DialogMenu/Continue", "wait 2", "press DialogMenu/Continue", "wait 7");
+        TestGame.Do(player, "wait 4", "press DialogMenu/Continue", "wait 2", "press DialogMenu/Continue", "wait 2", "press DialogMenu/Continue", "wait 7");
         Assert.Equal(AceTranslator.Translate("Story_Dialog_04"), Dialog());
         Creep footman = LevelPlayTests.Factory.Creeps[0];
         Assert.False(footman.WPNavigator.IsNavigating);
 
         // the egg goes only on the marked spot
-        Do(player, "press DialogMenu/Continue", "press InGameUI/Egg", LevelPlayTests.Tap(MainScene.TutorialSecondDragon));
+        TestGame.Do(player, "press DialogMenu/Continue", "press InGameUI/Egg", LevelPlayTests.Tap(MainScene.TutorialSecondDragon));
         Assert.False(LevelPlayTests.Level.HasPlacedEgg);
-        Do(player, "wait 3", "press InGameUI/Egg", LevelPlayTests.Tap(MainScene.TutorialFirstDragon), "wait 2");
+        TestGame.Do(player, "wait 3", "press InGameUI/Egg", LevelPlayTests.Tap(MainScene.TutorialFirstDragon), "wait 2");
         Assert.Equal(AceTranslator.Translate("Story_Dialog_07"), Dialog());
-        Do(player, "press CreateTowerMenu/Dragon_1", "wait 3");
+        TestGame.Do(player, "press CreateTowerMenu/Dragon_1", "wait 3");
         Assert.True(footman.WPNavigator.IsNavigating);
 
         // the footman dies at the dragons; a skeleton comes and waits for the lightning
@@ -110,12 +105,12 @@ public class TutorialAndServicesTests
         Creep skeleton = LevelPlayTests.Factory.Creeps.Find(delegate(Creep c) { return c.m_Type == Creep.CreepType.Skeleton; });
         // the tutorial's lightning is free
         ulong food = LevelPlayTests.Level.Food + (ulong)LevelPlayTests.Level.m_ScoreCalculator.GetCreepCrystalValue(skeleton.MaxHealth, skeleton.MaxSpeed);
-        Do(player, "press InGameUI/Ability_1", LevelPlayTests.Tap(skeleton.transform.position), "wait 4");
+        TestGame.Do(player, "press InGameUI/Ability_1", LevelPlayTests.Tap(skeleton.transform.position), "wait 4");
         Assert.True(skeleton == null || skeleton.IsDead);
         Assert.Equal(food, LevelPlayTests.Level.Food);
 
         Assert.Equal(AceTranslator.Translate("Story_Dialog_13"), Dialog());
-        Do(player, "press InGameUI/Egg", LevelPlayTests.Tap(MainScene.TutorialSecondDragon), "press CreateTowerMenu/Dragon_1");
+        TestGame.Do(player, "press InGameUI/Egg", LevelPlayTests.Tap(MainScene.TutorialSecondDragon), "press CreateTowerMenu/Dragon_1");
         LevelPlayTests.WaitFor(player, delegate() { return player.Scene == "MainMenu"; }, 20.0f);
         Assert.Equal(1, PlayerPrefs.GetInt(GameDefines.TutorialFinishedKey));
     }
@@ -125,7 +120,7 @@ public class TutorialAndServicesTests
     {
         Player player = LevelPlayTests.PlayWith(TestGame.Start("Main"), new Ability.AbilityType[] { Ability.AbilityType.Meteor_Strike }, 100, LevelPlayTests.ThreeFootmenTwice());
         GameEntityFactory factory = LevelPlayTests.Factory;
-        Do(player, "press StartGameMenu/StartButton");
+        TestGame.Do(player, "press StartGameMenu/StartButton");
         LevelPlayTests.WaitFor(player, delegate() { return factory.Creeps.Count == 3; }, 15.0f);
 
         // a meteor that kills more than five creeps is the expert aim
@@ -138,7 +133,7 @@ public class TutorialAndServicesTests
         }
         LevelPlayTests.Level.NumActiveCreeps += 3;
         Assert.Equal(0f, GameCenterManager.getAchievementProgress("achievement_expert_aim"));
-        Do(player, "wait 1", "press InGameUI/Ability_1", LevelPlayTests.Tap(first.transform.position), "wait 2");
+        TestGame.Do(player, "wait 1", "press InGameUI/Ability_1", LevelPlayTests.Tap(first.transform.position), "wait 2");
         Assert.Equal(100f, GameCenterManager.getAchievementProgress("achievement_expert_aim"));
 
         // the creeps killed go to the leaderboard when the level ends; the ad shows before the main menu
@@ -155,7 +150,7 @@ public class TutorialAndServicesTests
         Console.SetOut(output);
         try
         {
-            Do(player, "press ResultsMenu/MainMenu");
+            TestGame.Do(player, "press ResultsMenu/MainMenu");
         }
         finally
         {

@@ -3,6 +3,4 @@ public enum GPLogLevel
 {
     ERROR,
     WARNING,
-    INFO,
-    VERBOSE,
 }

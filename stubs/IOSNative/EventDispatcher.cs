@@ -37,7 +37,7 @@ public class EventDispatcher
             return;
         }
 
-        CEvent e = new CEvent(eventName, data, this);
+        CEvent e = new CEvent(data, this);
         System.Delegate[] handlers = list.ToArray();
         for (int i = 0; i < handlers.Length; i++)
         {

@@ -39,7 +39,6 @@ public static class GameCenterManager
         if (s_Player == null)
         {
             s_Player = new GameCenterPlayerTemplate();
-            s_Player.playerId = "G:local";
             s_Player.alias = LocalPlayerAlias;
         }
         s_Dispatcher.dispatch("game_center_player_authenticated", null);
@@ -97,8 +96,6 @@ public static class GameCenterManager
         ISN_PlayerScoreLoadedResult result = new ISN_PlayerScoreLoadedResult();
         result.IsSucceeded = s_Player != null;
         result.leaderboardId = leaderboardId;
-        result.timeSpan = timeSpan;
-        result.collection = collection;
         long best;
         if (result.IsSucceeded && s_BestScores.TryGetValue(leaderboardId, out best))
         {

@@ -5,20 +5,12 @@ using UnityEngine;
 
 public class IOSRateUsPopUp : EventDispatcher
 {
-    public string title;
-    public string message;
-    public string rate;
-    public string remind;
-    public string declined;
+    string m_Remind;
 
     public static IOSRateUsPopUp Create(string title, string message, string rate, string remind, string declined)
     {
         IOSRateUsPopUp popUp = new IOSRateUsPopUp();
-        popUp.title = title;
-        popUp.message = message;
-        popUp.rate = rate;
-        popUp.remind = remind;
-        popUp.declined = declined;
+        popUp.m_Remind = remind;
 
         Debug.Log("[iOS rate pop-up] " + title + ": " + message + " [" + rate + "] [" + remind + "] [" + declined + "] -> " + remind);
         IOSNativeCallbacks.Post(popUp.AnswerRemindLater);
@@ -27,6 +19,6 @@ public class IOSRateUsPopUp : EventDispatcher
 
     void AnswerRemindLater()
     {
-        dispatch("complete", remind);
+        dispatch("complete", m_Remind);
     }
 }

@@ -3,8 +3,6 @@
 public class ISN_PlayerScoreLoadedResult : ISN_Result
 {
     public string leaderboardId;
-    public GCBoardTimeSpan timeSpan;
-    public GCCollectionType collection;
     public long score;
     public int rank;
 }

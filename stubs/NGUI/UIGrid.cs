@@ -1,18 +1,11 @@
 // Stand-in for NGUI's UIGrid: lays out its active children in cells of cellWidth x cellHeight, in rows
-// (Horizontal) or columns (Vertical) of up to maxPerLine (0: one line), sorted by name if asked, by
-// setting their localPosition (each keeps its z). Reposition does it now, repositionNow on the next Update.
+// of up to maxPerLine (0: one line), sorted by name if asked, by setting their localPosition (each keeps
+// its z). Reposition does it now, repositionNow on the next Update.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement
-    {
-        Horizontal,
-        Vertical,
-    }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
     public int maxPerLine = 0;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
@@ -57,14 +50,7 @@ public class UIGrid : MonoBehaviour
         {
             Transform t = children[i];
             float depth = t.localPosition.z;
-            if (arrangement == Arrangement.Horizontal)
-            {
-                t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, depth);
-            }
-            else
-            {
-                t.localPosition = new Vector3(cellWidth * y, -cellHeight * x, depth);
-            }
+            t.localPosition = new Vector3(cellWidth * x, -cellHeight * y, depth);
 
             if (++x >= maxPerLine && maxPerLine > 0)
             {

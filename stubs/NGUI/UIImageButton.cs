@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UIImageButton: shows its normal, hover or pressed sprite on its target sprite as
-// the "OnHover" and "OnPress" messages arrive; draws nothing.
+// Stand-in for NGUI's UIImageButton: shows its normal or pressed sprite on its target sprite as the
+// "OnPress" messages arrive (no hover here); draws nothing.
 using UnityEngine;
 
 public class UIImageButton : MonoBehaviour
@@ -15,11 +15,6 @@ public class UIImageButton : MonoBehaviour
         {
             target = GetComponentInChildren<UISprite>();
         }
-    }
-
-    void OnHover(bool isOver)
-    {
-        SetSprite(isOver ? hoverSprite : normalSprite);
     }
 
     void OnPress(bool pressed)

@@ -4,8 +4,8 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        /// <summary>Seconds (settable so that a host can give its blank clips a length).</summary>
-        public float length { get; set; }
+        /// <summary>Seconds (the clips here are blank).</summary>
+        public float length { get { return 0.0f; } }
     }
 
     public class AudioSource : Behaviour
@@ -14,19 +14,12 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1.0f;
         public bool loop;
-        public int playCount;        // times Play/PlayOneShot was called
 
         public bool isPlaying { get { return m_Playing; } }
 
         public void Play()
         {
             m_Playing = true;
-            playCount++;
-        }
-
-        public void Play(ulong delay)
-        {
-            Play();
         }
 
         public void Pause()
@@ -34,19 +27,8 @@ namespace UnityEngine
             m_Playing = false;
         }
 
-        public void Stop()
-        {
-            m_Playing = false;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            PlayOneShot(clip, 1.0f);
-        }
-
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
-            playCount++;
         }
     }
 }

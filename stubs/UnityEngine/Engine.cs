@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop (UnityEngine internals, not Unity API): the objects of the
 // scene, the messages Awake/OnEnable/Start/Update/LateUpdate/OnGUI/OnDisable/OnDestroy found by
-// reflection (private or public, most-derived first), SendMessage, coroutines, Invoke, Destroy at the
+// reflection (private or public, most-derived first), SendMessage, coroutines, Destroy at the
 // end of the frame, and Instantiate's copying. Host.cs drives it.
 using System;
 using System.Collections;
@@ -22,13 +22,6 @@ namespace UnityEngine
         {
             public Object m_Object;
             public float m_Time; // < 0: at the end of the frame
-        }
-
-        internal class Invocation
-        {
-            public string m_MethodName;
-            public float m_Time;
-            public float m_Repeat;
         }
 
         // Objects ------------------------------------------------------------------------------
@@ -80,14 +73,6 @@ namespace UnityEngine
         {
             list.Add(go);
             foreach (Transform child in go.transform.m_Children) CollectAll(child.gameObject, list);
-        }
-
-        /// <summary>The object and its active descendants (for BroadcastMessage).</summary>
-        internal static void CollectTree(GameObject go, List<GameObject> list)
-        {
-            if (!go.activeInHierarchy) return;
-            list.Add(go);
-            foreach (Transform child in go.transform.m_Children) CollectTree(child.gameObject, list);
         }
 
         // Awake / OnEnable / OnDisable ---------------------------------------------------------
@@ -206,9 +191,9 @@ namespace UnityEngine
             return null;
         }
 
-        static object Invoke(MonoBehaviour target, MethodInfo m, object[] args)
+        static void Invoke(MonoBehaviour target, MethodInfo m, object[] args)
         {
-            object result = null;
+            object result;
             try
             {
                 result = m.Invoke(target, args);
@@ -216,11 +201,10 @@ namespace UnityEngine
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException != null ? e.InnerException : e);
-                return null;
+                return;
             }
             IEnumerator routine = result as IEnumerator;
             if (routine != null) StartCoroutine(target, routine, m.Name);
-            return result;
         }
 
         /// <summary>Calls a message without arguments (Awake, Update, ...) if the script has it.</summary>
@@ -229,22 +213,6 @@ namespace UnityEngine
             object[] args;
             MethodInfo m = FindMethod(target.GetType(), name, null, false, out args);
             if (m != null) Invoke(target, m, args);
-        }
-
-        internal static object CallMethod(MonoBehaviour target, string name, object value, bool hasValue)
-        {
-            object[] args;
-            MethodInfo m = FindMethod(target.GetType(), name, value, hasValue, out args);
-            if (m == null) return null;
-            try
-            {
-                return m.Invoke(target, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException != null ? e.InnerException : e);
-                return null;
-            }
         }
 
         /// <summary>SendMessage: calls the method on every script of an active object (disabled scripts too).</summary>
@@ -393,36 +361,6 @@ namespace UnityEngine
             s_InEndOfFrame = false;
         }
 
-        // Invoke -------------------------------------------------------------------------------
-
-        internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float repeat)
-        {
-            Invocation i = new Invocation();
-            i.m_MethodName = methodName;
-            i.m_Time = Time.time + time;
-            i.m_Repeat = repeat;
-            owner.m_Invokes.Add(i);
-        }
-
-        static void RunInvokes()
-        {
-            foreach (GameObject go in Objects())
-            {
-                foreach (Component c in go.m_Components.ToArray())
-                {
-                    MonoBehaviour mb = c as MonoBehaviour;
-                    if ((object)mb == null || mb.m_Invokes.Count == 0 || !go.activeInHierarchy) continue;
-                    foreach (Invocation i in mb.m_Invokes.ToArray())
-                    {
-                        if (mb.m_Destroyed || Time.time < i.m_Time || !mb.m_Invokes.Contains(i)) continue;
-                        if (i.m_Repeat > 0.0f) i.m_Time += i.m_Repeat;
-                        else mb.m_Invokes.Remove(i);
-                        CallMethod(mb, i.m_MethodName, null, false);
-                    }
-                }
-            }
-        }
-
         // The frame ----------------------------------------------------------------------------
 
         /// <summary>Calls a per-frame message on every live, started script of an active object.</summary>
@@ -479,7 +417,6 @@ namespace UnityEngine
                 Time.s_InFixedUpdate = false;
             }
             CallAll("Update");
-            RunInvokes();
             RunCoroutines(false);
             CallAll("LateUpdate");
             CallAll("OnGUI");
@@ -544,7 +481,6 @@ namespace UnityEngine
             }
             if (mb.m_Awoken) CallMessage(mb, "OnDestroy");
             mb.StopAllCoroutines();
-            mb.m_Invokes.Clear();
         }
 
         static void DestroyGameObject(GameObject root)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's immediate-mode GUI and Gizmos (UnityEngine): they keep their colour
+// Stand-in for the Unity engine's immediate-mode GUI and Gizmos (UnityEngine): GUI keeps its colour
 // and depth; nothing is drawn.
 namespace UnityEngine
 {
@@ -14,8 +14,6 @@ namespace UnityEngine
 
     public static class Gizmos
     {
-        public static Color color = Color.white;
-
         public static void DrawLine(Vector3 from, Vector3 to)
         {
         }

@@ -22,10 +22,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -70,11 +66,8 @@ namespace UnityEngine
         {
             foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                RequireComponent req = (RequireComponent)a;
-                foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
-                }
+                Type t = ((RequireComponent)a).m_Type;
+                if (GetComponent(t) == null) AddComponent(t);
             }
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
@@ -148,11 +141,6 @@ namespace UnityEngine
             return Engine.Cast<T>(GetComponentsInChildren(typeof(T), includeInactive));
         }
 
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
-        }
-
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             List<Component> list = new List<Component>();
@@ -194,64 +182,28 @@ namespace UnityEngine
 
         public void SendMessageUpwards(string methodName)
         {
-            SendMessageUpwards(methodName, null, false, SendMessageOptions.RequireReceiver);
+            SendMessageUpwards(methodName, null, false);
         }
 
         public void SendMessageUpwards(string methodName, object value)
         {
-            SendMessageUpwards(methodName, value, true, SendMessageOptions.RequireReceiver);
+            SendMessageUpwards(methodName, value, true);
         }
 
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, value, true, options);
-        }
-
-        void SendMessageUpwards(string methodName, object value, bool hasValue, SendMessageOptions options)
+        void SendMessageUpwards(string methodName, object value, bool hasValue)
         {
             bool received = false;
             for (Transform t = m_Transform; t != null; t = t.parent)
             {
                 received |= Engine.SendMessage(t.gameObject, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
             }
-            if (!received && options == SendMessageOptions.RequireReceiver) Engine.NoReceiver(this, methodName);
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, false, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object value)
-        {
-            BroadcastMessage(methodName, value, true, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, value, true, options);
-        }
-
-        void BroadcastMessage(string methodName, object value, bool hasValue, SendMessageOptions options)
-        {
-            List<GameObject> targets = new List<GameObject>();
-            Engine.CollectTree(this, targets);
-            bool received = false;
-            foreach (GameObject go in targets)
-            {
-                received |= Engine.SendMessage(go, methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver) Engine.NoReceiver(this, methodName);
+            if (!received) Engine.NoReceiver(this, methodName);
         }
 
         // Unity 4 shortcuts --------------------------------------------------------------------
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
 
         // Finding ------------------------------------------------------------------------------
 

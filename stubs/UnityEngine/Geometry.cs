@@ -39,15 +39,8 @@ namespace UnityEngine
         }
 
         public Vector3 size { get { return m_Extents * 2.0f; } set { m_Extents = value * 0.5f; } }
-        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
         public Vector3 min { get { return center - m_Extents; } }
         public Vector3 max { get { return center + m_Extents; } }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
 
         public bool Intersects(Bounds other)
         {
@@ -98,11 +91,9 @@ namespace UnityEngine
         internal Collider m_Collider;
 
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
 
         public Collider collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider == null ? null : m_Collider.transform; } }
-        public Rigidbody rigidbody { get { return m_Collider == null ? null : m_Collider.GetComponent<Rigidbody>(); } }
     }
 }

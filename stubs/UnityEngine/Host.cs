@@ -1,15 +1,12 @@
 // Stand-in for the Unity player's side of the engine (not Unity API): what the example host and the tests
-// use to drive the engine stand-in: step frames, feed input, size the screen, make prefabs and resources,
-// and switch scenes when the code calls Application.LoadLevel.
+// use to drive the engine stand-in: step frames, feed input, make prefabs, and switch scenes when the
+// code calls Application.LoadLevel.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Host
     {
-        static Dictionary<string, Object> s_Resources = new Dictionary<string, Object>();
-
         /// <summary>Whether WWW requests are on their way (they take real time, which frames stepped by a host don't).</summary>
         public static bool RequestsInFlight { get { return WWW.AnyInFlight; } }
 
@@ -17,11 +14,8 @@ namespace UnityEngine
         /// the frame). The handler unloads the scene and builds the next one.</summary>
         public static event Action<string> LoadLevelRequested;
 
-        /// <summary>The scene asked for by Application.LoadLevel while no handler was set (else null).</summary>
-        public static string PendingLevel;
-
         /// <summary>Runs one frame: time advances by deltaTime * Time.timeScale; then input edges, Start,
-        /// FixedUpdate, Update, Invoke, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, destroys.</summary>
+        /// FixedUpdate, Update, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, destroys.</summary>
         public static void Step(float deltaTime)
         {
             Engine.Step(deltaTime);
@@ -30,7 +24,6 @@ namespace UnityEngine
         internal static void RequestLevel(string name)
         {
             if (LoadLevelRequested != null) LoadLevelRequested(name);
-            else PendingLevel = name;
         }
 
         /// <summary>Tells the scripts that the scene is loaded: sets Application.loadedLevelName and sends
@@ -47,7 +40,7 @@ namespace UnityEngine
             Engine.DestroyScene(false);
         }
 
-        /// <summary>Destroys everything and resets time, input, screen, random numbers, resources and the
+        /// <summary>Destroys everything and resets time, input, random numbers and the
         /// LoadLevelRequested handlers, for a fresh test; PlayerPrefs are read again from GAME_DATA_DIR.</summary>
         public static void Reset()
         {
@@ -57,11 +50,7 @@ namespace UnityEngine
             Random.Reset();
             Application.Reset();
             PlayerPrefs.Reload();
-            Screen.s_Width = 1024;
-            Screen.s_Height = 768;
             GUI.color = Color.white;
-            s_Resources.Clear();
-            PendingLevel = null;
             LoadLevelRequested = null;
         }
 
@@ -77,34 +66,11 @@ namespace UnityEngine
             Engine.RefreshTree(go);
         }
 
-        /// <summary>Makes Resources.Load(path) return the asset (e.g. a prefab made in code).</summary>
-        public static void AddResource(string path, Object asset)
-        {
-            s_Resources[path] = asset;
-        }
-
-        internal static Object FindResource(string path, Type type)
-        {
-            Object asset;
-            if (!s_Resources.TryGetValue(path, out asset)) return null;
-            if (type.IsInstanceOfType(asset)) return asset;
-            GameObject go = asset as GameObject;
-            if (go != null && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
-            return null;
-        }
-
         // Input ----------------------------------------------------------------------------------
 
         public static void SetMousePosition(Vector3 position) { Input.SetMousePosition(position); }
         public static void SetMouseButton(int button, bool held) { Input.SetMouseButton(button, held); }
         public static void SetKey(KeyCode key, bool held) { Input.SetKey(key, held); }
-        public static void SetAxis(string axisName, float value) { Input.SetAxis(axisName, value); }
         public static void SetTouches(params Touch[] touches) { Input.SetTouches(touches); }
-
-        public static void SetScreenSize(int width, int height)
-        {
-            Screen.s_Width = width;
-            Screen.s_Height = height;
-        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's MonoBehaviour (UnityEngine): the base of the game's scripts, with
-// coroutines, Invoke and the yield instructions (WaitForSeconds, WaitForEndOfFrame, Coroutine).
+// coroutines and the yield instructions (WaitForSeconds, WaitForEndOfFrame, Coroutine).
 // The frame loop that calls Awake/Start/Update... lives in Engine.cs.
 using System;
 using System.Collections;
@@ -13,7 +13,6 @@ namespace UnityEngine
         internal bool m_Live;        // OnEnable has been called and OnDisable not since
         internal bool m_Started;     // Start has been called
         internal List<Coroutine> m_Coroutines = new List<Coroutine>();
-        internal List<Engine.Invocation> m_Invokes = new List<Engine.Invocation>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -32,37 +31,6 @@ namespace UnityEngine
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in m_Coroutines.ToArray()) Engine.StopCoroutine(c);
-        }
-
-        /// <summary>Calls the named method after time seconds (scaled time).</summary>
-        public void Invoke(string methodName, float time)
-        {
-            Engine.AddInvoke(this, methodName, time, -1.0f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            m_Invokes.Clear();
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            m_Invokes.RemoveAll(delegate (Engine.Invocation i) { return i.m_MethodName == methodName; });
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return m_Invokes.Exists(delegate (Engine.Invocation i) { return i.m_MethodName == methodName; });
-        }
-
-        public bool IsInvoking()
-        {
-            return m_Invokes.Count > 0;
         }
     }
 

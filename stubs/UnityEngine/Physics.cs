@@ -23,8 +23,6 @@ namespace UnityEngine
             return Array.IndexOf(s_LayerNames, layerName);
         }
 
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-
         public static implicit operator LayerMask(int intVal)
         {
             LayerMask m;
@@ -48,22 +46,19 @@ namespace UnityEngine
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
         /// <summary>Distance along the ray (direction normalized) to the surface, or -1 when missed.</summary>
-        internal virtual float Intersect(Ray ray, out Vector3 normal)
+        internal virtual float Intersect(Ray ray)
         {
-            normal = Vector3.zero;
             return -1.0f;
         }
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             hitInfo = new RaycastHit();
-            Vector3 normal;
-            float d = Intersect(ray, out normal);
+            float d = Intersect(ray);
             if (d < 0.0f || d > distance) return false;
             hitInfo.m_Collider = this;
             hitInfo.distance = d;
             hitInfo.point = ray.GetPoint(d);
-            hitInfo.normal = normal;
             return true;
         }
     }
@@ -89,16 +84,14 @@ namespace UnityEngine
             }
         }
 
-        internal override float Intersect(Ray ray, out Vector3 normal)
+        internal override float Intersect(Ray ray)
         {
-            normal = Vector3.zero;
             Transform t = transform;
             // the ray in the box's own space (scale included), where the box is axis aligned
             Vector3 o = t.InverseTransformPoint(ray.origin) - center;
             Vector3 d = t.InverseTransformPoint(ray.origin + ray.direction) - t.InverseTransformPoint(ray.origin);
             Vector3 e = size * 0.5f;
             float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-            int axisHit = -1;
             for (int axis = 0; axis < 3; axis++)
             {
                 if (Math.Abs(d[axis]) < 1e-12f)
@@ -109,14 +102,11 @@ namespace UnityEngine
                 float t1 = (-e[axis] - o[axis]) / d[axis];
                 float t2 = (e[axis] - o[axis]) / d[axis];
                 if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
-                if (t1 > tMin) { tMin = t1; axisHit = axis; }
+                if (t1 > tMin) tMin = t1;
                 if (t2 < tMax) tMax = t2;
                 if (tMin > tMax) return -1.0f;
             }
-            if (tMin < 0.0f || axisHit < 0) return -1.0f; // starts inside or behind
-            Vector3 local = Vector3.zero;
-            local[axisHit] = d[axisHit] > 0.0f ? -1.0f : 1.0f;
-            normal = t.TransformDirection(local).normalized;
+            if (tMin < 0.0f) return -1.0f; // starts inside or behind
             return tMin;
         }
     }
@@ -137,9 +127,8 @@ namespace UnityEngine
             get { float r = WorldRadius(); return new Bounds(transform.TransformPoint(center), new Vector3(r, r, r) * 2.0f); }
         }
 
-        internal override float Intersect(Ray ray, out Vector3 normal)
+        internal override float Intersect(Ray ray)
         {
-            normal = Vector3.zero;
             Vector3 c = transform.TransformPoint(center);
             float r = WorldRadius();
             Vector3 oc = ray.origin - c;
@@ -150,7 +139,6 @@ namespace UnityEngine
             if (disc < 0.0f) return -1.0f;
             float dist = -b - (float)Math.Sqrt(disc);
             if (dist < 0.0f) return -1.0f;
-            normal = (ray.GetPoint(dist) - c).normalized;
             return dist;
         }
     }

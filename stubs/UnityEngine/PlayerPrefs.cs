@@ -49,8 +49,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0.0f); }
-
         public static float GetFloat(string key, float defaultValue)
         {
             string v = Get(key, 'f');

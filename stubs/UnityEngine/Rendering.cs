@@ -92,12 +92,6 @@ namespace UnityEngine
             renderQueue = source.renderQueue;
         }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
         public Texture mainTexture
         {
             get { return GetTexture("_MainTex"); }

@@ -41,8 +41,6 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            Object registered = Host.FindResource(path, systemTypeInstance);
-            if ((object)registered != null) return registered;
             string file = FindFile(path);
             if (file == null) return null;
             string ext = Path.GetExtension(file).ToLowerInvariant();

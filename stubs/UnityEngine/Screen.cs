@@ -1,12 +1,9 @@
-// Stand-in for the Unity engine's Screen (UnityEngine): the window's size in pixels, set by the host.
+// Stand-in for the Unity engine's Screen (UnityEngine): the window's size in pixels (1024 x 768).
 namespace UnityEngine
 {
     public static class Screen
     {
-        internal static int s_Width = 1024;
-        internal static int s_Height = 768;
-
-        public static int width { get { return s_Width; } }
-        public static int height { get { return s_Height; } }
+        public static int width { get { return 1024; } }
+        public static int height { get { return 768; } }
     }
 }

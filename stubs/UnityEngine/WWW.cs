@@ -21,7 +21,6 @@ namespace UnityEngine
 
         volatile bool m_Done;
         byte[] m_Bytes = new byte[0];
-        string m_Error;
         Texture2D m_Texture;
 
         public WWW(string url)
@@ -64,13 +63,11 @@ namespace UnityEngine
                     using (HttpResponseMessage response = s_Client.Send(request))
                     {
                         m_Bytes = response.Content.ReadAsByteArrayAsync().Result;
-                        if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
                     }
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    Exception inner = e.InnerException != null ? e.InnerException : e;
-                    m_Error = inner.Message;
+                    // no answer: done with no bytes
                 }
                 m_Done = true;
                 System.Threading.Interlocked.Decrement(ref s_InFlight);
@@ -78,7 +75,6 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return m_Done; } }
-        public string error { get { return m_Done ? m_Error : null; } }
         public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
         public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
 

@@ -16,14 +16,12 @@ public class CircleMenu : AceMenu
 
     protected List<MenuItemButton>  m_CircleButtons = new List<MenuItemButton>();
     protected Vector2               m_StartingWidthHeight = new Vector2(1.0f, 1.0f);
-    protected AceSpriteManager      m_SpriteManager;
 
     private Vector3                 m_WorldPosition;
     private bool                    m_bHasCircleGroup = false;
 
     public virtual void Init(AceSpriteManager spriteManager)
     {
-        m_SpriteManager = spriteManager;
         Hide();
     }
 

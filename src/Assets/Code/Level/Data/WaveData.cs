@@ -15,19 +15,6 @@ public class WaveData
 
     public WaveData(){}
 
-    public int GetNumCreeps(int spawnPortalId)
-    {
-        int num = 0;
-        for (int i = 0; i < m_CreepData.Count; ++i)
-        {
-            if (m_CreepData[i].m_SpawnPortalId == spawnPortalId)
-            {
-                num++;
-            }
-        }
-        return num;
-    }
-
     public StoryData GetStory(StoryData.ShowTime showTime)
     {
         return m_Stories.Find(delegate(StoryData story) { return story.m_ShowTime == showTime; });

@@ -50,11 +50,6 @@ public abstract class AceEntityWave
         get { return m_nWaveID; }
     }
 
-    public uint NumEntities
-    {
-        get { return m_nNumEntities; }
-    }
-
     /// <summary>
     /// Seconds after the wave is started before it begins spawning.
     /// </summary>

@@ -25,11 +25,6 @@ public class AceMenuItemFilledSprite : AceMenuItem
 		set { m_Label.text = value; }
 	}
 	
-	public float FillAmount
-	{
-		get { return m_fFillAmount; }
-	}
-	
 	public override void Awake()
 	{
 		if (m_FilledSprite != null)

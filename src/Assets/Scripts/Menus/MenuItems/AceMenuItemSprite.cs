@@ -75,11 +75,6 @@ public class AceMenuItemSprite : AceMenuItem
 		SpriteTransform.localScale = scale;
 	}
 	
-	public override Vector2 GetDimensions()
-	{
-		return new Vector2(Width, Height);
-	}
-	
 	public void RotateAround(Vector3 point, Vector3 axis, float angle)
 	{
 		transform.RotateAround(point, axis, angle);

@@ -21,9 +21,17 @@ public class MenuItemEffect_Move : AceMenuItemEffect
 		m_StartPosition = m_bLocalSpace ? m_Item.transform.localPosition : m_Item.GetPosition();
 	}
 	
+	/// <summary>
+	/// Where the item is at the effect's progress t.
+	/// </summary>
+	protected virtual Vector3 GetPosition(float t)
+	{
+		return Vector3.Lerp(m_StartPosition, m_TargetPosition, t);
+	}
+	
 	protected override void Apply(float t)
 	{
-		Vector3 position = Vector3.Lerp(m_StartPosition, m_TargetPosition, t);
+		Vector3 position = GetPosition(t);
 		
 		if (m_bLocalSpace)
 		{

@@ -168,44 +168,32 @@ public class PersistentData
 
 	public void UnlockDragon(Tower.TowerType type)
 	{
-		uint flags = Data.DragonFlags;
-		Utils.TurnFlagOn(ref flags, Flag((int)type));
-		Data.DragonFlags = flags;
+		Data.DragonFlags |= Flag((int)type);
 	}
 
 	public void UnlockAbility(Ability.AbilityType type)
 	{
-		uint flags = Data.AbilityFlags;
-		Utils.TurnFlagOn(ref flags, Flag((int)type));
-		Data.AbilityFlags = flags;
+		Data.AbilityFlags |= Flag((int)type);
 	}
 
 	public void UnlockBoost(Boost.BoostType type)
 	{
-		uint flags = Data.BoostFlags;
-		Utils.TurnFlagOn(ref flags, Flag((int)type));
-		Data.BoostFlags = flags;
+		Data.BoostFlags |= Flag((int)type);
 	}
 
 	public void UnlockTheme(EpicDragonsStoreProductStock.Themes type)
 	{
-		uint flags = Data.ThemeFlags;
-		Utils.TurnFlagOn(ref flags, Flag((int)type));
-		Data.ThemeFlags = flags;
+		Data.ThemeFlags |= Flag((int)type);
 	}
 
 	public void UnlockProp(EpicDragonsStoreProductStock.EditorPropType type)
 	{
-		uint flags = Data.PropFlags;
-		Utils.TurnFlagOn(ref flags, Flag((int)type));
-		Data.PropFlags = flags;
+		Data.PropFlags |= Flag((int)type);
 	}
 
 	public void UnlockSlot(EpicDragonsStoreProductStock.Slots type)
 	{
-		uint flags = Data.SlotFlags;
-		Utils.TurnFlagOn(ref flags, Flag((int)type));
-		Data.SlotFlags = flags;
+		Data.SlotFlags |= Flag((int)type);
 	}
 
 	/// <summary>
@@ -213,33 +201,22 @@ public class PersistentData
 	/// </summary>
 	public void LockFlag(DebugMenu.FlagType flagType, uint value)
 	{
-		uint flags = 0;
 		switch (flagType)
 		{
 			case DebugMenu.FlagType.Dragon:
-				flags = Data.DragonFlags;
-				Utils.TurnFlagOff(ref flags, Flag((int)value));
-				Data.DragonFlags = flags;
+				Data.DragonFlags &= ~Flag((int)value);
 				break;
 			case DebugMenu.FlagType.Ability:
-				flags = Data.AbilityFlags;
-				Utils.TurnFlagOff(ref flags, Flag((int)value));
-				Data.AbilityFlags = flags;
+				Data.AbilityFlags &= ~Flag((int)value);
 				break;
 			case DebugMenu.FlagType.Theme:
-				flags = Data.ThemeFlags;
-				Utils.TurnFlagOff(ref flags, Flag((int)value));
-				Data.ThemeFlags = flags;
+				Data.ThemeFlags &= ~Flag((int)value);
 				break;
 			case DebugMenu.FlagType.Prop:
-				flags = Data.PropFlags;
-				Utils.TurnFlagOff(ref flags, Flag((int)value));
-				Data.PropFlags = flags;
+				Data.PropFlags &= ~Flag((int)value);
 				break;
 			case DebugMenu.FlagType.Slot:
-				flags = Data.SlotFlags;
-				Utils.TurnFlagOff(ref flags, Flag((int)value));
-				Data.SlotFlags = flags;
+				Data.SlotFlags &= ~Flag((int)value);
 				break;
 		}
 	}

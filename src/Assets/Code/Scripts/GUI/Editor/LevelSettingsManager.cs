@@ -315,18 +315,25 @@ public class LevelSettingsManager : MonoBehaviour
 
     private void MoveWave(int from, int to)
     {
-        List<WaveData> waves = m_LevelSettings.WaveSettings;
-        if (to < 0 || to >= waves.Count)
+        if (Swap(m_LevelSettings.WaveSettings, from, to))
         {
-            return;
+            ShowAllWaves();
+            LevelModified();
+        }
+    }
+
+    // Swaps two entries of a list; false when 'to' is outside it
+    private static bool Swap<T>(List<T> list, int from, int to)
+    {
+        if (to < 0 || to >= list.Count)
+        {
+            return false;
         }
 
-        WaveData wave = waves[from];
-        waves[from] = waves[to];
-        waves[to] = wave;
-
-        ShowAllWaves();
-        LevelModified();
+        T item = list[from];
+        list[from] = list[to];
+        list[to] = item;
+        return true;
     }
 
     void SubtractTotalWaveHealth(int waveIndex)    { ModifyTotalWave(waveIndex, -TotalWaveHealthMod, 0.0f); }
@@ -428,18 +435,11 @@ public class LevelSettingsManager : MonoBehaviour
 
     private void MoveCreep(int from, int to)
     {
-        List<CreepData> creeps = SelectedWave.m_CreepData;
-        if (to < 0 || to >= creeps.Count)
+        if (Swap(SelectedWave.m_CreepData, from, to))
         {
-            return;
+            SelectCreepAt(to);
+            LevelModified();
         }
-
-        CreepData creep = creeps[from];
-        creeps[from] = creeps[to];
-        creeps[to] = creep;
-
-        SelectCreepAt(to);
-        LevelModified();
     }
 
     void ModifyCreepHealth(int amount)
