@@ -106,7 +106,6 @@ public class CommunityTests : IDisposable
         m_Server.Store.Upload(-1, "Zeta", "highlands", "maker", "GameCenter", true, 0, ShippedLevel(1), null).Ratings.Add(5);
         m_Server.Store.Upload(-1, "Alpha", "highlands", "maker", "GameCenter", false, 0, ShippedLevel(0), null).Ratings.Add(2);
         Player player = TestGame.Start("MainMenu");
-        PersistentData.Get().DepositCrystals(250);
         TestGame.Do(player, "press MainMenu/Community");
         Assert.Equal("Alpha Zeta", Listed(player));                                   // the newest first
         TestGame.Do(player, "press CommunityMenu/SortByRating");
@@ -122,7 +121,12 @@ public class CommunityTests : IDisposable
         Assert.Contains("\"Alpha\" \"highlands\" \"200\"", details);
         Assert.Contains("\"Anonymous\"", details);
 
-        TestGame.Do(player, "press LevelDetails/BuyOption/Buy", "press YesNoMenu OnNoPressed");   // crystals, not an ad
+        string[] buy = { "press LevelDetails/BuyOption/Buy", "press YesNoMenu OnNoPressed" };   // crystals, not an ad
+        TestGame.Do(player, buy);
+        Assert.StartsWith("You don't have enough crystals", TestGame.PopUpText());
+        TestGame.Do(player, "press YesNoMenu OnNoPressed");                              // refused: charged once after
+        PersistentData.Get().DepositCrystals(250);
+        TestGame.Do(player, buy);
         TestGame.WaitUntil(player, delegate() { return TestGame.PopUpText().StartsWith("Alpha is yours"); });
         Assert.Equal(50UL, PersistentData.Get().NumCrystals);
         Assert.Equal(1, m_Server.Store.Get(2).Downloads);

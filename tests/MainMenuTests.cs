@@ -161,6 +161,8 @@ public class MainMenuTests
         player.Do("press DebugMenu/Grid/00_Dragon_Fire", Console.Out);
         player.Do("press DebugMenu/Grid/06_Slot_AbilitySlot1", Console.Out);
         player.Do("press DebugMenu/PlusCrystals", Console.Out);
+        player.Do("press DebugMenu/PlusLevel", Console.Out);
+        Assert.Equal("1", GameObject.Find("DebugMenu/LevelUnlocked").GetComponent<AceMenuItemText>().Text);
         Assert.True(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Lightning));
         Assert.False(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Fire));
         player.Do("press DebugMenu/Apply", Console.Out);
@@ -174,5 +176,8 @@ public class MainMenuTests
         Assert.True(IsChecked("DebugMenu/Grid/06_Slot_AbilitySlot1"));
         Assert.False(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Fire));
         Assert.Equal("100", GameObject.Find("DebugMenu/Crystals").GetComponent<AceMenuItemText>().Text);
+        player.Do("press DebugMenu/PlusLevel", Console.Out);                          // every world one level higher
+        Assert.Equal("2", GameObject.Find("DebugMenu/LevelUnlocked").GetComponent<AceMenuItemText>().Text);
+        Assert.Equal(2u, PersistentData.Get().GetHighestUnlockedLevelByWorld("desert"));
     }
 }

@@ -529,6 +529,11 @@ public class LevelSettingsMenu : AceMenu
 	{
 		WeatherChanceLabel.Text = val.ToString();
 	}
+
+	public void SetWeatherType(WeatherController.WeatherType weather)
+	{
+		WeatherTypeSelection.SetSelection(weather.ToString());
+	}
 	
 	public void SetInitialWaveDelay(float val)
 	{

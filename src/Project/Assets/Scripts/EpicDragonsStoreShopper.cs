@@ -66,10 +66,10 @@ public class EpicDragonsStoreShopper : AceStoreShopper
         LevelDownloader levelDownloader = FindObjectOfType<LevelDownloader>();
         if(levelDownloader != null)
         {
-            levelDownloader.AddDownloadSuccessCallback(LevelDownloadSuccess);
             
             if(m_InGameCurrencyAccount.CurrentAmount >= (ulong)price)
             {
+                levelDownloader.AddDownloadSuccessCallback(LevelDownloadSuccess);
                 m_LastBoughtLevelPrice = price;
                 levelDownloader.DownloadLevel(levelId, mapUrl);
             }

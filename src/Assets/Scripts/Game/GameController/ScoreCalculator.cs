@@ -52,14 +52,18 @@ public class ScoreCalculator : MonoBehaviour
         bool won = lives > 0;
         int crystalsEarned = GameDefines.CrystalsEarnedFromLosing;
 
-        // the food of the level is the player's crystals: keep what was spent or picked up
-        if (m_World.Food > persistent.NumCrystals)
+        // the food of the level is the player's crystals: keep what was spent or picked up,
+        // but not in a play test, which leaves them as they were
+        if (!persistent.IsPlayTest)
         {
-            persistent.DepositCrystals((int)(m_World.Food - persistent.NumCrystals));
-        }
-        else
-        {
-            persistent.WithdrawCrystals((int)(persistent.NumCrystals - m_World.Food));
+            if (m_World.Food > persistent.NumCrystals)
+            {
+                persistent.DepositCrystals((int)(m_World.Food - persistent.NumCrystals));
+            }
+            else
+            {
+                persistent.WithdrawCrystals((int)(persistent.NumCrystals - m_World.Food));
+            }
         }
 
         int dragonsValue = 0;

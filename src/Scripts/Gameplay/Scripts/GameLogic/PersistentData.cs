@@ -224,16 +224,16 @@ public class PersistentData
 
 	#region Levels
 	/// <summary>
-	/// The highest unlocked level of all worlds.
+	/// The highest level unlocked in all worlds (the lowest of the worlds' highest levels).
 	/// </summary>
 	public uint HighestUnlockedLevel { get { return GetHighestUnlockedLevel(); } }
 
 	public uint GetHighestUnlockedLevel()
 	{
-		uint highest = 0;
+		uint highest = uint.MaxValue;
 		for (int i = 0; i < Data.HighestUnlockedLevels.Length; i++)
 		{
-			highest = Math.Max(highest, Data.HighestUnlockedLevels[i]);
+			highest = Math.Min(highest, Data.HighestUnlockedLevels[i]);
 		}
 		return highest;
 	}

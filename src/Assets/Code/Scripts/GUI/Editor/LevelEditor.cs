@@ -801,6 +801,7 @@ public class LevelEditor : MonoBehaviour
 	
 	void Reset()
 	{
+		m_CurrentLevelPath = string.Empty;
 		m_CurrentLevelFileName = string.Empty;
 		m_LevelSettingsManager.Reset();
 		m_Grid.ClearCells();
