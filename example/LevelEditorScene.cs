@@ -518,7 +518,6 @@ public static class LevelEditorScene
         for (int i = 0; i < triggerObjects.Length; i++)
         {
             ToggleButton toggle = GridObjectToggle(triggerSet.transform, triggerObjects[i], constructionData.GetGridObjectByName(triggerNames[i]), go, i);
-            if (i == 0) toggle.IsChecked = true;
 
             // a paid prop stays locked until it is bought
             LockedItemUI_Prop locked = toggle.transform.parent.gameObject.AddComponent<LockedItemUI_Prop>();
@@ -547,7 +546,7 @@ public static class LevelEditorScene
             locked.m_Type = theme;
             locked.m_PopUpMenu = yesNoMenu;
             locked.m_LockButton = option.m_BuyButton;
-            locked.m_ItemDescriptionKey = "Theme_" + theme;
+            locked.m_ItemDescriptionKey = new string[] { TextKeys.Theme_Highlands, TextKeys.Theme_Snowlands, TextKeys.Theme_Desert }[i];
             Wire(option.m_BuyButton, option.gameObject, "OnLockInteraction");
             menu.m_ThemeOptions[i] = option;
         }

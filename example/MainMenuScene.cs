@@ -141,7 +141,7 @@ public static class MainMenuScene
         return menu;
     }
 
-    static CrystalMenu BuildCrystalMenu(YesNoMenu yesNo)
+    public static CrystalMenu BuildCrystalMenu(YesNoMenu yesNo)
     {
         CrystalMenu menu = SceneKit.Menu<CrystalMenu>("CrystalMenu", null, true);
         menu.m_YesNoMenu = yesNo;

@@ -584,6 +584,8 @@ public static class MainScene
         Child(services, "Unity Ads").AddComponent<AceAdNetwork_UnityAds>().m_AppKey = "EpicDragons";
         Child(services, "Supersonic").AddComponent<AceAdNetwork_Supersonic>();
         Child(services, "Video Sharer").AddComponent<AceVideoSharer>();
+        // the store's "Get more?" opens the crystal menu of the scene it is in; the menu starts after the store
+        MainMenuScene.BuildCrystalMenu(s_YesNoMenu).transform.position = new Vector3(0.0f, -1000.0f, 0.0f);
 
         GameObject analytics = SceneKit.Obj("Analytics Tracker");
         AceAnalyticsTracker tracker = analytics.AddComponent<AceAnalyticsTracker>();
@@ -811,6 +813,10 @@ public static class MainScene
         {
             CurrencyGenerator generator = go.AddComponent<CurrencyGenerator>();
             generator.m_TextDisplayPosition = tower.transform.FindChild("Halo Node");
+            // the event on its idle clip makes the magic, once a loop
+            ClipEvent clipEvent = go.AddComponent<ClipEvent>();
+            clipEvent.m_FunctionName = "GenerateCurrency";
+            clipEvent.m_ClipLength = 5.0f;
         }
         if (type == Tower.TowerType.Aura)
         {
@@ -892,7 +898,8 @@ public static class MainScene
         body.isKinematic = true;
         go.AddComponent<AudioSource>();
         go.AddComponent<Animator>();
-        WithRenderer<MeshRenderer>(Child(go, "Mesh"));
+        GameObject mesh = Child(go, "Mesh");
+        WithRenderer<MeshRenderer>(mesh);
         Child(go, "Shadow");
         Child(go, "Hit Node", new Vector3(0.0f, 0.5f, 0.0f));
 
@@ -919,6 +926,21 @@ public static class MainScene
         creep.m_Data = data;
 
         if (type == Creep.CreepType.Goo) go.AddComponent<Subdivide>();
+        if (type == Creep.CreepType.Bomber)
+        {
+            // a dragon coming within its range (a cell round it) starts its countdown; it explodes, stunning the
+            // dragons in range, and dies without costing a life
+            Exploder exploder = go.AddComponent<Exploder>();
+            exploder.m_Meshes = new GameObject[] { mesh };
+            exploder.m_ExplosionMessage = "Destruct";
+            exploder.m_DeathMessageToSelf = "BomberExploded";
+            GameObject range = Child(go, "Range");
+            SphereCollider sphere = range.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = 1.0f;
+            Relay(range, go, "ObjectInRange", "StartExplosionCountdown", "ObjectOutOfRange");
+            range.GetComponent<TriggerMessenger>().m_Layers = 1 << TowerLayer;
+        }
         return go;
     }
 

@@ -205,6 +205,49 @@ public class LevelPlayTests
         Assert.True(Level.m_Grid.GetCellDataFromPos(cell).IsBuildable);
     }
 
+    [Fact]
+    public void GoldDragonMakesMagicOnceTheLevelHasStarted()
+    {
+        Player player = Play();
+        List<Vector3> cells = CellsBesidePath();
+        CurrencyGenerator generator = Level.CreateTower(Tower.TowerType.Gold, cells[cells.Count - 1], Quaternion.identity).GetComponent<CurrencyGenerator>();
+        int magic = Level.Currency;
+        TestGame.Do(player, "wait 6");
+        Assert.Equal(magic, Level.Currency);
+
+        TestGame.Do(player, "press StartGameMenu/StartButton", "wait 15");                      // before a creep comes near
+        Assert.True(generator.NumGenerations > 0);
+        Assert.Equal(magic + generator.m_GoldGenerated * generator.NumGenerations, Level.Currency);
+    }
+
+    [Fact]
+    public void BomberReachingADragonStopsExplodesStunsItAndCostsNoLife()
+    {
+        Player player = TestGame.Start("Main");
+        WaveData wave = TutorialAndServicesTests.Wave(0.5f, Creep.CreepType.Bomber);
+        wave.m_CreepData[0].m_Health = 100.0f;                                                  // it outlives the dragon's hits
+        PersistentData.Get().SetLevelToLoadPath(TutorialAndServicesTests.SnakeLevel(wave), false, false);
+        player.Load("Main");
+        TestGame.Do(player, "press BattleMenu/Battle", "press BoostMenu/Continue");
+        Tower dragon = Level.CreateTower(Tower.TowerType.Fire, new Vector3(4.5f, 0.0f, 16.5f), Quaternion.identity);
+        TestGame.Do(player, "press StartGameMenu/StartButton");
+        WaitFor(player, delegate() { return Factory.Creeps.Count > 0; }, 20.0f);
+        Creep bomber = Factory.Creeps[0];
+
+        // a cell from the dragon it stops, and after its countdown it explodes
+        TestGame.Do(player, "wait 1");
+        Vector3 held = bomber.transform.position;
+        TestGame.Do(player, "wait 1");
+        Assert.Equal(held, bomber.transform.position);
+        Assert.True(dragon.IsAllowedToAttack);
+        TestGame.Do(player, "wait 1");
+        Assert.True(bomber == null || bomber.IsDead);
+        Assert.False(dragon.IsAllowedToAttack);
+        Assert.Equal(GameDefines.NumStartingLives, Level.Lives);
+        TestGame.Do(player, "wait 3");
+        Assert.True(dragon.IsAllowedToAttack);
+    }
+
     /// <summary>The level again (or the one saved at the path), with these abilities unlocked (and the slots
     /// for them) and crystals.</summary>
     internal static Player PlayWith(Player player, Ability.AbilityType[] abilities, int crystals, string level)

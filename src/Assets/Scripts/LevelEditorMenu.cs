@@ -258,6 +258,11 @@ public class LevelEditorMenu : AceMenu
 
     void OnObjectSelected( GameObject selectedObject )
     {
+        // a set with nothing chosen (its props all locked) creates nothing
+        EnableGridObjectCreation( selectedObject != null );
+        if ( selectedObject == null )
+            return;
+
         m_PreviousSelectionName = m_SelectedGridObjectDisplayName;
         m_SelectedGridObjectDisplayName = selectedObject.transform.parent.GetComponent<GridObjectReference>().m_GridObject.DisplayName;
     }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Sits on a trigger collider and tells the receiver of the objects that enter, stay in and leave it:
+/// Sits on a trigger collider and tells the receiver of the objects (of its layers) that enter, stay in and leave it:
 /// each is sent to the receiver as its message with the object (an empty message name sends nothing).
 /// </summary>
 public class TriggerMessenger : MonoBehaviour
@@ -12,6 +12,9 @@ public class TriggerMessenger : MonoBehaviour
 	public string m_EnterMessage = string.Empty;
 	public string m_StayMessage = string.Empty;
 	public string m_ExitMessage = string.Empty;
+
+	// The layers of the objects it tells of (as the layers that the trigger's layer collides with)
+	public LayerMask m_Layers = -1;
 
 	void OnTriggerEnter (Collider other)
 	{
@@ -30,7 +33,7 @@ public class TriggerMessenger : MonoBehaviour
 
 	void Send (string message, Collider other)
 	{
-		if (m_Receiver != null && !string.IsNullOrEmpty (message))
+		if (m_Receiver != null && !string.IsNullOrEmpty (message) && (m_Layers.value & 1 << other.gameObject.layer) != 0)
 		{
 			m_Receiver.SendMessage (message, other.gameObject, SendMessageOptions.DontRequireReceiver);
 		}

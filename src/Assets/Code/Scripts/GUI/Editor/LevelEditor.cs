@@ -66,6 +66,7 @@ public class LevelEditor : MonoBehaviour
 	void Start()
 	{
 		EnableCameraPanning( false );
+		m_LevelEditorMenu.SetEndLocationPropEnabled( false );	// an end portal is placed through its start's advanced options
 		m_LevelIO.SetOnGridObjectCreatedCallback( GridObjectLoaded );
 		
 		if( !String.IsNullOrEmpty( PersistentData.Get().LevelToLoadPath ) )
