@@ -73,7 +73,9 @@ public class CommunityTests : IDisposable
 
         BillingService.AnswerPaid = true;
         TestGame.Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu OnThemeButtonPressed",
-                    "press LevelEditorMenu/ThemeSelectPanel/highlands/BuyButton", "press YesNoMenu OnYesPressed");
+                    "press LevelEditorMenu/ThemeSelectPanel/highlands/BuyButton");
+        Assert.Equal("Highlands", TestGame.PopUpText());
+        TestGame.Do(player, "press YesNoMenu OnYesPressed");
         Assert.True(PersistentData.Get().IsThemeUnlocked(EpicDragonsStoreProductStock.Themes.highlands));
         TestGame.Do(player, "press YesNoMenu OnYesPressed", "press LevelEditorMenu/ThemeSelectPanel/Close");
 

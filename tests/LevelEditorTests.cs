@@ -97,8 +97,11 @@ public class LevelEditorTests
         Assert.Equal(0, Cell(10, 9).ID);
         Assert.Single(UnityEngine.Object.FindObjectOfType<AceGrid>().GetWayPoints());
 
-        // the rune stone is sold: its toggle can't be pressed until it is bought
-        TestGame.Do(player, "press LevelEditorMenu OnTriggerSelected");
+        Assert.Throws<ArgumentException>(delegate() { TestGame.Do(player, Pick("End")); });   // only through its start
+
+        // the rune stone is sold: the trigger brush places nothing, and its toggle can't be pressed until it is bought
+        TestGame.Do(player, "press LevelEditorMenu OnTriggerSelected", Touch(10, 4));
+        Assert.Null(Cell(10, 4).CellProp);
         Assert.Throws<ArgumentException>(delegate() { TestGame.Do(player, "press LevelEditorMenu/TriggerSet/RuneStone/RuneStone"); });
         BillingService.AnswerPaid = true;
         try

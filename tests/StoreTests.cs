@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // The store as the scenes hold it: its shopper, the yes/no pop-up it confirms with, the battle menu's lock
-// buttons and the main menu's crystal menu.
+// buttons and the crystal menu of each scene.
 public class StoreTests
 {
     private static EpicDragonsStoreShopper Shopper()
@@ -54,17 +54,15 @@ public class StoreTests
     [Fact]
     public void TooFewCrystalsLeadToTheCrystalMenu()
     {
-        Player player = TestGame.Start("MainMenu");
+        Player player = TestGame.Start("Main");
         SetCrystals(7999);
 
-        AceStoreProduct bought = null;
-        Shopper().PurchaseDragon(Tower.TowerType.Cannon, delegate(AceStoreProduct product) { bought = product; });
+        player.Do("press BattleMenu/Dragon_Cannon/Lock", Console.Out);
         player.Do("press YesNoMenu OnYesPressed", Console.Out);
 
         Assert.Equal(AceTranslator.Translate("Error_NoEnoughCrystals"), TestGame.PopUpText());
         Assert.False(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Cannon));
         Assert.Equal(7999UL, PersistentData.Get().NumCrystals);
-        Assert.Null(bought);
 
         player.Do("press YesNoMenu/MainPanel/Yes", Console.Out);
         Assert.NotNull(GameObject.Find("CrystalMenu/Anchor"));
