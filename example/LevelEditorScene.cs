@@ -35,8 +35,7 @@ public static class LevelEditorScene
         cameraObject.transform.position = new Vector3(GridSize * 0.5f, 22.0f, GridSize * 0.5f - 12.7f);
         cameraObject.transform.rotation = Quaternion.Euler(60.0f, 0.0f, 0.0f);
         Camera mainCamera = cameraObject.AddComponent<Camera>();
-        cameraObject.AddComponent<Rigidbody>();
-        AceRTSCamera rtsCamera = cameraObject.AddComponent<AceRTSCamera>();
+        AceRTSCamera rtsCamera = SceneKit.RTSCamera(cameraObject);
         rtsCamera.m_bScrollingEnabled = false;
 
         GameObject guiCameraObject = SceneKit.Obj("GUI Camera");

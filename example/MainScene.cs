@@ -104,9 +104,7 @@ public static class MainScene
         main.transform.position = new Vector3(GridSize * 0.5f, 14.0f, GridSize * 0.5f - 8.0f);
         main.transform.rotation = Quaternion.Euler(60.0f, 0.0f, 0.0f);
         Camera camera = main.AddComponent<Camera>();
-        Rigidbody body = main.AddComponent<Rigidbody>();
-        body.isKinematic = true;
-        AceRTSCamera rts = main.AddComponent<AceRTSCamera>();
+        AceRTSCamera rts = SceneKit.RTSCamera(main);
         rts.m_fScrollArea = 0.0f;
         level.m_RTSCamera = rts;
 
@@ -134,10 +132,12 @@ public static class MainScene
     static AceGrid BuildGrid(AceLevelController level)
     {
         GameObject gridObject = SceneKit.Obj("Grid");
-        GameObject terrain = Child(gridObject, "Terrain", new Vector3(GridSize * 0.5f, 0.0f, GridSize * 0.5f));
+        // the terrain has its corner at the origin, where the RTS camera's bounds start
+        GameObject terrain = Child(gridObject, "Terrain");
         terrain.tag = "Terrain";
         terrain.layer = TerrainLayer;
         BoxCollider ground = terrain.AddComponent<BoxCollider>();
+        ground.center = new Vector3(GridSize * 0.5f, 0.0f, GridSize * 0.5f);
         ground.size = new Vector3(GridSize, 0.0f, GridSize);
 
         GameObject cellPlane = SceneKit.Prefab("Cell Plane");

@@ -4,10 +4,13 @@
 //   tap <x> <z>                           tap the ground or grid at that world point (through Camera.main)
 //   touch <x> <z>                         the same with a finger: a touch, and the mouse button it stands for
 //   drag <item> <area>                    drag an item (NGUI's OnPress/OnDrag) onto an area and let it go there
-//   key <KeyCode>                         press and release a key
+//   key <KeyCode> [seconds]               press and release a key (held that many seconds)
+//   wheel <notches>                       turn the mouse wheel, a notch a frame (up > 0, down < 0)
+//   swipe <dx> <dy>                       drag a finger that many pixels across the screen from its middle
+//   pinch <pixels>                        two fingers 600 pixels apart move that much further apart (< 0: closer)
 //   type <object> <text>                  type into the input box under that object
 //   wait <seconds>                        let that many seconds of frames pass
-//   look                                  print the visible menus with their labels, and the level's values
+//   look                                  print the visible menus with their labels, the level's values, the camera
 //   map                                   print the grid: its ground a row a line, and the objects on it
 //   quit
 using System;
@@ -28,6 +31,8 @@ public class Player
     public Player()
     {
         Host.LoadLevelRequested += delegate(string name) { m_NextScene = name; };
+        // the mouse rests in the middle of the screen, away from the edges that scroll the camera
+        Host.SetMousePosition(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
     }
 
     /// <summary>Unloads the current scene and builds the named one, then lets its first frames run.</summary>
@@ -114,9 +119,22 @@ public class Player
             case "key":
                 KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
                 Host.SetKey(key, true);
-                Step(1);
+                if (words.Length > 2) Wait(float.Parse(words[2]));
+                else Step(1);
                 Host.SetKey(key, false);
                 Step(1);
+                break;
+            case "wheel":
+                Wheel(int.Parse(words[1]));
+                break;
+            case "swipe":
+                MoveFingers(new Vector2[] { new Vector2(Screen.width * 0.5f, Screen.height * 0.5f) },
+                    new Vector2[] { new Vector2(float.Parse(words[1]), float.Parse(words[2])) });
+                break;
+            case "pinch":
+                float half = float.Parse(words[1]) * 0.5f;
+                MoveFingers(new Vector2[] { new Vector2(Screen.width * 0.5f - 300f, Screen.height * 0.5f), new Vector2(Screen.width * 0.5f + 300f, Screen.height * 0.5f) },
+                    new Vector2[] { new Vector2(-half, 0f), new Vector2(half, 0f) });
                 break;
             case "type":
                 Type(words[1], line.Substring(line.IndexOf(words[1]) + words[1].Length).Trim());
@@ -166,10 +184,21 @@ public class Player
         Step(1);
     }
 
+    /// <summary>Where the world point shows on the screen; a point off the screen can't be tapped.</summary>
+    static Vector3 ScreenPoint(Vector3 worldPoint)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(worldPoint);
+        if (screen.x <= 0f || screen.x >= Screen.width || screen.y <= 0f || screen.y >= Screen.height)
+        {
+            throw new ArgumentException(worldPoint.x + " " + worldPoint.z + " is off the screen");
+        }
+        return screen;
+    }
+
     /// <summary>A tap on the ground: the finger goes down over the point for a frame and comes up.</summary>
     public void Tap(Vector3 worldPoint)
     {
-        Vector3 screen = Camera.main.WorldToScreenPoint(worldPoint);
+        Vector3 screen = ScreenPoint(worldPoint);
         Host.SetMousePosition(new Vector3(screen.x, screen.y, 0f));
         Step(1);
         Host.SetMouseButton(0, true);
@@ -182,7 +211,7 @@ public class Player
     /// mouse button that it stands for.</summary>
     public void FingerTap(Vector3 worldPoint)
     {
-        Vector3 screen = Camera.main.WorldToScreenPoint(worldPoint);
+        Vector3 screen = ScreenPoint(worldPoint);
         Touch touch = new Touch();
         touch.position = new Vector2(screen.x, screen.y);
         Host.SetMousePosition(new Vector3(screen.x, screen.y, 0f));
@@ -195,6 +224,38 @@ public class Player
         Host.SetTouches(touch);
         Host.SetMouseButton(0, false);
         Step(1);
+        Host.SetTouches();
+    }
+
+    /// <summary>The wheel turned a notch (a tenth on the axis) a frame, then still.</summary>
+    public void Wheel(int notches)
+    {
+        for (int i = 0; i < Mathf.Abs(notches); i++)
+        {
+            Host.SetAxis("Mouse ScrollWheel", notches > 0 ? 0.1f : -0.1f);
+            Step(1);
+        }
+        Host.SetAxis("Mouse ScrollWheel", 0f);
+        Step(1);
+    }
+
+    /// <summary>Fingers put down at the screen points, moved by the distances over ten frames and lifted.</summary>
+    public void MoveFingers(Vector2[] starts, Vector2[] distances)
+    {
+        const int frames = 10;
+        Touch[] touches = new Touch[starts.Length];
+        for (int i = 0; i <= frames; i++)
+        {
+            for (int f = 0; f < touches.Length; f++)
+            {
+                Vector2 step = distances[f] * (1f / frames);
+                touches[f].position = new Vector2(starts[f].x + step.x * i, starts[f].y + step.y * i);
+                touches[f].deltaPosition = i == 0 ? Vector2.zero : step;
+                touches[f].phase = i == 0 ? TouchPhase.Began : (i < frames ? TouchPhase.Moved : TouchPhase.Ended);
+            }
+            Host.SetTouches(touches);
+            Step(1);
+        }
         Host.SetTouches();
     }
 
@@ -276,6 +337,12 @@ public class Player
                 }
             }
             if (units.Length > 0) text.AppendLine(units.ToString());
+        }
+        AceRTSCamera camera = GameObject.FindObjectOfType<AceRTSCamera>();
+        if (camera != null)
+        {
+            Vector3 position = camera.transform.position;
+            text.AppendLine(string.Format("camera at {0:0.0} {1:0.0} {2:0.0}", position.x, position.y, position.z));
         }
         return text.ToString();
     }

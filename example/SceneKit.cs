@@ -42,6 +42,16 @@ public static class SceneKit
         return component;
     }
 
+    /// <summary>The RTS camera on the object, with the body that the keys and a finger push and whose drag
+    /// brings it to rest.</summary>
+    public static AceRTSCamera RTSCamera(GameObject go)
+    {
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.mass = 0.02f;
+        body.drag = 5.0f;
+        return go.AddComponent<AceRTSCamera>();
+    }
+
     /// <summary>A prefab made in code: it stays out of the scene, and Instantiate copies it.</summary>
     public static GameObject Prefab(string name)
     {

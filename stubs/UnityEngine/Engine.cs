@@ -413,6 +413,7 @@ namespace UnityEngine
                 fixedSteps++;
                 Time.s_InFixedUpdate = true;
                 CallAll("FixedUpdate");
+                Physics.MoveBodies();
                 Physics.SendTriggerMessages();
                 Time.s_InFixedUpdate = false;
             }

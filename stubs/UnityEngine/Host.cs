@@ -72,5 +72,6 @@ namespace UnityEngine
         public static void SetMouseButton(int button, bool held) { Input.SetMouseButton(button, held); }
         public static void SetKey(KeyCode key, bool held) { Input.SetKey(key, held); }
         public static void SetTouches(params Touch[] touches) { Input.SetTouches(touches); }
+        public static void SetAxis(string axisName, float value) { Input.SetAxis(axisName, value); }
     }
 }

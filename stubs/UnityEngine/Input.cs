@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Input (UnityEngine): mouse, keys and touches as the host feeds them
-// (Host.SetMousePosition, SetMouseButton, SetKey, SetTouches); no axes are fed. A press or release shows
+// (Host.SetMousePosition, SetMouseButton, SetKey, SetTouches, SetAxis: e.g. "Mouse ScrollWheel"). A press or release shows
 // in GetMouseButtonDown/Up and GetKeyDown during the one frame after it happened.
 using System.Collections.Generic;
 
@@ -21,6 +21,7 @@ namespace UnityEngine
     public enum TouchPhase
     {
         Began = 0,
+        Moved = 1,
         Ended = 3,
         Canceled = 4
     }
@@ -45,6 +46,7 @@ namespace UnityEngine
         static ButtonState[] s_Mouse = new ButtonState[] { new ButtonState(), new ButtonState(), new ButtonState() };
         static Dictionary<KeyCode, ButtonState> s_Keys = new Dictionary<KeyCode, ButtonState>();
         static Touch[] s_Touches = new Touch[0];
+        static Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get { return s_MousePosition; } }
 
@@ -57,7 +59,8 @@ namespace UnityEngine
 
         public static float GetAxis(string axisName)
         {
-            return 0.0f;
+            float value;
+            return s_Axes.TryGetValue(axisName, out value) ? value : 0.0f;
         }
 
         public static int touchCount { get { return s_Touches.Length; } }
@@ -95,6 +98,7 @@ namespace UnityEngine
         internal static void SetMouseButton(int button, bool held) { Set(s_Mouse[button], held); }
         internal static void SetKey(KeyCode key, bool held) { Set(Key(key), held); }
         internal static void SetTouches(Touch[] touches) { s_Touches = touches == null ? new Touch[0] : touches; }
+        internal static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
 
         internal static void BeginFrame()
         {
@@ -108,6 +112,7 @@ namespace UnityEngine
             s_Mouse = new ButtonState[] { new ButtonState(), new ButtonState(), new ButtonState() };
             s_Keys.Clear();
             s_Touches = new Touch[0];
+            s_Axes.Clear();
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics (UnityEngine): Physics.Raycast against the enabled box and
 // sphere colliders of active objects, OnTriggerEnter/Stay/Exit for overlapping trigger colliders,
-// Collider/BoxCollider/SphereCollider, Rigidbody (keeps velocity, AddForce changes it) and LayerMask.
+// Collider/BoxCollider/SphereCollider, Rigidbody (AddForce changes its velocity; each fixed step a body that
+// is not kinematic moves by its velocity, slowed by its drag; no gravity, no collisions) and LayerMask.
 using System;
 using System.Collections.Generic;
 
@@ -147,6 +148,7 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public float mass = 1.0f;
+        public float drag;
         public bool isKinematic;
 
         /// <summary>Changes the velocity as the force acting over this frame would (no simulation runs).</summary>
@@ -182,6 +184,18 @@ namespace UnityEngine
         }
 
         public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
+
+        /// <summary>A fixed step of the bodies of active objects that are not kinematic: the drag slows the velocity
+        /// (by drag * fixedDeltaTime of it), then the body moves by it.</summary>
+        internal static void MoveBodies()
+        {
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
+            {
+                if (body.isKinematic) continue;
+                body.velocity *= Mathf.Clamp01(1.0f - body.drag * Time.fixedDeltaTime);
+                body.transform.position += body.velocity * Time.fixedDeltaTime;
+            }
+        }
 
         static List<Collider[]> s_Touching = new List<Collider[]>();
 
