@@ -395,6 +395,27 @@ public class LevelPlayTests
     }
 
     [Fact]
+    public void CameraPansWithAHeldKeyUpToTheLevelsBoundsAndZoomsWithinItsLimits()
+    {
+        Player player = Play();
+        Transform camera = Level.m_RTSCamera.transform;
+        Vector3 start = camera.position;
+        TestGame.Do(player, "key RightArrow 2");
+        Assert.True(camera.position.x > start.x + 1.0f);
+        Assert.Equal(start.z, camera.position.z, 3);
+        // the terrain's far edge holds it; the drag brings it to rest there
+        TestGame.Do(player, "key RightArrow 10", "wait 2");
+        Assert.InRange(camera.position.x, 20.0f, 20.01f);
+
+        TestGame.Do(player, "wheel 5");
+        Assert.InRange(camera.position.y, start.y - 2.9f, start.y - 0.5f);
+        TestGame.Do(player, "wheel 50");
+        Assert.Equal(start.y - Level.m_RTSCamera.m_fMinZoomOffset, camera.position.y, 3);
+        TestGame.Do(player, "pinch -400");
+        Assert.Equal(start.y + Level.m_RTSCamera.m_fMaxZoomOffset, camera.position.y, 3);
+    }
+
+    [Fact]
     public void WinningRanksTheLevelByLivesLeftKeepsCrystalsAndUnlocksTheNextLevel()
     {
         Player player = Play();
