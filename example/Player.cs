@@ -32,7 +32,7 @@ public class Player
     {
         Host.LoadLevelRequested += delegate(string name) { m_NextScene = name; };
         // the mouse rests in the middle of the screen, away from the edges that scroll the camera
-        Host.SetMousePosition(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
+        Host.SetMousePosition(Middle(0f));
     }
 
     /// <summary>Unloads the current scene and builds the named one, then lets its first frames run.</summary>
@@ -128,13 +128,11 @@ public class Player
                 Wheel(int.Parse(words[1]));
                 break;
             case "swipe":
-                MoveFingers(new Vector2[] { new Vector2(Screen.width * 0.5f, Screen.height * 0.5f) },
-                    new Vector2[] { new Vector2(float.Parse(words[1]), float.Parse(words[2])) });
+                MoveFingers(new Vector2[] { Middle(0f) }, new Vector2[] { new Vector2(float.Parse(words[1]), float.Parse(words[2])) });
                 break;
             case "pinch":
                 float half = float.Parse(words[1]) * 0.5f;
-                MoveFingers(new Vector2[] { new Vector2(Screen.width * 0.5f - 300f, Screen.height * 0.5f), new Vector2(Screen.width * 0.5f + 300f, Screen.height * 0.5f) },
-                    new Vector2[] { new Vector2(-half, 0f), new Vector2(half, 0f) });
+                MoveFingers(new Vector2[] { Middle(-300f), Middle(300f) }, new Vector2[] { new Vector2(-half, 0f), new Vector2(half, 0f) });
                 break;
             case "type":
                 Type(words[1], line.Substring(line.IndexOf(words[1]) + words[1].Length).Trim());
@@ -237,6 +235,12 @@ public class Player
         }
         Host.SetAxis("Mouse ScrollWheel", 0f);
         Step(1);
+    }
+
+    /// <summary>A point on the screen's middle row, that far from its middle.</summary>
+    static Vector2 Middle(float x)
+    {
+        return new Vector2(Screen.width * 0.5f + x, Screen.height * 0.5f);
     }
 
     /// <summary>Fingers put down at the screen points, moved by the distances over ten frames and lifted.</summary>

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's Input (UnityEngine): mouse, keys and touches as the host feeds them
-// (Host.SetMousePosition, SetMouseButton, SetKey, SetTouches, SetAxis: e.g. "Mouse ScrollWheel"). A press or release shows
-// in GetMouseButtonDown/Up and GetKeyDown during the one frame after it happened.
+// Stand-in for the Unity engine's Input (UnityEngine): mouse, keys, touches and axes ("Mouse ScrollWheel") as
+// the host feeds them (Host.SetMousePosition, SetMouseButton, SetKey, SetTouches, SetAxis). A press or release
+// shows in GetMouseButtonDown/Up and GetKeyDown during the one frame after it happened.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -151,7 +151,7 @@ namespace UnityEngine
         public float drag;
         public bool isKinematic;
 
-        /// <summary>Changes the velocity as the force acting over this frame would (no simulation runs).</summary>
+        /// <summary>Changes the velocity as the force acting over this frame (or fixed step) would.</summary>
         public void AddForce(Vector3 force)
         {
             if (!isKinematic) velocity += force * (Time.deltaTime / mass);
