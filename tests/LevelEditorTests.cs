@@ -176,9 +176,9 @@ public class LevelEditorTests
     public void LevelsAreSavedOpenedStartedAnewAndDeleted()
     {
         Player player = TestGame.Start("LevelEditor");
-        string[] settings = { "press LevelEditorMenu OnWaveSettingsButtonPressed", "press LevelSettingsMenu CloseMenu" };
-        TestGame.Do(player, Touch(5, 5), Pick("Rock"), Touch(5, 6), settings[0], "press LevelSettingsMenu/Weather_Type_Selection SetSelection Rain",
-           settings[1], "press LevelEditorMenu OnSaveButtonPressed", "type SaveLoadMenu alpha", "press SaveLoadMenu/Save", "wait 0.1");
+        string openSettings = "press LevelEditorMenu OnWaveSettingsButtonPressed", closeSettings = "press LevelSettingsMenu CloseMenu";
+        TestGame.Do(player, Touch(5, 5), Pick("Rock"), Touch(5, 6), openSettings, "press LevelSettingsMenu/Weather_Type_Selection SetSelection Rain",
+           closeSettings, "press LevelEditorMenu OnSaveButtonPressed", "type SaveLoadMenu alpha", "press SaveLoadMenu/Save", "wait 0.1");
         string path = Path.Combine(Application.persistentDataPath, "Created", "alpha" + SaveLoadMenu.SaveFileExtension);
         Assert.True(File.Exists(path));
         float rotation = Cell(5, 6).CellProp.transform.rotation.eulerAngles.y;
@@ -189,17 +189,17 @@ public class LevelEditorTests
         Assert.Null(Cell(5, 5).CellTerrain);
         TestGame.Do(player, "press LevelEditorMenu OnPlayTestButtonPressed");               // the new level isn't saved yet
         Assert.Equal("Save the level before play testing it.", TestGame.PopUpText());
-        TestGame.Do(player, "press YesNoMenu OnYesPressed", settings[0]);
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", openSettings);
         Assert.DoesNotContain("\"Rain\"", player.Look());                                // a new level's weather is shown
-        TestGame.Do(player, settings[1]);
+        TestGame.Do(player, closeSettings);
 
         TestGame.Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/alpha", "press SaveLoadMenu/Open", "wait 0.1");
         Assert.Equal("Stone", Cell(5, 5).CellTerrain.DisplayName);
         Assert.Equal(rotation, Cell(5, 6).CellProp.transform.rotation.eulerAngles.y, 3);
         Assert.Equal(LevelSettingsData.DefaultStartingGold, Settings().StartingGold);
-        TestGame.Do(player, settings[0]);
+        TestGame.Do(player, openSettings);
         Assert.Contains("\"Rain\"", player.Look());                                      // the weather shown as it was saved
-        TestGame.Do(player, settings[1]);
+        TestGame.Do(player, closeSettings);
 
         TestGame.Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/alpha", "press SaveLoadMenu/Delete");
         Assert.Equal("Delete alpha?", TestGame.PopUpText());
