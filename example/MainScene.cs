@@ -392,9 +392,8 @@ public static class MainScene
         for (int i = 0; i < inGame.m_AbilityTimers.Length; i++)
         {
             GameObject button = inGame.m_Buttons[2 + i].gameObject;
-            button.AddComponent<BoxCollider>();
+            Clickable(inGame.m_Buttons[2 + i], go, "AbilityButtonPressed");
             inGame.m_AbilityTimers[i] = SceneKit.Add<AceMenuItemFilledSprite>(button);
-            Wire(button, go, "AbilityButtonPressed");
             AbilitySlot slot = button.AddComponent<AbilitySlot>();
             slot.m_SlotId = i;
             slot.m_IsUnlocked = true;

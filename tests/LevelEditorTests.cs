@@ -177,7 +177,9 @@ public class LevelEditorTests
     {
         Player player = TestGame.Start("LevelEditor");
         string openSettings = "press LevelEditorMenu OnWaveSettingsButtonPressed", closeSettings = "press LevelSettingsMenu CloseMenu";
-        TestGame.Do(player, Touch(5, 5), Pick("Rock"), Touch(5, 6), openSettings, "press LevelSettingsMenu/Weather_Type_Selection SetSelection Rain",
+        TestGame.Do(player, Touch(5, 5), Pick("Rock"), Touch(5, 6), openSettings, "press LevelSettingsMenu/Wave_Selection SetSelection Wave 1",
+           "press LevelSettingsMenu/AddWave", "press LevelSettingsMenu/Weather_Type_Selection SetSelection Rain",
+           "press LevelSettingsMenu/Wave_Selection SetSelection All Waves",
            closeSettings, "press LevelEditorMenu OnSaveButtonPressed", "type SaveLoadMenu alpha", "press SaveLoadMenu/Save", "wait 0.1");
         string path = Path.Combine(Application.persistentDataPath, "Created", "alpha" + SaveLoadMenu.SaveFileExtension);
         Assert.True(File.Exists(path));
@@ -190,7 +192,9 @@ public class LevelEditorTests
         TestGame.Do(player, "press LevelEditorMenu OnPlayTestButtonPressed");               // the new level isn't saved yet
         Assert.Equal("Save the level before play testing it.", TestGame.PopUpText());
         TestGame.Do(player, "press YesNoMenu OnYesPressed", openSettings);
-        Assert.DoesNotContain("\"Rain\"", player.Look());                                // a new level's weather is shown
+        string look = player.Look();
+        Assert.DoesNotContain("\"Rain\"", look);                                         // a new level's weather and waves are shown
+        Assert.DoesNotContain("\"#2\"", look);
         TestGame.Do(player, closeSettings);
 
         TestGame.Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/alpha", "press SaveLoadMenu/Open", "wait 0.1");

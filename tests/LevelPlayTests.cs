@@ -167,8 +167,10 @@ public class LevelPlayTests
         TestGame.Do(player, "press CreateTowerMenu/Cancel");
         Assert.True(grid.GetCellDataFromPos(CellsBesidePath()[0]).IsBuildable);
 
+        TestGame.Do(player, "wait 3");
+        Assert.Equal("", Announcement());                                                   // gone in its time, though hidden meanwhile
         Level.Currency = 5;
-        TestGame.Do(player, "wait 3", "press InGameUI/Egg", Tap(CellsBesidePath()[0]));
+        TestGame.Do(player, "press InGameUI/Egg", Tap(CellsBesidePath()[0]));
         Assert.False(Level.HasPlacedEgg);
         Assert.Equal(Translation.NOT_ENOUGH_MONEY, Announcement());
     }
@@ -382,7 +384,9 @@ public class LevelPlayTests
     public void AbilityNeedsCrystalsAndItsTarget()
     {
         Player player = Play();
-        // the path blocker with no crystals is refused
+        // with no crystals the abilities are switched off; the path blocker with too few is refused
+        Assert.Throws<ArgumentException>(delegate() { TestGame.Do(player, "press InGameUI/Ability_1"); });
+        Level.Food = 1;
         TestGame.Do(player, "press InGameUI/Ability_1");
         Assert.False(Level.IsUsingAbility);
         Assert.Equal("NOT ENOUGH CRYSTALS", Announcement());
@@ -402,6 +406,7 @@ public class LevelPlayTests
         TestGame.Do(player, "press StartGameMenu/StartButton");
         WaitFor(player, delegate() { return Factory.Creeps.Count > 0; }, 15.0f);
         Creep creep = Factory.Creeps[0];
+        Level.Food = 50;
 
         TestGame.Do(player, "press InGameUI/Pause");
         Vector3 held = creep.transform.position;
@@ -409,7 +414,9 @@ public class LevelPlayTests
         Assert.Equal(0.0f, Time.timeScale);
         Assert.Equal(held, creep.transform.position);
         Assert.False(GameObject.Find("InGameUI/Egg").collider.enabled);
+        Assert.Throws<ArgumentException>(delegate() { TestGame.Do(player, "press InGameUI/Ability_1"); });
         TestGame.Do(player, "press InGameUI/Pause", "press InGameUI/FastForward", "wait 1");
+        Assert.Throws<ArgumentException>(delegate() { TestGame.Do(player, "press InGameUI/Ability_2"); });   // an empty slot stays off
         Assert.Equal(2.0f, Time.timeScale);
         Assert.True((creep.transform.position - held).magnitude > 1.5f * 0.5f);
 

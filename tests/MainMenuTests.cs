@@ -153,6 +153,7 @@ public class MainMenuTests
     public void DebugTogglesLockAndUnlockAndAreSaved()
     {
         Player player = TestGame.Start("MainMenu");
+        PersistentData.Get().SetHighestUnlockedLevel(2u, "highlands");                        // Level1 and Level2 won
         player.Do("press MainMenu/Debug", Console.Out);
         Assert.True(IsChecked("DebugMenu/Grid/00_Dragon_Fire"));
         Assert.False(IsChecked("DebugMenu/Grid/03_Dragon_Lightning"));
@@ -163,6 +164,7 @@ public class MainMenuTests
         player.Do("press DebugMenu/PlusCrystals", Console.Out);
         player.Do("press DebugMenu/PlusLevel", Console.Out);
         Assert.Equal("1", GameObject.Find("DebugMenu/LevelUnlocked").GetComponent<AceMenuItemText>().Text);
+        Assert.Equal(2u, PersistentData.Get().GetHighestUnlockedLevelByWorld("highlands"));   // what was won stays unlocked
         Assert.True(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Lightning));
         Assert.False(PersistentData.Get().IsDragonUnlocked(Tower.TowerType.Fire));
         player.Do("press DebugMenu/Apply", Console.Out);

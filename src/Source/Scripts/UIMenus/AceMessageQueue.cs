@@ -16,6 +16,7 @@ public class AceMessageQueue
     private bool                m_bShowing = false;
     private float               m_fShowEndTime = 0.0f;   // when the text on show is due to go
     private string              m_OnShow = null;         // the message last shown (on show until m_fShowEndTime)
+    private MonoBehaviour       m_Runner;                // runs the timing: the menu that holds the text
 
     public AceMessageQueue(float displayLength, GameObject textObject)
     {
@@ -25,6 +26,11 @@ public class AceMessageQueue
         if (m_TextItems.Length == 0)
         {
             Debug.LogError("AceMessageQueue: " + textObject.name + " has no AceMenuItemText");
+        }
+
+        for (Transform parent = textObject.transform.parent; parent != null && m_Runner == null; parent = parent.parent)
+        {
+            m_Runner = parent.GetComponent<AceMenu>();
         }
     }
 
@@ -47,7 +53,7 @@ public class AceMessageQueue
             m_Messages.Enqueue(text);
         }
 
-        // switching the text off stops its coroutine: a show that is overdue has stopped
+        // switching the menu off stops its coroutine: a show that is overdue has stopped
         if (m_bShowing && Time.time > m_fShowEndTime)
         {
             m_nShowId++;
@@ -134,8 +140,9 @@ public class AceMessageQueue
     }
 
     /// <summary>
-    /// The queue isn't a script: its timing runs as a coroutine of its first text item, which is switched
-    /// on to show the text (the level switches the announcement off when the waves start).
+    /// The queue isn't a script: its timing runs as a coroutine of the menu that holds the text (else of its
+    /// first text item), so that a text switched off meanwhile still goes after its time. The text is
+    /// switched on to show it (the level switches the announcement off when the waves start).
     /// </summary>
     private void StartShowing(IEnumerator routine)
     {
@@ -144,9 +151,10 @@ public class AceMessageQueue
             m_TextItems[0].gameObject.SetActive(true);
         }
 
-        if (m_TextItems.Length > 0 && m_TextItems[0].gameObject.activeInHierarchy)
+        MonoBehaviour runner = (m_Runner != null) ? m_Runner : (m_TextItems.Length > 0 ? m_TextItems[0] : null);
+        if (runner != null && runner.gameObject.activeInHierarchy)
         {
-            m_TextItems[0].StartCoroutine(routine);
+            runner.StartCoroutine(routine);
         }
         else
         {

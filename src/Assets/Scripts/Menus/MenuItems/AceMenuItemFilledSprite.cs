@@ -147,11 +147,25 @@ public class AceMenuItemFilledSprite : AceMenuItem
 		}
 	}
 	
+	private bool CanBePressed
+	{
+		get { return m_bCollisionEnabled && m_bVisible && !m_bFilling; }
+	}
+	
 	private void UpdateCollision()
 	{
 		if (m_Collider != null)
 		{
-			m_Collider.enabled = m_bCollisionEnabled && m_bVisible && !m_bFilling;
+			m_Collider.enabled = CanBePressed;
+		}
+	}
+	
+	// the menu enables the button (the same collider) as a whole: while the item can't be pressed it stays off
+	private void LateUpdate()
+	{
+		if (m_Collider != null && !CanBePressed)
+		{
+			m_Collider.enabled = false;
 		}
 	}
 }

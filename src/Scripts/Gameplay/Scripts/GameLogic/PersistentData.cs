@@ -246,9 +246,13 @@ public class PersistentData
 		return Data.HighestUnlockedLevels[(int)Utils.GetTheme(world)];
 	}
 
+	/// <summary>
+	/// Unlocks the world's levels up to that one; a level once unlocked stays unlocked.
+	/// </summary>
 	public void SetHighestUnlockedLevel(uint level, string world)
 	{
-		Data.HighestUnlockedLevels[(int)Utils.GetTheme(world)] = level;
+		int theme = (int)Utils.GetTheme(world);
+		Data.HighestUnlockedLevels[theme] = Math.Max(Data.HighestUnlockedLevels[theme], level);
 	}
 
 	/// <summary>

@@ -149,6 +149,7 @@ public class LevelSettingsManager : MonoBehaviour
         m_LevelSettingsMenu.SetStartingGold(m_LevelSettings.StartingGold);
         m_LevelSettingsMenu.SetWeatherChance(m_LevelSettings.WeatherChance);
         m_LevelSettingsMenu.SetWeatherType(m_LevelSettings.Weather);
+        ShowAllWaves();
 
         // The wave's creeps go to the menu when it is shown and asks for its wave (LevelSettingsMenu.Hide):
         // hidden, its portraits can't be found to select
