@@ -16,7 +16,7 @@ public class AceMessageQueue
     private bool                m_bShowing = false;
     private float               m_fShowEndTime = 0.0f;   // when the text on show is due to go
     private string              m_OnShow = null;         // the message last shown (on show until m_fShowEndTime)
-    private MonoBehaviour       m_Runner;                // runs the timing: the menu that holds the text
+    private MonoBehaviour       m_Runner;                // runs the timing: the menu that holds the text, else the text
 
     public AceMessageQueue(float displayLength, GameObject textObject)
     {
@@ -31,6 +31,10 @@ public class AceMessageQueue
         for (Transform parent = textObject.transform.parent; parent != null && m_Runner == null; parent = parent.parent)
         {
             m_Runner = parent.GetComponent<AceMenu>();
+        }
+        if (m_Runner == null && m_TextItems.Length > 0)
+        {
+            m_Runner = m_TextItems[0];
         }
     }
 
@@ -151,10 +155,9 @@ public class AceMessageQueue
             m_TextItems[0].gameObject.SetActive(true);
         }
 
-        MonoBehaviour runner = (m_Runner != null) ? m_Runner : (m_TextItems.Length > 0 ? m_TextItems[0] : null);
-        if (runner != null && runner.gameObject.activeInHierarchy)
+        if (m_Runner != null && m_Runner.gameObject.activeInHierarchy)
         {
-            runner.StartCoroutine(routine);
+            m_Runner.StartCoroutine(routine);
         }
         else
         {
