@@ -378,6 +378,15 @@ public class LevelPlayTests
         WaitFor(player, delegate() { return Factory.Creeps.Count == 2; }, 5.0f);
         TestGame.Do(player, "wait 1");
         Assert.Contains("\"Here comes the captain\"", player.Look());
+
+        // a wave's warning gives the magic and the crystals that it names
+        CreepWave warned = new CreepWave(Creep.CreepType.Footman, 1, 1.0f, 0, Level, 0);
+        warned.SetWarning("Reinforcements!", 5, 20);
+        int magic = Level.Currency;
+        ulong crystals = Level.Food;
+        warned.StartWave();
+        Assert.Equal(magic + 5, Level.Currency);
+        Assert.Equal(crystals + 20ul, Level.Food);
     }
 
     [Fact]
@@ -509,6 +518,12 @@ public class LevelPlayTests
         Assert.Equal(GameDefines.CrystalsEarnedFromLosing.ToString(), Level.ResultsMenu.m_TextItems[0].Text);
         Assert.Equal((ulong)GameDefines.CrystalsEarnedFromLosing, PersistentData.Get().NumCrystals);
         Assert.Equal(0u, PersistentData.Get().GetHighestUnlockedLevelByWorld("highlands"));
+
+        // losing more lives at once than are left ends it too
+        Play();
+        Level.SendMessage("OnLostLife", GameDefines.NumStartingLives + 2);
+        Assert.True(Level.LevelState is LevelControllerShowResultsState);
+        Assert.Equal(0, Level.Lives);
 
         Assert.Equal(AceLevelController.LevelRanking.Gold, AceLevelController.GetLevelRanking(3, 3));
         Assert.Equal(AceLevelController.LevelRanking.Silver, AceLevelController.GetLevelRanking(5, 6));

@@ -189,9 +189,9 @@ public class AceLevelController : MonoBehaviour
         get{return m_Lives;}
         set
         {
-            m_Lives = value;
-            if (m_Lives == 0)
+            if (value <= 0 && m_Lives > 0)
             {
+                m_Lives = 0;
                 OnGameOver();
             } 
             m_Lives = Mathf.Max(0, value);

@@ -275,6 +275,7 @@ public class CreepWave : AceEntityWave
             m_World.InGameUI.MessageQueue.ActivateText(0, m_WarningData.WarningText, Color.yellow, 6.0f);
 
             m_World.Currency += m_WarningData.CurrencyGiven;
+            m_World.Food += (ulong)m_WarningData.FoodGiven;
 
             AceSound.PlayOneShot(SoundBank.Audio, AceLevelController.Sounds.GetSound(SoundBank.Sounds.Warning_Wave), true);
         }
