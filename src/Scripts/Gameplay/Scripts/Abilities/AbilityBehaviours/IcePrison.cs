@@ -29,6 +29,12 @@ public class IcePrison : AbilityBehaviour
                 break;
         }
 
+        if (hitCount == 0)
+        {
+            Destroy(this.gameObject);
+            Destroy(ability.gameObject);
+        }
+
         audio.Play();
     }
 

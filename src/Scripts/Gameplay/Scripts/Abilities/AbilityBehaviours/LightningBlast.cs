@@ -25,6 +25,7 @@ public class LightningBlast : AbilityBehaviour
 		{
 			// Get that crap outta here
 			Destroy(gameObject);
+			Destroy(ability.gameObject);
 			yield break;
 		}
 		
@@ -35,6 +36,7 @@ public class LightningBlast : AbilityBehaviour
 		if( creep.IsDead )
 		{
 			Destroy(gameObject);
+			Destroy(ability.gameObject);
 			yield break;
 		}
 		
