@@ -8,28 +8,26 @@ public class AttackBehaviour_Splash : AttackBehaviour_SpriteProjectile
     public AceArcMovement m_AttackProjectile;  
     public float m_ExplosionRadius = 1.5f; 
     
-    private GameUnit m_LastTarget;
-    
     public override void Fire( GameUnit attacker, GameUnit target)
     {
         m_Attacker = attacker;
-        m_LastTarget = target; 
         
         AceArcMovement projectile = (AceArcMovement)Instantiate(m_AttackProjectile, attacker.GetProjectileSpawnPosition(), attacker.transform.rotation);
-        projectile.AddOnReachedArcEndCB(ExplodeAttackProjectileCB);
+        projectile.AddOnReachedArcEndCB(delegate(AceArcMovement mover) { ExplodeAttackProjectileCB(mover, target); });
         projectile.Move(attacker.GetProjectileSpawnPosition(), target.GetAimingPosition(), target.Transform.forward * target.MovementSpeed);
     }
 
-    private void ExplodeAttackProjectileCB(AceArcMovement mover)
+    private void ExplodeAttackProjectileCB(AceArcMovement mover, GameUnit target)
     {
         Vector3 explosionPos = mover.transform.position;
-        if (m_LastTarget == null)
+        if (target == null)
         {
+            Destroy(mover.gameObject);
             return;
         }
-        explosionPos = m_LastTarget.GetAimingPosition();
+        explosionPos = target.GetAimingPosition();
         Instantiate(m_ExplosionEffect, explosionPos, Quaternion.identity);
-        m_LastTarget.ReceiveHit(m_Attacker.GetHitData(GameUnit.AttackTypes.Ranged));
+        target.ReceiveHit(m_Attacker.GetHitData(GameUnit.AttackTypes.Ranged));
        
         Creep currentCreep = null;
         for (int i = 0; i < AceLevelController.EntityFactory.Creeps.Count; ++i)

@@ -144,7 +144,7 @@ public class FindTargetBehaviour : MonoBehaviour
 	{
 		if(!IsTargetLost(target))
 		{
-			if( m_Tower.HasAtLeastOneTarget)
+			if( m_Tower.Targets[0] != null)
 				LoseTarget(0);
 			
 			AquireTarget(target, 0, false);
