@@ -16,6 +16,7 @@ public class CreepData
 			m_Type = this.m_Type,
 			m_Health = this.m_Health,
 			m_Speed = this.m_Speed,
+			m_SpawnPortalId = this.m_SpawnPortalId,
 			m_SpawnDelay = this.m_SpawnDelay
 		};
 	}

@@ -35,6 +35,11 @@ public class GameUnitData
         otherData.m_fEnergy, otherData.m_fMaxEnergy,
         otherData.m_fChanceToBeCrit,
         otherData.m_fIncomingCritModifier );
+        m_fPersistantAttackInterval = otherData.m_fPersistantAttackInterval;
+        m_MoneyValue = otherData.m_MoneyValue;
+        m_ScoreValue = otherData.m_ScoreValue;
+        for (int i = 0; i < (int)HitData.HitType.NUM_HIT_TYPES; ++i)
+           m_Resitances[i] = otherData.m_Resitances[i];
     }
 
     public GameUnitData( float fDamage, float fAttackRange,
@@ -61,6 +66,8 @@ public class GameUnitData
         m_fAttackSpeed = fAttackSpeed;
         m_fHealth = fHealth;
         m_fMaxHealth = fMaxHealth;
+        m_fEnergy = fEnergy;
+        m_fMaxEnergy = fMaxEnergy;
         m_fChanceToBeCrit = fChanceToBeCrit;
         m_fIncomingCritModifier = fIncomingCritModifier;
     }
@@ -953,9 +960,11 @@ public class StopBehaviourState : GameUnitBehaviorState
 	float m_OriginalAnimSpeed = 1;
     public StopBehaviourState(GameUnit unit)
     {
-		m_OriginalAnimSpeed = unit.m_Animator.speed;
+		if (unit.m_Animator != null)
+			m_OriginalAnimSpeed = unit.m_Animator.speed;
         unit.WPNavigator.PauseNavigating();
-		unit.m_Animator.speed = 0;
+		if (unit.m_Animator != null)
+			unit.m_Animator.speed = 0;
     }
 
     public override BehaviourStates GetStateName()
@@ -965,8 +974,11 @@ public class StopBehaviourState : GameUnitBehaviorState
 
     public override void LeaveState(GameUnit unit)
     {
-		unit.m_Animator.speed = m_OriginalAnimSpeed;
-		Debug.Log("unit.m_Animator.speed: "+  unit.m_Animator.speed);
+		if (unit.m_Animator != null)
+		{
+			unit.m_Animator.speed = m_OriginalAnimSpeed;
+			Debug.Log("unit.m_Animator.speed: "+  unit.m_Animator.speed);
+		}
     }
 
 }

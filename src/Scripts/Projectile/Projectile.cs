@@ -186,8 +186,8 @@ public class Projectile : GameEntity
 
         if (m_ImpactEffect)
         {
-            m_ImpactEffect = (ParticleEmitter)Instantiate(m_ImpactEffect, GetTargetPosition(), Quaternion.identity);
-            Destroy(m_ImpactEffect.gameObject, m_ImpactEffect.maxEnergy);
+            ParticleEmitter impactEffect = (ParticleEmitter)Instantiate(m_ImpactEffect, GetTargetPosition(), Quaternion.identity);
+            Destroy(impactEffect.gameObject, impactEffect.maxEnergy);
         }
 
         if (m_CollisionCallBack != null)
