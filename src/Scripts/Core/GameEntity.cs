@@ -61,6 +61,7 @@ public class GameEntity : MonoBehaviour
 			
 			yield return new WaitForEndOfFrame();
 		}
+		m_Transform.position = position;
 	}
 
 	// This animation fades between animations instead of transitioning instantly

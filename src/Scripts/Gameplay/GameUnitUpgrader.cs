@@ -131,5 +131,7 @@ public class GameUnitUpgrader : MonoBehaviour
 
             yield return new WaitForEndOfFrame();
         }
+        trans.localScale = targetScale;
+        upgrade.m_VisibleObjectScale = trans.localScale;
     }
 }

@@ -207,7 +207,7 @@ public class GameEntityFactory : MonoBehaviour
 	{
 		Vector3 center = unit.transform.localPosition;
 		center.y += unit.collider.bounds.size.y * 0.5f;
-		GameObject obj = (GameObject)Instantiate(m_IceBlock, unit.transform.localPosition, unit.transform.localRotation);
+		GameObject obj = (GameObject)Instantiate(m_IceBlock, center, unit.transform.localRotation);
 		BoxCollider col = (BoxCollider)obj.GetComponent(typeof(BoxCollider));
 		col.size = unit.collider.bounds.size;
 		
