@@ -253,6 +253,8 @@ public class LevelEditorTests
         LevelPlayTests.Level.Lives = 0;
         TestGame.Do(player, "wait 1");
         Assert.Equal(0UL, PersistentData.Get().NumCrystals);                          // a play test pays nothing
+        TestGame.Do(player, "press ResultsMenu/MainMenu");                            // no ad before it in a play test
+        Assert.Equal("MainMenu", player.Scene);
 
         player.Load("LevelEditor");                                                   // back, as the play test menu asks
         Assert.True(Cell(5, 4).IsStartPoint);

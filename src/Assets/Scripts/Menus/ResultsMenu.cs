@@ -130,7 +130,9 @@ public class ResultsMenu : AceMenu {
             AceAdNetwork_UnityAds adNetwork = FindObjectOfType<AceAdNetwork_UnityAds>();
             if (adNetwork != null) {
                 adNetwork.ShowIntersitial(onFinishedAd);
+                return;
             }
         }
+        onFinishedAd(AceAdNetwork.AdResult.Failed);
     }
 }
