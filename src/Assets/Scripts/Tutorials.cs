@@ -110,6 +110,7 @@ public class Tutorials : MonoBehaviour
 	{
 		m_World.TowerMenu.EnableSelling( true );
 		m_World.TowerMenu.EnableUpgrading( true );
+		m_World.TowerMenu.ChargeForUpgrades = true;
 		m_World.CreateTowerMenu.EnableTowerType( Tower.TowerType.Fire, true );
 		m_World.CreateTowerMenu.EnableTowerType( Tower.TowerType.Ice, true );
 		m_World.CreateTowerMenu.ChargeForTowers = true;
@@ -359,6 +360,7 @@ public class Tutorials : MonoBehaviour
 	void ShowAbilityUsageTip()
 	{
 		SetTutorialDisplay( 240.0f, 100.0f, "11_specials_b");
+		m_World.InGameUI.SetAbilitiesEnabled( true );
 		StartCoroutine( WaitForAbilityUsage( 1, 2.0f, new TutorialCallback(ShowAbilityWorkedTip) ) );
 	}
 	void ShowAbilityWorkedTip()
