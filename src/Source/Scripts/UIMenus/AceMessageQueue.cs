@@ -49,7 +49,10 @@ public class AceMessageQueue
             m_OnShow = null;
             m_nShowId++;
             m_bShowing = false;
-            SetText(0, string.Empty, Color.white);
+            for (int i = 0; i < m_TextItems.Length; i++)
+            {
+                SetText(i, string.Empty, Color.white);
+            }
         }
 
         if (!string.IsNullOrEmpty(text))
@@ -90,6 +93,10 @@ public class AceMessageQueue
             m_Messages = new Queue<string>(messages);
         }
         m_OnShow = null;
+        for (int i = 0; i < m_TextItems.Length; i++)
+        {
+            SetText(i, string.Empty, Color.white);
+        }
 
         m_nShowId++;
         m_bShowing = true;
