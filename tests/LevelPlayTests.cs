@@ -92,6 +92,7 @@ public class LevelPlayTests
         TestGame.Do(player, "press BattleMenu/Battle");
         Assert.Equal(new List<Tower.TowerType> { Tower.TowerType.Fire, Tower.TowerType.Ice, Tower.TowerType.Lightning },
                      PersistentData.Get().GetLastSelectedDragons());
+        Assert.False(Level.CreateTowerMenu.m_Buttons[5].m_Button.isEnabled);     // the hatching menu's slots left empty are off
 
         TestGame.Do(player, "press BoostMenu/BoostLives");
         Assert.Equal(GameDefines.NumStartingLives + 3, Level.Lives);

@@ -31,7 +31,7 @@ public class CreateTowerMenu : CircleMenu
     private MenuItemButton CancelButton { get { return m_Buttons[(int)Buttons.Cancel]; } }
 
     private bool m_bFreeTowerCell = false;
-    private bool[] m_bPermanetlyDisabled = new bool[5];
+    private bool[] m_bPermanetlyDisabled = new bool[6];
     private bool m_bChargeForTowers = true;
     
     public bool ChargeForTowers
@@ -42,7 +42,7 @@ public class CreateTowerMenu : CircleMenu
     
     public void SetPermanetlyDisabled(int slot)
     {
-        if (slot < 0 || slot >= 5)
+        if (slot < 0 || slot >= 6)
         {
             Debug.Log("SetPermanetlyDisabled failed with slot: " + slot);
             return;
@@ -91,7 +91,13 @@ public class CreateTowerMenu : CircleMenu
 
     public void EnableTowerType(Tower.TowerType type, bool enable)
     {
-        m_Buttons[(int)type].SetEnabled(enable);
+        for (int i = 0; i < m_CircleButtons.Count - 1; i++)
+        {
+            if (TowerButton(i).m_IntData == (int)type)
+            {
+                TowerButton(i).SetEnabled(enable);
+            }
+        }
     }
     
     public override void Init(AceSpriteManager spriteManager)
