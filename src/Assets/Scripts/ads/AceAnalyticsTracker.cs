@@ -20,8 +20,11 @@ public class AceAnalyticsTracker : MonoBehaviour {
         if(null == m_Instance) {
             m_Instance = GameObject.FindObjectOfType(typeof(AceAnalyticsTracker)) as AceAnalyticsTracker;
             if(null == m_Instance) {
-                m_Instance = Resources.Load("AnalyticsTracker", typeof(AceAnalyticsTracker)) as AceAnalyticsTracker;
-                GameObject.DontDestroyOnLoad(m_Instance.gameObject);
+                AceAnalyticsTracker prefab = Resources.Load("AnalyticsTracker", typeof(AceAnalyticsTracker)) as AceAnalyticsTracker;
+                if(null != prefab) {
+                    m_Instance = GameObject.Instantiate(prefab) as AceAnalyticsTracker;
+                    GameObject.DontDestroyOnLoad(m_Instance.gameObject);
+                }
             }
         }
         
