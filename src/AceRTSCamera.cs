@@ -28,6 +28,7 @@ public class AceRTSCamera : MonoBehaviour
 	private Transform m_Transform;									// The camera's transform
 	private Rigidbody m_RigidBody;									// The camera's rigidbody
 	private Vector3 m_NetForce = new Vector3();						// The net force accrued from pressing all the scrolling keys.
+	private Coroutine m_MoveRoutine;								// The move to a position under way, if any
 	
 	public enum ScrollDirectionFlags		// The directions that the camera can scroll
 	{
@@ -412,12 +413,16 @@ public class AceRTSCamera : MonoBehaviour
 		Vector3 destination = worldPosition + (-transform.forward * transform.position.y);
 		destination.y = transform.position.y;
 		
-		StartCoroutine(MoveToPosition(destination, 0.5f, true));
+		MoveToPos(destination, 0.5f, true);
 	}
 
 	public void MoveToPos(Vector3 targetPos, float timeToGetThere, bool disableMovement)
 	{
-		StartCoroutine(MoveToPosition(targetPos, timeToGetThere, disableMovement));
+		if (m_MoveRoutine != null)
+		{
+			StopCoroutine(m_MoveRoutine);
+		}
+		m_MoveRoutine = StartCoroutine(MoveToPosition(targetPos, timeToGetThere, disableMovement));
 	}
 	
 	IEnumerator MoveToPosition(Vector3 targetPos, float timeToGetThere, bool disableMovement)

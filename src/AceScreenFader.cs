@@ -9,6 +9,7 @@ public class AceScreenFader : MonoBehaviour {
 	private Rect m_Position;							// the position to draw the fader to
 	private bool m_bIsFading;							// Are we currently fading?
 	private Color m_Color = Color.white;				// The color to apply to the faders. BE sure it's instantiated to white (1, 1, 1, 1), otherwise it will flash the first image.
+	private Coroutine m_Fading;						// The fade under way, if any
 	
 	void Start ()
 	{
@@ -32,16 +33,22 @@ public class AceScreenFader : MonoBehaviour {
 	
 	public void FadeIn(float fadeTime)
 	{
-		StopCoroutine("StartFading");
+		if (m_Fading != null)
+		{
+			StopCoroutine(m_Fading);
+		}
 		m_bIsFading = true;
-		StartCoroutine(StartFading(1.0f, 0, fadeTime));
+		m_Fading = StartCoroutine(StartFading(1.0f, 0, fadeTime));
 	}
 	
 	public void FadeOut(float fadeTime)
 	{
-		StopCoroutine("StartFading");
+		if (m_Fading != null)
+		{
+			StopCoroutine(m_Fading);
+		}
 		m_bIsFading = true;
-		StartCoroutine(StartFading(0, 1.0f, fadeTime));
+		m_Fading = StartCoroutine(StartFading(0, 1.0f, fadeTime));
 	}
 	
 	IEnumerator StartFading(float initialAlpha, float endAlpha, float fTimeToTweenAlpha)

@@ -28,6 +28,11 @@ namespace UnityEngine
             }
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            Engine.StopCoroutine(routine);
+        }
+
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in m_Coroutines.ToArray()) Engine.StopCoroutine(c);
