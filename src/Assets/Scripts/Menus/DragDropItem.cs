@@ -68,6 +68,7 @@ public class DragDropItem : MonoBehaviour
         Vector3 forward = m_Transform.forward;
         Ray ray = new Ray(m_Transform.position - forward * m_DropRayLength * 0.5f, forward);
         RaycastHit[] hits = Physics.RaycastAll(ray, m_DropRayLength, 1 << gameObject.layer);
+        System.Array.Sort(hits, delegate(RaycastHit a, RaycastHit b) { return a.distance.CompareTo(b.distance); });
 
         for (int i = 0; i < hits.Length; i++)
         {

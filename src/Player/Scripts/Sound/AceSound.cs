@@ -72,6 +72,7 @@ public static class AceSound
 		}
 		if (source != null && clip != null)
 		{
+			source.clip = clip;
 			source.volume = GetProperVolume(bIsSfx);
 			source.Play();
 		}
