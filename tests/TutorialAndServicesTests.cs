@@ -69,7 +69,7 @@ public class TutorialAndServicesTests
         Assert.NotNull(LevelPlayTests.Factory.Towers.Find(delegate(Tower t) { return t.transform.position == MainScene.TutorialDragon; }));
 
         // Flippy comes to the dragon and tells the story
-        TestGame.Do(player, "wait 4");
+        TestGame.Do(player, "wait 5");
         Assert.Equal(AceTranslator.Translate("Story_Dialog_01"), Dialog());
 
         TestGame.Do(player, "press TutorialSkipMenu/Skip", "press YesNoMenu/MainPanel/Ok");
@@ -87,7 +87,7 @@ public class TutorialAndServicesTests
         TestGame.Do(player, "press MainMenu/Play", "press ThemeSelectionMenu/Highlands", "press LevelSelectionMenu/Level1/Play");
         Assert.True(PersistentData.Get().IsTutorial);
 
-        TestGame.Do(player, "wait 4", "press DialogMenu/Continue", "wait 2", "press DialogMenu/Continue", "wait 2", "press DialogMenu/Continue", "wait 7");
+        TestGame.Do(player, "wait 5", "press DialogMenu/Continue", "wait 2", "press DialogMenu/Continue", "wait 2", "press DialogMenu/Continue", "wait 7");
         Assert.Equal(AceTranslator.Translate("Story_Dialog_04"), Dialog());
         Creep footman = LevelPlayTests.Factory.Creeps[0];
         Assert.False(footman.WPNavigator.IsNavigating);
@@ -105,7 +105,7 @@ public class TutorialAndServicesTests
         Creep skeleton = LevelPlayTests.Factory.Creeps.Find(delegate(Creep c) { return c.m_Type == Creep.CreepType.Skeleton; });
         // the tutorial's lightning is free
         ulong food = LevelPlayTests.Level.Food + (ulong)LevelPlayTests.Level.m_ScoreCalculator.GetCreepCrystalValue(skeleton.MaxHealth, skeleton.MaxSpeed);
-        TestGame.Do(player, "press InGameUI/Ability_1", LevelPlayTests.Tap(skeleton.transform.position), "wait 4");
+        TestGame.Do(player, "press InGameUI/Ability_1", LevelPlayTests.Tap(skeleton.transform.position), "wait 5");
         Assert.True(skeleton == null || skeleton.IsDead);
         Assert.Equal(food, LevelPlayTests.Level.Food);
 

@@ -50,7 +50,7 @@ public class DialogMenu : AceMenu
         
         if (secondsPerCharacter > 0.0f)
         {
-            DialogText.TypeWriteText(m_CurrentDialog, secondsPerCharacter * dialogText.Length);
+            DialogText.TypeWriteText(m_CurrentDialog, secondsPerCharacter * m_CurrentDialog.Length);
         }
         else
         {

@@ -19,6 +19,7 @@ public class HealthBar : MonoBehaviour
     {
         if( portalIndicator < 0 || portalIndicator >= PortalIndicatorSpriteNames.Length )
         {
+            m_PortalIndicator = -1;
             m_PortalIndicatorSprite.gameObject.SetActive( false );
         }
         else

@@ -65,7 +65,7 @@ public class FoodReward : MonoBehaviour
         MenuItemEffect_Move move_effect = new MenuItemEffect_Move( m_RewardImage , m_MovementTime , 
                                                                    new Vector3( m_TargetScreenPosition.x , m_TargetScreenPosition.y , 0f ) ,
                                                                    false , RewardMoveFinishedCB );
-        move_effect.SetDelayTime( 1.5f );
+        move_effect.SetDelayTime( m_DelayTimeAfterCurve );
         
         m_RewardImage.AddEffect( move_effect );
     }
@@ -78,6 +78,6 @@ public class FoodReward : MonoBehaviour
     
     private void RewardAlphaFinishedCB( AceMenuItem effectItem , AceMenuItemEffect effect )
     {
-        Destroy( this );
+        Destroy( gameObject );
     }
 }
