@@ -48,7 +48,8 @@ public class LevelIOTests
     public void SavedLevelLoadsBackTheSame(string format)
     {
         Level_IO levelIO = new GameObject("Level_IO").AddComponent<Level_IO>();
-        levelIO.SetHandler(format == "xml" ? new FileHandler_xml() : format == "json" ? (FileHandler)new FileHandler_json() : new FileHandler_dat());
+        FileHandler handler = format == "xml" ? new FileHandler_xml() : format == "json" ? (FileHandler)new FileHandler_json() : new FileHandler_dat();
+        levelIO.SetHandler(handler);
 
         string folder = Path.Combine(Path.GetTempPath(), "epic-dragons-levels-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
@@ -102,6 +103,10 @@ public class LevelIOTests
             Assert.Equal(savedGridObjects[i].MetaData, loaded.GridObjects[i].MetaData);
             Assert.Equal(savedGridObjects[i].Rotation, loaded.GridObjects[i].Rotation);
         }
+
+        // a file that holds something else (for .dat: a type that no level or save holds) loads as no level
+        Assert.True(handler.Serialize(path, new List<string> { "Stone" }));
+        Assert.Null(levelIO.LoadLevel(path, false));
 
         Directory.Delete(folder, true);
     }

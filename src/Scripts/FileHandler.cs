@@ -183,6 +183,7 @@ public class FileHandler_dat : FileHandler
         try
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new VersionDeserializationBinder();
             data = (T)formatter.Deserialize(fileStream);            
         }
         catch (SerializationException e)
@@ -217,6 +218,7 @@ public class FileHandler_dat : FileHandler
         try
         {   
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new VersionDeserializationBinder();
             data = (T)formatter.Deserialize(stream);      
         }
         catch (SerializationException e)
