@@ -128,6 +128,12 @@ public class CommunityTests : IDisposable
         Assert.StartsWith("You don't have enough crystals", TestGame.PopUpText());
         TestGame.Do(player, "press YesNoMenu OnNoPressed");                              // refused: charged once after
         PersistentData.Get().DepositCrystals(250);
+        m_Server.Stop();                                                                 // the server is down: not bought
+        TestGame.Do(player, buy);
+        TestGame.WaitUntil(player, delegate() { return TestGame.PopUpText().StartsWith("Alpha couldn't be downloaded"); });
+        TestGame.Do(player, "press YesNoMenu OnYesPressed", "press CommunityMenu/Grid/LevelListItem(Clone)");
+        Assert.Contains("[LevelDetails] <Buy>", player.Look());
+        m_Server = GameServer.Start(GameServer.PortFromEnvironment(), Path.GetDirectoryName(m_Server.Store.MapFolder));
         TestGame.Do(player, buy);
         TestGame.WaitUntil(player, delegate() { return TestGame.PopUpText().StartsWith("Alpha is yours"); });
         Assert.Equal(50UL, PersistentData.Get().NumCrystals);

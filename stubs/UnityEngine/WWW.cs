@@ -21,6 +21,7 @@ namespace UnityEngine
 
         volatile bool m_Done;
         byte[] m_Bytes = new byte[0];
+        string m_Error;
         Texture2D m_Texture;
 
         public WWW(string url)
@@ -63,11 +64,13 @@ namespace UnityEngine
                     using (HttpResponseMessage response = s_Client.Send(request))
                     {
                         m_Bytes = response.Content.ReadAsByteArrayAsync().Result;
+                        if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
                     }
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
                     // no answer: done with no bytes
+                    m_Error = e.Message;
                 }
                 m_Done = true;
                 System.Threading.Interlocked.Decrement(ref s_InFlight);
@@ -77,6 +80,8 @@ namespace UnityEngine
         public bool isDone { get { return m_Done; } }
         public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
         public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes) : ""; } }
+        /// <summary>Null, or why the request failed: no answer, or an answer with an error status.</summary>
+        public string error { get { return m_Done ? m_Error : null; } }
 
         /// <summary>A blank texture of the downloaded PNG's size (1x1 when it is no PNG).</summary>
         public Texture2D texture

@@ -69,6 +69,7 @@ public class EpicDragonsStoreShopper : AceStoreShopper
             
             if(m_InGameCurrencyAccount.CurrentAmount >= (ulong)price)
             {
+                levelDownloader.RemoveDownloadSuccessCallback(LevelDownloadSuccess);    // once, though a failed download left it added
                 levelDownloader.AddDownloadSuccessCallback(LevelDownloadSuccess);
                 m_LastBoughtLevelPrice = price;
                 levelDownloader.DownloadLevel(levelId, mapUrl);

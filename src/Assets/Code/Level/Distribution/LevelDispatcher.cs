@@ -19,6 +19,7 @@ public class LevelDispatcher : MonoBehaviour
 
     public delegate void UploadLevelFinished(bool success, int createdLevelId, string error);
     public delegate void LevelListReceived(bool success, List<CommunityLevel.CommunityLevelData> levels, int totalNumLevels);
+    // levelData: null when the download failed
     public delegate void LevelDownloaded(byte[] levelData);
 
     private const string ServerUrl = "http://203.0.113.10";
@@ -153,7 +154,7 @@ public class LevelDispatcher : MonoBehaviour
 
         if (cb != null)
         {
-            cb(www.bytes);
+            cb(string.IsNullOrEmpty(www.error) ? www.bytes : null);
         }
     }
 
