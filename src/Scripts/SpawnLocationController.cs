@@ -31,7 +31,12 @@ public class SpawnLocationController : MonoBehaviour
 	
 	public void RemoveSpawnLocation(SpawnLocation spawn)
 	{
-		m_StartSpawnLocations[spawn.ID] = null;
+		SpawnLocation[] locations = spawn.IsStartPoint ? m_StartSpawnLocations : m_EndSpawnLocations;
+		int slot = System.Array.IndexOf(locations, spawn);
+		if (slot >= 0)
+		{
+			locations[slot] = null;
+		}
 	}
 
     private SpawnLocationColors GetFirstAvailableColor(SpawnLocation[] locations)
