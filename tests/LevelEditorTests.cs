@@ -197,6 +197,10 @@ public class LevelEditorTests
         Assert.DoesNotContain("\"#2\"", look);
         TestGame.Do(player, closeSettings);
 
+        FileHandler_dat files = new FileHandler_dat();
+        LevelSaveData saved = files.DeserializeFile<LevelSaveData>(path);
+        saved.LevelSettings.TextureSetName = "volcano";                                 // a theme that this version lacks
+        files.Serialize(path, saved);
         TestGame.Do(player, "press LevelEditorMenu OnOpenButtonPressed", "press SaveLoadMenu/Grid/alpha", "press SaveLoadMenu/Open", "wait 0.1");
         Assert.Equal("Stone", Cell(5, 5).CellTerrain.DisplayName);
         Assert.Equal(rotation, Cell(5, 6).CellProp.transform.rotation.eulerAngles.y, 3);
