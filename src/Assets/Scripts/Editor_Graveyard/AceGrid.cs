@@ -994,6 +994,10 @@ public class AceGrid : MonoBehaviour
 			for( int col = 0; col < gridObj.Depth; ++col )
 			{
 				cell = GetCellData( targetCell.Row + row, targetCell.Col + col );
+				if( cell == null )
+				{
+					continue;	// past the grid's edge: no cell to mark
+				}
 				if( isProp || gridObj.Level > 0 )
 				{
 					cell.SetProp( gridObj, (row==0 && col == 0) );
