@@ -149,7 +149,7 @@ public class FileHandler_dat : FileHandler
     {
         bool wasSuccessful = true;
 
-        if(!Directory.Exists(Path.GetDirectoryName(filePathAndName)))
+        if(!string.IsNullOrEmpty(Path.GetDirectoryName(filePathAndName)) && !Directory.Exists(Path.GetDirectoryName(filePathAndName)))
         {
             Directory.CreateDirectory(Path.GetDirectoryName(filePathAndName));
         }

@@ -19,6 +19,13 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine, null);
         }
 
+        /// <summary>Starts this behaviour's coroutine method of that name with one argument.</summary>
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            System.Reflection.MethodInfo m = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, new object[] { value }), methodName);
+        }
+
         /// <summary>Stops this behaviour's coroutines made by the named method (started by name or as an IEnumerator).</summary>
         public void StopCoroutine(string methodName)
         {

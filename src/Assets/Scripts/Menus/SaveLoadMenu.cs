@@ -128,7 +128,7 @@ public class SaveLoadMenu : AceMenu
 		m_CurrentFilename = CheckFileName(filename);
 		if (!string.IsNullOrEmpty(m_CurrentFilename))
 		{
-			m_World.SendMessage("OnSaveLevel", string.Format("{0}/{1}{2}", CreationPath, filename, SaveFileExtension));
+			m_World.SendMessage("OnSaveLevel", string.Format("{0}/{1}{2}", CreationPath, m_CurrentFilename, SaveFileExtension));
 		}
 	}
 

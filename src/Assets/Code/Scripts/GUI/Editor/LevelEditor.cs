@@ -861,7 +861,7 @@ public class LevelEditor : MonoBehaviour
 	void ComboBoxOptionSelected()
 	{
 		StopCoroutine( "InputBlocker" );
-		StartCoroutine( InputBlocker(0.5f) );
+		StartCoroutine( "InputBlocker", 0.5f );
 	}
 	
 	void OnGridObjectSelectionChange( string selection )
