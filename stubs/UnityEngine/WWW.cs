@@ -83,6 +83,11 @@ namespace UnityEngine
         /// <summary>Null, or why the request failed: no answer, or an answer with an error status.</summary>
         public string error { get { return m_Done ? m_Error : null; } }
 
+        /// <summary>Lets the request go (the answer is kept by the managed arrays already handed out).</summary>
+        public void Dispose()
+        {
+        }
+
         /// <summary>A blank texture of the downloaded PNG's size (1x1 when it is no PNG).</summary>
         public Texture2D texture
         {

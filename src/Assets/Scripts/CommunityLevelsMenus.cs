@@ -98,7 +98,8 @@ public class LevelDetailsMenu : AceMenu
         ShowToggles( m_DifficultyToggles, levelData.m_Difficulty );
         ShowToggles( m_RatingToggles, levelData.m_Rating );
         
-        StartCoroutine( DownloadMapThumbnail( levelData.m_MapImageUrl ) );
+        StopCoroutine( "DownloadMapThumbnail" );    // the thumbnail of a level shown before comes no more
+        StartCoroutine( "DownloadMapThumbnail", levelData.m_MapImageUrl );
         bool owned = m_Downloader.IsLevelDownloaded( levelData.m_Id, m_MapUrl );
         SetLevelOwned( owned );
 
@@ -151,8 +152,9 @@ public class LevelDetailsMenu : AceMenu
             yield return new WaitForEndOfFrame();
         }
         
-        m_LevelThumbnail.sharedMaterial.mainTexture = download.texture;
+        m_LevelThumbnail.sharedMaterial.mainTexture = string.IsNullOrEmpty( download.error ) ? download.texture : null;
         m_LoadingIcon.gameObject.SetActive( false );
+        download.Dispose();
     }
 
     private void BuyButtonPressed()

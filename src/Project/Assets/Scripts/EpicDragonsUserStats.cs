@@ -60,15 +60,15 @@ public class EpicDragonsUserStats : AceServerInfo
         
         Debug.Log( www.text );
         
-        if(string.IsNullOrEmpty( www.text ) == false)
+        if(string.IsNullOrEmpty( www.error ) && string.IsNullOrEmpty( www.text ) == false)
         {
             IDictionary results = (IDictionary)Json.Deserialize( www.text );
-            if(cb != null)
+            if(results != null && cb != null)
             {
                 int payment;
-                int.TryParse(results["payment"].ToString(), out payment);
+                int.TryParse(System.Convert.ToString(results["payment"]), out payment);
                 int numDownloads;
-                int.TryParse(results["num_downloads"].ToString(), out numDownloads);
+                int.TryParse(System.Convert.ToString(results["num_downloads"]), out numDownloads);
 
                 cb(payment, numDownloads);
             }

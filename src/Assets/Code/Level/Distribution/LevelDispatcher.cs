@@ -67,7 +67,7 @@ public class LevelDispatcher : MonoBehaviour
 
         bool success = false;
         int createdLevelId = -1;
-        string error = string.Empty;
+        string error = string.IsNullOrEmpty(www.error) ? string.Empty : www.error;
 
         IDictionary results = string.IsNullOrEmpty(www.text) ? null : (IDictionary)Json.Deserialize(www.text);
         if (results != null)
@@ -81,6 +81,7 @@ public class LevelDispatcher : MonoBehaviour
         {
             cb(success, createdLevelId, error);
         }
+        www.Dispose();
     }
 
     //---------
@@ -134,6 +135,7 @@ public class LevelDispatcher : MonoBehaviour
         {
             cb(success, levels, totalNumLevels);
         }
+        www.Dispose();
     }
 
     //----------
@@ -156,6 +158,7 @@ public class LevelDispatcher : MonoBehaviour
         {
             cb(string.IsNullOrEmpty(www.error) ? www.bytes : null);
         }
+        www.Dispose();
     }
 
     //--------
@@ -174,5 +177,6 @@ public class LevelDispatcher : MonoBehaviour
 
         WWW www = new WWW(GetUrl(ReportLevelPhp), form);
         yield return www;
+        www.Dispose();
     }
 }
