@@ -213,7 +213,9 @@ public class LevelEditorTests
         Assert.Equal("Delete alpha?", TestGame.PopUpText());
         TestGame.Do(player, "press YesNoMenu OnYesPressed", "wait 0.1");
         Assert.False(File.Exists(path));
-        Assert.DoesNotContain("<alpha", player.Look());
+        look = player.Look();
+        Assert.DoesNotContain("<alpha", look);
+        Assert.Contains("<Open off>", look);                                             // nothing is selected to open
     }
 
     [Fact]

@@ -145,6 +145,7 @@ public class SaveLoadMenu : AceMenu
 			if (File.Exists(path))
 			{
 				File.Delete(path);
+				OpenButton.SetEnabled(false);	// nothing is selected in the list built again
 				StartCoroutine(ClearFileList(true));
 			}
 		}
