@@ -149,7 +149,7 @@ public class FileHandler_dat : FileHandler
     {
         bool wasSuccessful = true;
 
-        if(!Directory.Exists(Path.GetDirectoryName(filePathAndName)))
+        if(!string.IsNullOrEmpty(Path.GetDirectoryName(filePathAndName)) && !Directory.Exists(Path.GetDirectoryName(filePathAndName)))
         {
             Directory.CreateDirectory(Path.GetDirectoryName(filePathAndName));
         }
@@ -183,6 +183,7 @@ public class FileHandler_dat : FileHandler
         try
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new VersionDeserializationBinder();
             data = (T)formatter.Deserialize(fileStream);            
         }
         catch (SerializationException e)
@@ -217,6 +218,7 @@ public class FileHandler_dat : FileHandler
         try
         {   
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new VersionDeserializationBinder();
             data = (T)formatter.Deserialize(stream);      
         }
         catch (SerializationException e)

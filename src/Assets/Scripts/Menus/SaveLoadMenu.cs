@@ -128,7 +128,7 @@ public class SaveLoadMenu : AceMenu
 		m_CurrentFilename = CheckFileName(filename);
 		if (!string.IsNullOrEmpty(m_CurrentFilename))
 		{
-			m_World.SendMessage("OnSaveLevel", string.Format("{0}/{1}{2}", CreationPath, filename, SaveFileExtension));
+			m_World.SendMessage("OnSaveLevel", string.Format("{0}/{1}{2}", CreationPath, m_CurrentFilename, SaveFileExtension));
 		}
 	}
 
@@ -145,6 +145,7 @@ public class SaveLoadMenu : AceMenu
 			if (File.Exists(path))
 			{
 				File.Delete(path);
+				OpenButton.SetEnabled(false);	// nothing is selected in the list built again
 				StartCoroutine(ClearFileList(true));
 			}
 		}

@@ -19,6 +19,7 @@ public class LevelDispatcher : MonoBehaviour
 
     public delegate void UploadLevelFinished(bool success, int createdLevelId, string error);
     public delegate void LevelListReceived(bool success, List<CommunityLevel.CommunityLevelData> levels, int totalNumLevels);
+    // levelData: null when the download failed
     public delegate void LevelDownloaded(byte[] levelData);
 
     private const string ServerUrl = "http://203.0.113.10";
@@ -66,7 +67,7 @@ public class LevelDispatcher : MonoBehaviour
 
         bool success = false;
         int createdLevelId = -1;
-        string error = string.Empty;
+        string error = string.IsNullOrEmpty(www.error) ? string.Empty : www.error;
 
         IDictionary results = string.IsNullOrEmpty(www.text) ? null : (IDictionary)Json.Deserialize(www.text);
         if (results != null)
@@ -80,6 +81,7 @@ public class LevelDispatcher : MonoBehaviour
         {
             cb(success, createdLevelId, error);
         }
+        www.Dispose();
     }
 
     //---------
@@ -133,6 +135,7 @@ public class LevelDispatcher : MonoBehaviour
         {
             cb(success, levels, totalNumLevels);
         }
+        www.Dispose();
     }
 
     //----------
@@ -153,8 +156,9 @@ public class LevelDispatcher : MonoBehaviour
 
         if (cb != null)
         {
-            cb(www.bytes);
+            cb(string.IsNullOrEmpty(www.error) ? www.bytes : null);
         }
+        www.Dispose();
     }
 
     //--------
@@ -173,5 +177,6 @@ public class LevelDispatcher : MonoBehaviour
 
         WWW www = new WWW(GetUrl(ReportLevelPhp), form);
         yield return www;
+        www.Dispose();
     }
 }
