@@ -39,7 +39,7 @@ public class GameUnitData
         m_MoneyValue = otherData.m_MoneyValue;
         m_ScoreValue = otherData.m_ScoreValue;
         for (int i = 0; i < (int)HitData.HitType.NUM_HIT_TYPES; ++i)
-           m_Resitances[i] = otherData.m_Resitances[i];
+            m_Resitances[i] = otherData.m_Resitances[i];
     }
 
     public GameUnitData( float fDamage, float fAttackRange,
