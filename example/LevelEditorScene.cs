@@ -705,7 +705,7 @@ public static class LevelEditorScene
         string[] handlers = { "OnCancelPressed", "OnOpenPressed", "OnSavePressed" };
         for (int i = 0; i < handlers.Length; i++)
         {
-            Wire(menu.m_Buttons[i], go, handlers[i]);
+            MainScene.Clickable(menu.m_Buttons[i], go, handlers[i]);
         }
         Button(go.transform, "Delete", go, "OnDeletePressed");
 

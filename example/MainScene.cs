@@ -311,7 +311,7 @@ public static class MainScene
 
     /// <summary>A button as the scene wires it: its collider takes the click (an off button's collider is
     /// off), and its UIButtonMessage sends the handler's message to the menu.</summary>
-    static void Clickable(MenuItemButton button, GameObject target, string handler)
+    internal static void Clickable(MenuItemButton button, GameObject target, string handler)
     {
         GameObject go = button.gameObject;
         go.AddComponent<BoxCollider>();
