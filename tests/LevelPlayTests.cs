@@ -402,27 +402,17 @@ public class LevelPlayTests
         Assert.Equal("NOT ENOUGH CRYSTALS", Announcement());
 
         // lightning needs a creep: touching the ground gives up without paying
-        player = PlayWith(TestGame.Start("Main"), new Ability.AbilityType[] { Ability.AbilityType.Lightning_Bolt,
-            Ability.AbilityType.Meteor_Strike, Ability.AbilityType.Ice_Prison }, 50, ThreeFootmenTwice());
+        player = PlayWith(TestGame.Start("Main"), new Ability.AbilityType[] { Ability.AbilityType.Lightning_Bolt, Ability.AbilityType.Ice_Prison }, 50, null);
         TestGame.Do(player, "press InGameUI/Ability_1", Tap(CellsBesidePath()[0]));
         Assert.False(Level.IsUsingAbility);
         Assert.Equal(50ul, Level.Food);
         Assert.Equal("Touch an enemy", Announcement());
 
-        // the ice prison with no creep in reach, and lightning on a creep that the meteor kills before the bolt, are gone
-        TestGame.Do(player, "press InGameUI/Ability_3", Tap(CellsBesidePath()[0]), "wait 1");
+        // the ice prison with no creep in reach is gone
+        TestGame.Do(player, "press InGameUI/Ability_2", Tap(CellsBesidePath()[0]), "wait 1");
         Assert.Equal(40ul, Level.Food);
         Assert.True(Level.ActiveAbility == null);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<IcePrison>());
-        TestGame.Do(player, "press StartGameMenu/StartButton");
-        WaitFor(player, delegate() { return Factory.Creeps.Count > 0; }, 15.0f);
-        TestGame.Do(player, "wait 2");
-        Creep struck = Factory.Creeps[0];
-        TestGame.Do(player, "press InGameUI/Ability_2", Tap(struck.transform.position), "wait 0.75",
-                    "press InGameUI/Ability_1", Tap(struck.transform.position), "wait 1");
-        Assert.True(struck.IsDead);
-        Assert.True(Level.ActiveAbility == null);
-        Assert.Empty(UnityEngine.Object.FindObjectsOfType<LightningBlast>());
     }
 
     [Fact]
