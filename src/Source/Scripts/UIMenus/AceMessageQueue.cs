@@ -49,10 +49,7 @@ public class AceMessageQueue
             m_OnShow = null;
             m_nShowId++;
             m_bShowing = false;
-            for (int i = 0; i < m_TextItems.Length; i++)
-            {
-                SetText(i, string.Empty, Color.white);
-            }
+            ClearTexts();
         }
 
         if (!string.IsNullOrEmpty(text))
@@ -93,10 +90,7 @@ public class AceMessageQueue
             m_Messages = new Queue<string>(messages);
         }
         m_OnShow = null;
-        for (int i = 0; i < m_TextItems.Length; i++)
-        {
-            SetText(i, string.Empty, Color.white);
-        }
+        ClearTexts();
 
         m_nShowId++;
         m_bShowing = true;
@@ -138,6 +132,14 @@ public class AceMessageQueue
                 m_bShowing = true;
                 StartShowing(ShowMessages(m_nShowId));
             }
+        }
+    }
+
+    private void ClearTexts()
+    {
+        for (int i = 0; i < m_TextItems.Length; i++)
+        {
+            SetText(i, string.Empty, Color.white);
         }
     }
 

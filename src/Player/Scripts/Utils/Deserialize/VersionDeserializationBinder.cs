@@ -25,9 +25,10 @@ public sealed class VersionDeserializationBinder : SerializationBinder
 		if (!Utils.IsNullOrEmpty(assemblyName) && !Utils.IsNullOrEmpty(typeName))
 		{
 	        // The names are compared without their assemblies, so that a file of any version of the game matches
+	        string savedName = WithoutAssemblies(typeName);
 	        foreach (Type savedType in SavedTypes)
 	        {
-	        	if (WithoutAssemblies(savedType.FullName) == WithoutAssemblies(typeName))
+	        	if (WithoutAssemblies(savedType.FullName) == savedName)
 	        	{
 	        		return savedType;
 	        	}
