@@ -778,7 +778,7 @@ public class LevelSettingsMenu : AceMenu
 	public void AddWave()
 	{
 		// Max number of waves
-		if (WaveSelection.NumItems <= 25)
+		if (WaveSelection.NumItems <= GameDefines.MaxNumCreepWaves)
 		{
 			AddWave(CreateWaveName());
 		}

@@ -749,18 +749,18 @@ public class LevelEditor : MonoBehaviour
 		else if( gridObj.GetComponent<Sinker>() )
 		{
 			m_VarModMenu.Display( AceTranslator.Translate("Sink_Time"), 
-								  60.0f,
+								  GameDefines.StartingSinkingSpikeTime,
 								  0.0f,
-								  500.0f,
+								  GameDefines.MaxSinkingSpikeTime,
 								  gridObj.gameObject,
 								  new VariableModifierMenu.OnMenuClosed(OnVariableModifierMenuClosed) );
 		}
 		else if( gridObj.GetComponent<Taunter>() )
 		{
 			m_VarModMenu.Display( AceTranslator.Translate("Health"), 
-								  250.0f,
+								  GameDefines.StartingCreepCrowHealth,
 								  0.0f,
-								  2000.0f,
+								  GameDefines.MaxCreepCrowHealth,
 								  gridObj.gameObject,
 								  new VariableModifierMenu.OnMenuClosed(OnVariableModifierMenuClosed) );
 		}
