@@ -33,7 +33,7 @@ public class LevelSelectionMenu : AceMenu
             m_Levels[i].SetLevelId( levelId );
             LevelMetaData metaData  = persistentData.GetMetaData( levelId, false );
             
-            m_Levels[i].SetUnlocked( persistentData.GetHighestUnlockedLevelByWorld( theme.ToString() ) >= ( levelId % 20 ) );
+            m_Levels[i].SetUnlocked( persistentData.GetHighestUnlockedLevelByWorld( theme.ToString() ) >= ( levelId % GameDefines.LevelsPerWorld ) );
             m_Levels[i].SetNumStarsEarned( metaData.StarsCollected );
             totalStarsEarned        += metaData.StarsCollected;
         }
@@ -43,7 +43,7 @@ public class LevelSelectionMenu : AceMenu
             m_Levels[i + maxLevelsForTheme].gameObject.SetActive( false );
         }
         
-        StarsEarned.Text = totalStarsEarned + " / " +  ( maxLevelsForTheme * 3 );
+        StarsEarned.Text = totalStarsEarned + " / " +  ( maxLevelsForTheme * GameDefines.NumStarsPerLevel );
     }
     
     public override void CloseMenu()
