@@ -23,7 +23,7 @@ public class LevelEditorFeature : MonoBehaviour
     {
         string result = string.Empty;
         
-        for ( int i = 0; i < 3; ++i )
+        for ( int i = 0; i < (int)EpicDragonsStoreProductStock.EditorPropType.NUM_PROP_TYPES; ++i )
         {
             if ( ( 1 << i & flags ) != 0 )
             {

@@ -93,7 +93,7 @@ public class LevelEditorMenu : AceMenu
     private string m_PreviousSelectionName = Stone;
     private string m_SelectedGridObjectDisplayName = Stone;
 
-    public AceMenuItemComboBox GridObjectSelection { get { return m_ComboBoxes[0]; } }
+    public AceMenuItemComboBox GridObjectSelection { get { return m_ComboBoxes[(int)ComboBoxes.GridObjectSelection]; } }
     public AceMenuItemComboBox FileMenu { get { return m_ComboBoxes[(int)ComboBoxes.FileMenu]; } }
     public AceMenuItemComboBox GridObjectCategory { get { return m_ComboBoxes[(int)ComboBoxes.GridObjectCategory]; } }
     public MenuItemButton ObjectCancel { get { return m_Buttons[(int)Buttons.ObjectCancel]; } }

@@ -723,8 +723,8 @@ public class LevelEditor : MonoBehaviour
 	
 	List<SpawnLocationController.SpawnLocationColors> GetAvailableSpawnColors()
 	{
-		List<SpawnLocationController.SpawnLocationColors> availableColors = new List<SpawnLocationController.SpawnLocationColors>(3);
-		for( int i = 0; i < 3; i++ )
+		List<SpawnLocationController.SpawnLocationColors> availableColors = new List<SpawnLocationController.SpawnLocationColors>((int)SpawnLocationController.SpawnLocationColors.MAX_SPAWN_LOCATIONS);
+		for( int i = 0; i < (int)SpawnLocationController.SpawnLocationColors.MAX_SPAWN_LOCATIONS; i++ )
 		{
 			availableColors.Add((SpawnLocationController.SpawnLocationColors)i);
 		}
