@@ -13,7 +13,7 @@ public class LevelEditorFeature : MonoBehaviour
         
         for ( int i = 0; i < features.Count; ++i )
         {
-            result |= ( 1 << ( (int)features[i].m_Type & 31 ) );
+            result |= ( 1 << (int)features[i].m_Type );
         }
         
         return result;
