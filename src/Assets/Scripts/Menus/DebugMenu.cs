@@ -50,23 +50,23 @@ public class DebugMenu : AceMenu
 		{
 			Destroy(m_Grid.transform.GetChild(i).gameObject);
 		}	
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < (int)Tower.TowerType.NUM_TOWER_TYPES; i++)
 		{
 	        AddToggleFlag(((Tower.TowerType)i).ToString(), FlagType.Dragon, i, playerData.IsDragonUnlocked((Tower.TowerType)i));
 		}
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < (int)Ability.AbilityType.NUM_ABILITY_TYPES; i++)
 		{
 	        AddToggleFlag(((Ability.AbilityType)i).ToString(), FlagType.Ability, i, playerData.IsAbilityUnlocked((Ability.AbilityType)i));
 		}
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)EpicDragonsStoreProductStock.Themes.NUM_THEMES; i++)
 		{
 	        AddToggleFlag(((EpicDragonsStoreProductStock.Themes)i).ToString(), FlagType.Theme, i, playerData.IsThemeUnlocked((EpicDragonsStoreProductStock.Themes)i));
 		}
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)EpicDragonsStoreProductStock.EditorPropType.NUM_PROP_TYPES; i++)
 		{
 	        AddToggleFlag(((EpicDragonsStoreProductStock.EditorPropType)i).ToString(), FlagType.Prop, i, playerData.IsPropUnlocked((EpicDragonsStoreProductStock.EditorPropType)i));
 		}
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < (int)EpicDragonsStoreProductStock.Slots.NUM_SLOTS; i++)
 		{
 	        AddToggleFlag(((EpicDragonsStoreProductStock.Slots)i).ToString(), FlagType.Slot, i, playerData.IsSlotUnlocked((EpicDragonsStoreProductStock.Slots)i));
 		}
@@ -116,7 +116,7 @@ public class DebugMenu : AceMenu
     {
         PersistentData playerData = PersistentData.Get();
         
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)EpicDragonsStoreProductStock.Themes.NUM_THEMES; i++)
 		{
         	playerData.SetHighestUnlockedLevel(PersistentData.Get().GetHighestUnlockedLevel() + 1u, ((EpicDragonsStoreProductStock.Themes)i).ToString());
 		}
