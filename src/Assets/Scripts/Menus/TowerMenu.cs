@@ -61,7 +61,7 @@ public class TowerMenu : CircleMenu
     {
         if (m_Tower != null)
         {
-            if (m_Tower.Level == 2)
+            if (m_Tower.Level == Tower.MaxLevel)
             {
                 m_CircleButtons.Remove(UpgradeButton);
             }
