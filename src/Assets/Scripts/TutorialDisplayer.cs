@@ -58,7 +58,7 @@ public class TutorialDisplayer : MonoBehaviour {
 	private void OnLevelWasLoaded(int level) {
 		LoadTutorialFlags();
 		
-		if(level == 2) {
+		if(level == (int)Utils.LevelNames.LevelEditor) {
 			DisplayTutorial(TutorialType.Tutorial_Editor_Overview);
 		}
 	}
