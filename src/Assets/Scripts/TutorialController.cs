@@ -93,7 +93,7 @@ public class TutorialController : MonoBehaviour {
 		
 		m_Star.gameObject.SetActive(false);
 		
-		m_Portals = FindObjectsOfType<SpawnLocation>() as SpawnLocation [];
+		m_Portals = FindObjectsOfType<SpawnLocation>();
 		
 		foreach (SpawnLocation portal in m_Portals) {
 			portal.gameObject.SetActive(false);

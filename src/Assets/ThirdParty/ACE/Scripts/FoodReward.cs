@@ -22,7 +22,7 @@ public class FoodReward : MonoBehaviour
 
     private void Init()
     {
-        m_RewardImage = GetComponent<AceMenuItemSprite>() as AceMenuItemSprite;
+        m_RewardImage = GetComponent<AceMenuItemSprite>();
         
         if( m_RewardImage == null )
         {
