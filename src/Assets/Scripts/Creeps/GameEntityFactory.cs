@@ -113,29 +113,29 @@ public class GameEntityFactory : MonoBehaviour
 	
 	public SpriteProjectile CreateSpriteProjectile(Vector3 pos, Quaternion rot, GameObject source, GameUnit target, HitData hitData, uint projectileFlags, Transform parent)
 	{
-		SpriteProjectile out1 = AllocProjectile();
-		if(out1)
+		SpriteProjectile projectile = AllocProjectile();
+		if(projectile)
 		{
 			if(parent != null)
 			{
-				out1.transform.parent = parent;
+				projectile.transform.parent = parent;
 			}
-			out1.transform.position = pos;
+			projectile.transform.position = pos;
 				
-			out1.transform.localScale = m_SpriteProjectile.transform.localScale;
-			out1.transform.localRotation = Quaternion.identity;
-			out1.transform.Rotate(0, 0, m_SpriteProjectileParent.transform.eulerAngles.y + 90 - rot.eulerAngles.y, Space.Self);
-			out1.InitProjectile(hitData, source, target, projectileFlags);
-			out1.SetAnimData(hitData.m_SpriteProjAnimName, hitData.m_SpriteImpactAnimName);
+			projectile.transform.localScale = m_SpriteProjectile.transform.localScale;
+			projectile.transform.localRotation = Quaternion.identity;
+			projectile.transform.Rotate(0, 0, m_SpriteProjectileParent.transform.eulerAngles.y + 90 - rot.eulerAngles.y, Space.Self);
+			projectile.InitProjectile(hitData, source, target, projectileFlags);
+			projectile.SetAnimData(hitData.m_SpriteProjAnimName, hitData.m_SpriteImpactAnimName);
 			if(Utils.IsFlagOn(projectileFlags, 2u))
 			{
-				out1.DisplayImpactAnim();
+				projectile.DisplayImpactAnim();
 			}
 		}
 		else
 			Debug.LogError("FAILED TO ALLOCATE A PROJECTILE!");
 		
-		return out1;
+		return projectile;
 	}
 	
 	public Tower CreateTower(Tower.TowerType type, bool bMasterTower, Vector3 pos, Quaternion rot)
