@@ -127,7 +127,7 @@ public class GameEntityFactory : MonoBehaviour
 			projectile.transform.Rotate(0, 0, m_SpriteProjectileParent.transform.eulerAngles.y + 90 - rot.eulerAngles.y, Space.Self);
 			projectile.InitProjectile(hitData, source, target, projectileFlags);
 			projectile.SetAnimData(hitData.m_SpriteProjAnimName, hitData.m_SpriteImpactAnimName);
-			if(Utils.IsFlagOn(projectileFlags, 2u))
+			if(Utils.IsFlagOn(projectileFlags, (uint)Projectile.ProjectileFlags.No_Hit))
 			{
 				projectile.DisplayImpactAnim();
 			}

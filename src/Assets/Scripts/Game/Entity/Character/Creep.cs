@@ -439,7 +439,7 @@ public class Creep : GameUnit
 
     public bool IsSlowed()
     {
-        if (Utils.IsFlagOn(m_DeBuffs, 2u))
+        if (Utils.IsFlagOn(m_DeBuffs, (uint)StatusModifier.ModifierType.Movement_Speed))
         {
             return true;
         }
