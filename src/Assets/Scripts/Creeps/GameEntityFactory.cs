@@ -10,10 +10,10 @@ public class GameEntityFactory : MonoBehaviour
 	
 	public AceAStarPathFinder m_PathFinder;
 	
-	public GameObject[] m_TowerTypes = new GameObject[9];
-	public GameObject[] m_CreepTypes = new GameObject[14];
+	public GameObject[] m_TowerTypes = new GameObject[(int)Tower.TowerType.NUM_TOWER_TYPES];
+	public GameObject[] m_CreepTypes = new GameObject[(int)Creep.CreepType.NUM_CREEP_TYPES];
 	public GameObject[] m_Items = new GameObject[2];
-	public Ability[] m_Abilities = new Ability[6];
+	public Ability[] m_Abilities = new Ability[(int)Ability.AbilityType.NUM_ABILITY_TYPES];
 	public List<Creep> Creeps = new List<Creep>();
 	public List<Tower> Towers = new List<Tower>();
 	

@@ -1,6 +1,6 @@
 public class PlayerData 
 {
-	private uint[] m_AbilityLevels = new uint[6];
+	private uint[] m_AbilityLevels = new uint[(int)Ability.AbilityType.NUM_ABILITY_TYPES];
 
 	public void UpgradeAbility (Ability.AbilityType type, uint numUpgrades)
 	{

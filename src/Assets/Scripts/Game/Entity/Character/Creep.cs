@@ -47,7 +47,7 @@ public class Creep : GameUnit
     protected Vector3 m_TargetSurroundPos;
     protected bool m_bFinishedSurroundingTarget;
 
-    protected int[] m_nNumAttackers = new int[9];
+    protected int[] m_nNumAttackers = new int[(int)Tower.TowerType.NUM_TOWER_TYPES];
     protected int m_nPathIndex;
 
     private const float BaseMovementSpeed = 0.5f;
