@@ -642,10 +642,10 @@ public class AceLevelController : MonoBehaviour
         switch (type)
         {
             case Boost.BoostType.Lives:
-                Lives += 3;
+                Lives += Boost.LivesBooster;
                  break;
             case Boost.BoostType.StartingGold:
-                Currency += 15;
+                Currency += Boost.StartingGoldBooster;
                 break;
         }
     }
