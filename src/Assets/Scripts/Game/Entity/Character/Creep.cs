@@ -140,9 +140,9 @@ public class Creep : GameUnit
     public void SetCreepData(CreepData creepData)
     {
         MovementSpeed += creepData.m_Speed;
-        float a = Health;
+        float baseHealth = Health;
         Health += creepData.m_Health;
-        float healthDiff = (creepData.m_Health - a) / 500.0f;
+        float healthDiff = (creepData.m_Health - baseHealth) / 500.0f;
         healthDiff = Mathf.Clamp(healthDiff, 0f, 2f);
         Transform.localScale += new Vector3(healthDiff, healthDiff, healthDiff);
         MaxHealth = Health;
