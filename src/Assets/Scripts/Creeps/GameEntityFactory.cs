@@ -10,10 +10,10 @@ public class GameEntityFactory : MonoBehaviour
 	
 	public AceAStarPathFinder m_PathFinder;
 	
-	public GameObject[] m_TowerTypes = new GameObject[9];
-	public GameObject[] m_CreepTypes = new GameObject[14];
+	public GameObject[] m_TowerTypes = new GameObject[(int)Tower.TowerType.NUM_TOWER_TYPES];
+	public GameObject[] m_CreepTypes = new GameObject[(int)Creep.CreepType.NUM_CREEP_TYPES];
 	public GameObject[] m_Items = new GameObject[2];
-	public Ability[] m_Abilities = new Ability[6];
+	public Ability[] m_Abilities = new Ability[(int)Ability.AbilityType.NUM_ABILITY_TYPES];
 	public List<Creep> Creeps = new List<Creep>();
 	public List<Tower> Towers = new List<Tower>();
 	
@@ -113,29 +113,29 @@ public class GameEntityFactory : MonoBehaviour
 	
 	public SpriteProjectile CreateSpriteProjectile(Vector3 pos, Quaternion rot, GameObject source, GameUnit target, HitData hitData, uint projectileFlags, Transform parent)
 	{
-		SpriteProjectile out1 = AllocProjectile();
-		if(out1)
+		SpriteProjectile projectile = AllocProjectile();
+		if(projectile)
 		{
 			if(parent != null)
 			{
-				out1.transform.parent = parent;
+				projectile.transform.parent = parent;
 			}
-			out1.transform.position = pos;
+			projectile.transform.position = pos;
 				
-			out1.transform.localScale = m_SpriteProjectile.transform.localScale;
-			out1.transform.localRotation = Quaternion.identity;
-			out1.transform.Rotate(0, 0, m_SpriteProjectileParent.transform.eulerAngles.y + 90 - rot.eulerAngles.y, Space.Self);
-			out1.InitProjectile(hitData, source, target, projectileFlags);
-			out1.SetAnimData(hitData.m_SpriteProjAnimName, hitData.m_SpriteImpactAnimName);
-			if(Utils.IsFlagOn(projectileFlags, 2u))
+			projectile.transform.localScale = m_SpriteProjectile.transform.localScale;
+			projectile.transform.localRotation = Quaternion.identity;
+			projectile.transform.Rotate(0, 0, m_SpriteProjectileParent.transform.eulerAngles.y + 90 - rot.eulerAngles.y, Space.Self);
+			projectile.InitProjectile(hitData, source, target, projectileFlags);
+			projectile.SetAnimData(hitData.m_SpriteProjAnimName, hitData.m_SpriteImpactAnimName);
+			if(Utils.IsFlagOn(projectileFlags, (uint)Projectile.ProjectileFlags.No_Hit))
 			{
-				out1.DisplayImpactAnim();
+				projectile.DisplayImpactAnim();
 			}
 		}
 		else
 			Debug.LogError("FAILED TO ALLOCATE A PROJECTILE!");
 		
-		return out1;
+		return projectile;
 	}
 	
 	public Tower CreateTower(Tower.TowerType type, bool bMasterTower, Vector3 pos, Quaternion rot)

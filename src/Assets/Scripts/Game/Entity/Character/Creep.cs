@@ -47,7 +47,7 @@ public class Creep : GameUnit
     protected Vector3 m_TargetSurroundPos;
     protected bool m_bFinishedSurroundingTarget;
 
-    protected int[] m_nNumAttackers = new int[9];
+    protected int[] m_nNumAttackers = new int[(int)Tower.TowerType.NUM_TOWER_TYPES];
     protected int m_nPathIndex;
 
     private const float BaseMovementSpeed = 0.5f;
@@ -140,9 +140,9 @@ public class Creep : GameUnit
     public void SetCreepData(CreepData creepData)
     {
         MovementSpeed += creepData.m_Speed;
-        float a = Health;
+        float baseHealth = Health;
         Health += creepData.m_Health;
-        float healthDiff = (creepData.m_Health - a) / 500.0f;
+        float healthDiff = (creepData.m_Health - baseHealth) / 500.0f;
         healthDiff = Mathf.Clamp(healthDiff, 0f, 2f);
         Transform.localScale += new Vector3(healthDiff, healthDiff, healthDiff);
         MaxHealth = Health;
@@ -439,7 +439,7 @@ public class Creep : GameUnit
 
     public bool IsSlowed()
     {
-        if (Utils.IsFlagOn(m_DeBuffs, 2u))
+        if (Utils.IsFlagOn(m_DeBuffs, (uint)StatusModifier.ModifierType.Movement_Speed))
         {
             return true;
         }
