@@ -447,7 +447,7 @@ public class Tower : GameUnit, AceSelectableEntity
 		Creep cr = null;
 		int iNumJumps = 0;
 		
-		SpriteProjectile spr = AceLevelController.EntityFactory.CreateSpriteProjectile((Utils.LerpVector(Transform.position, objBeingHit.GetAimingPosition(), 0.85f)), Quaternion.identity, gameObject, objBeingHit, m_HitData[0], 10, null);
+		SpriteProjectile spr = AceLevelController.EntityFactory.CreateSpriteProjectile((Utils.LerpVector(Transform.position, objBeingHit.GetAimingPosition(), 0.85f)), Quaternion.identity, gameObject, objBeingHit, m_HitData[0], (uint)(Projectile.ProjectileFlags.No_Hit | Projectile.ProjectileFlags.Not_Mobile), null);
 		spr.SetCollisionCallBack(null);
 		
 		float origDamage = m_HitData[0].m_fDamage;
@@ -462,7 +462,7 @@ public class Tower : GameUnit, AceSelectableEntity
 				objBeingHit = cr;
 				m_HitData[0].m_fDamage = 0.0f;
 				
-				spr = AceLevelController.EntityFactory.CreateSpriteProjectile(cr.GetAimingPosition(), cr.Transform.rotation, gameObject, cr, m_HitData[0], 10, null);
+				spr = AceLevelController.EntityFactory.CreateSpriteProjectile(cr.GetAimingPosition(), cr.Transform.rotation, gameObject, cr, m_HitData[0], (uint)(Projectile.ProjectileFlags.No_Hit | Projectile.ProjectileFlags.Not_Mobile), null);
 				spr.SetCollisionCallBack(null);
 				
 				if ( (++iNumJumps) >= m_NumTargetJumps)
