@@ -28,9 +28,9 @@ public class YesNoMenu : AceMenu
 
 	public UIPanel m_MainPanel;
 
-	public delegate void fi();
-	private fi m_YesCallback;
-	private fi m_NoCallback;
+	public delegate void OnButtonPressed();
+	private OnButtonPressed m_YesCallback;
+	private OnButtonPressed m_NoCallback;
 
 	public void Display( string text )
 	{
@@ -39,14 +39,14 @@ public class YesNoMenu : AceMenu
 		SetCallback( null, null );
 		UseOkButton();
 	}
-	public void Display( string text, fi yesCB )
+	public void Display( string text, OnButtonPressed yesCB )
 	{
 		Hide( false );
 		SetText( text );
 		SetCallback( yesCB, null );
 		UseOkButton();
 	}
-	public void Display( string text, fi yesCB, fi noCB )
+	public void Display( string text, OnButtonPressed yesCB, OnButtonPressed noCB )
 	{
 		Hide( false );
 		SetText( text );
@@ -64,11 +64,11 @@ public class YesNoMenu : AceMenu
 		NoButton.ButtonText = noButtonText;
 	}
 	
-	public void SetCallback( fi yesCB )
+	public void SetCallback( OnButtonPressed yesCB )
 	{
 		m_YesCallback = yesCB;
 	}
-	public void SetCallback( fi yesCB, fi noCB )
+	public void SetCallback( OnButtonPressed yesCB, OnButtonPressed noCB )
 	{
 		m_YesCallback = yesCB;
 		m_NoCallback = noCB;
@@ -77,7 +77,7 @@ public class YesNoMenu : AceMenu
 	void OnYesPressed()
 	{
 		Hide( true );
-		fi cb = m_YesCallback;
+		OnButtonPressed cb = m_YesCallback;
 		m_YesCallback = null;
 		if( cb != null )
 		{
@@ -88,7 +88,7 @@ public class YesNoMenu : AceMenu
 	void OnNoPressed()
 	{
 		Hide( true );
-		fi cb = m_NoCallback;
+		OnButtonPressed cb = m_NoCallback;
 		m_NoCallback = null;
 		if( cb != null )
 		{

@@ -102,7 +102,7 @@ public class UserStatsMenu : AceMenu
 		{
 			m_StatTexts.SetActive( false );
 			string s = numDownloads > 1 ? "_People" : "_Person";
-			m_YesNoMenu.Display( AceTranslator.Translate( "Creator_Payment_Received"+s , payment, numDownloads ), new YesNoMenu.fi(OnHidePaymentPopup) );
+			m_YesNoMenu.Display( AceTranslator.Translate( "Creator_Payment_Received"+s , payment, numDownloads ), new YesNoMenu.OnButtonPressed(OnHidePaymentPopup) );
 
 			PersistentData.Get().DepositCrystals( payment );
 			PersistentData.Get().AddCrystalsFromSharing( payment );

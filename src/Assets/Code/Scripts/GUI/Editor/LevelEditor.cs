@@ -933,14 +933,14 @@ public class LevelEditor : MonoBehaviour
 		if( string.IsNullOrEmpty( m_CurrentLevelFileName ) )
 		{
 			m_YesNoMenu.Display( AceTranslator.Translate("Editor_SaveConfirmUntitled"),
-								 new YesNoMenu.fi( OnSave ),
-								 new YesNoMenu.fi( Reset ));
+								 new YesNoMenu.OnButtonPressed( OnSave ),
+								 new YesNoMenu.OnButtonPressed( Reset ));
 		}
 		else
 		{
 			m_YesNoMenu.Display( AceTranslator.Translate("Editor_SaveConfirmLevelName", m_CurrentLevelFileName),
-								 new YesNoMenu.fi( SaveThenReset ),
-								 new YesNoMenu.fi( Reset ));
+								 new YesNoMenu.OnButtonPressed( SaveThenReset ),
+								 new YesNoMenu.OnButtonPressed( Reset ));
 		}
 	}
 	
@@ -1023,12 +1023,12 @@ public class LevelEditor : MonoBehaviour
 		if( string.IsNullOrEmpty( m_CurrentLevelPath ) )
 		{
 			m_YesNoMenu.Display( AceTranslator.Translate("Editor_SaveBeforePlaytest"),
-								 new YesNoMenu.fi( OnSave ));	
+								 new YesNoMenu.OnButtonPressed( OnSave ));	
 		}
 		else
 		{
 			m_YesNoMenu.Display( AceTranslator.Translate("Editor_PlaytestConfirm"), 
-								 new YesNoMenu.fi( PlayTestLevel),
+								 new YesNoMenu.OnButtonPressed( PlayTestLevel),
 								 null );
 		}
 	}
@@ -1052,7 +1052,7 @@ public class LevelEditor : MonoBehaviour
 	void ConfirmReturnToMainMenu()
 	{
 		m_YesNoMenu.Display( AceTranslator.Translate("Editor_ReturnMainMenuConfirm"), 
-							 new YesNoMenu.fi( ReturnToMainMenu ),
+							 new YesNoMenu.OnButtonPressed( ReturnToMainMenu ),
 							 null );
 	}
 	
@@ -1066,12 +1066,12 @@ public class LevelEditor : MonoBehaviour
 		if( string.IsNullOrEmpty( m_CurrentLevelPath ) )
 		{
 			m_YesNoMenu.Display( AceTranslator.Translate("Editor_SaveBeforeUpload"),
-								 new YesNoMenu.fi( OnSave ));	
+								 new YesNoMenu.OnButtonPressed( OnSave ));	
 		}
 		else
 		{
 			m_YesNoMenu.Display( AceTranslator.Translate("Editor_ReadyToShareConfirm"), 
-								 new YesNoMenu.fi( ShowLevelNameMenu),
+								 new YesNoMenu.OnButtonPressed( ShowLevelNameMenu),
 								 null );
 		}
 	}
