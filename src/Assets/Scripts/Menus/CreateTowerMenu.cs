@@ -42,7 +42,7 @@ public class CreateTowerMenu : CircleMenu
     
     public void SetPermanetlyDisabled(int slot)
     {
-        if (slot < 0 || slot >= 6)
+        if (slot < 0 || slot >= m_bPermanetlyDisabled.Length)
         {
             Debug.Log("SetPermanetlyDisabled failed with slot: " + slot);
             return;
