@@ -961,10 +961,11 @@ public class StopBehaviourState : GameUnitBehaviorState
     public StopBehaviourState(GameUnit unit)
     {
 		if (unit.m_Animator != null)
+		{
 			m_OriginalAnimSpeed = unit.m_Animator.speed;
-        unit.WPNavigator.PauseNavigating();
-		if (unit.m_Animator != null)
 			unit.m_Animator.speed = 0;
+		}
+        unit.WPNavigator.PauseNavigating();
     }
 
     public override BehaviourStates GetStateName()
