@@ -149,9 +149,10 @@ public class FileHandler_dat : FileHandler
     {
         bool wasSuccessful = true;
 
-        if(!string.IsNullOrEmpty(Path.GetDirectoryName(filePathAndName)) && !Directory.Exists(Path.GetDirectoryName(filePathAndName)))
+        string directory = Path.GetDirectoryName(filePathAndName);
+        if(!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(filePathAndName));
+            Directory.CreateDirectory(directory);
         }
 
         FileStream fileStream = new FileStream( filePathAndName, FileMode.Create );
